@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Follower : MonoBehaviour {
+
+	void Start () 
+	{
+		
+	}
+	
+	void Update () 
+	{
+		
+	}
+}
