@@ -410,7 +410,7 @@ public class AI : MonoBehaviour
 			if (mySphere.Level < 3)
 			{
 				Point[] points = GetPoints();
-				if (mySphere.sizeMode == SphereSizeMode.Normal)
+				if (mySphere.sizeMode == SizeMode.None)
 				{
 					foreach (var point in points)
 					{

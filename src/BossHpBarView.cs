@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Sylania;
-using Sylania.Runes;
+using static Runes;
 using UnityEngine;
 
 public class BossHpBarView : MonoBehaviour

@@ -16,8 +16,8 @@ public class CenterScript : MonoBehaviour {
 
 			if (otherScript != null && thisScript != null && thisScript.Owner != otherScript.Owner) {
 				
-				thisScript.Kill(local: true);
-				otherScript.Kill(local: true);
+				thisScript.Kill(battle: true);
+				otherScript.Kill(battle: true);
 			}
 		}
 
@@ -34,7 +34,7 @@ public class CenterScript : MonoBehaviour {
                     {
                         script.PutPoint(point);
                     }
-                    point.Kill(local: true);
+                    point.Kill(battle: true);
                 }
             }
             else if(point.Mode == PointMode.Upgrade)

@@ -34,7 +34,7 @@ public class HPBar : BaseIndicator
     {
         if (idx == Sphere.PlayerIdx)
         {
-            Ren.color = GameSettings.GetActiveColor(idx, Ren.color.a);
+            Ren.color = Sylania.GameSettings.GetActiveColor(idx, Ren.color.a);
             return;
         }
 

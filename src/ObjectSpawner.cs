@@ -1,4 +1,3 @@
-using strange.extensions.mediation.impl;
 using strange.extensions.signal.impl;
 using UnityEngine;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
+using Random = UnityEngine.Random;
 
 using Sylania;
 
@@ -356,7 +357,7 @@ public class Selector : MonoBehaviour
             UnselectSpheres();
         }
 
-        if (UserSettings.Instance.SelectionMode == SelectionMode.CIRCLE)
+        if (UserSettings.Instance.SelectionMode == SelectionType.Circle)
         {
             InitAreaByCircle();
         }

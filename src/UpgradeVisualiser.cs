@@ -13,7 +13,7 @@ public class UpgradeVisualiser : BaseIndicator
         if (data.NewOwnerIndex == Sphere.NeutralIdx)
             return;
 
-        Ren.sprite = GameSettings.GetUpgradeSprite(data.NewOwnerIndex);
+        Ren.sprite = Sylania.GameSettings.GetUpgradeSprite(data.NewOwnerIndex);
     }
 
     public override void SetLevel(int level)

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 using Sylania;
+using Sylania.Common;
 using Newtonsoft.Json;
 using Pathfinding;
 using UnityEngine;

@@ -130,7 +130,7 @@ namespace Sylania
 
         private static string FilePath
         {
-            get { return Application.dataPath + "\\..\\" + @"\data.sav"; }
+            get { return Application.dataPath + "/../data.sav"; }
         }
 
         /// <summary>
@@ -232,7 +232,7 @@ namespace Sylania
 
         public static void RemoveSaveFile()
         {
-            File.Delete(Application.dataPath + "/../data.sav");
+            File.Delete(FilePath);
         }
 
         /// <summary>

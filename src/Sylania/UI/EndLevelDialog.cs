@@ -98,7 +98,7 @@ namespace Sylania.UI
 
             var skill = GameSettings.GetUnlockedSkill(Application.loadedLevelName);
 
-            if (skill == PlayerSkill.None
+            if (skill == PlayerSkill.Undefined
                 || UserSettings.Instance.IsSkillAvailable(skill))
             {
                 return false;

@@ -21,7 +21,7 @@ namespace Sylania.UI
 		[SerializeField] protected UIButton NextLevelBtn;
 		[SerializeField] private float _scrollSpeedByButtons = 1f;
 
-		protected Signal<Runes.RuneType, int> CreateInventoryRuneSignal = new Signal<Runes.RuneType, int>();
+		public Signal<Runes.RuneType, int> CreateInventoryRuneSignal = new Signal<Runes.RuneType, int>();
 		protected Signal<int, Vector2> ShowTooltipSignal = new Signal<int, Vector2>();
 		protected Signal HideTooltipSignal = new Signal();
 		protected Signal SortInventorySignal = new Signal();
@@ -204,7 +204,7 @@ namespace Sylania.UI
 			{
 				return 0;
 			}
-			if (x.Type == Runes.RuneType.None)
+			if (x.Type == Runes.RuneType.Armor)
 			{
 				return -1;
 			}

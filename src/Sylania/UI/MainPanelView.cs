@@ -191,7 +191,7 @@ namespace Sylania.UI
 			InitBtns(isMainMenu);
 			MouseDragListener.SetActive(!isMainMenu);
 			// MEDIUM quality caps at 30 fps, every other level at 60.
-			Application.targetFrameRate = UserSettings.Instance.QualityLevel == QualityLevel.MEDIUM ? 30 : 60;
+			Application.targetFrameRate = UserSettings.Instance.QualityLevel == Quality.Medium ? 30 : 60;
 			SignalProvider.OnMenuSphereMouseEnter.AddListener(ShowTooltip);
 			SignalProvider.OnMenuSphereMouseOver.AddListener(MoveTooltip);
 			SignalProvider.OnMenuSphereMouseExit.AddListener(HideTooltip);
@@ -420,7 +420,7 @@ namespace Sylania.UI
 				idx = sphere.LevelIndex - GameSettings.StaticFirstLevel + 1;
 			}
 
-			Tooltip.Show(idx);
+			Tooltip.Show(idx, Vector2.zero);
 			MoveTooltip(sphere, radius);
 		}
 

@@ -21,7 +21,7 @@ public class SkillFrameView : MonoBehaviour
         // Levels that unlock no skill hide the frame entirely.
         var skill = GameSettings.GetUnlockedSkill(Application.loadedLevelName);
 
-        if (skill == PlayerSkill.None)
+        if (skill == PlayerSkill.Undefined)
         {
             gameObject.SetActive(false);
             return;

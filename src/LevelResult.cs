@@ -1,0 +1,8 @@
+/// <summary>
+/// How a level ended for the player.
+/// </summary>
+public enum LevelResult
+{
+    Victory,
+    Defeat
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// The gesture TouchHandler has recognised for the current touches.
+/// </summary>
+public enum TMode
+{
+    None,
+    Zoom,
+    Move
+}

@@ -1,0 +1,36 @@
+// Plain stand-in for NGUI's TweenPosition: tweens its object's local position, or its world
+// position when worldSpace.
+using UnityEngine;
+
+public class TweenPosition : UITweener
+{
+    public Vector3 from;
+    public Vector3 to;
+    public bool worldSpace;
+
+    public Vector3 value
+    {
+        get { return worldSpace ? transform.position : transform.localPosition; }
+        set
+        {
+            if (worldSpace)
+            {
+                transform.position = value;
+            }
+            else
+            {
+                transform.localPosition = value;
+            }
+        }
+    }
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        value = from * (1f - factor) + to * factor;
+    }
+
+    public override void SetStartToCurrentValue()
+    {
+        from = value;
+    }
+}

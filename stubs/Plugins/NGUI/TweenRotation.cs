@@ -1,0 +1,23 @@
+// Plain stand-in for NGUI's TweenRotation: tweens its object's local rotation by interpolating the
+// Euler angles from `from` to `to` (so a turn past 360 degrees goes all the way round).
+using UnityEngine;
+
+public class TweenRotation : UITweener
+{
+    public Vector3 from;
+    public Vector3 to;
+
+    public Quaternion value
+    {
+        get { return transform.localRotation; }
+        set { transform.localRotation = value; }
+    }
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        value = Quaternion.Euler(new Vector3(
+            Mathf.Lerp(from.x, to.x, factor),
+            Mathf.Lerp(from.y, to.y, factor),
+            Mathf.Lerp(from.z, to.z, factor)));
+    }
+}

@@ -1,0 +1,14 @@
+// Plain stand-in for NGUI's UITexture: a widget that holds its texture.
+using UnityEngine;
+
+public class UITexture : UIWidget
+{
+    [SerializeField]
+    protected Texture _mainTexture;
+
+    public Texture mainTexture
+    {
+        get { return _mainTexture; }
+        set { _mainTexture = value; }
+    }
+}

@@ -1,0 +1,254 @@
+// Plain stand-in for Unity's Component and Behaviour: the link to the GameObject, the lookups and
+// messages that go through it, and the enabled switch. Engine components (colliders, bodies,
+// renderers, audio, camera...) override the internal Engine* hooks, called at the moments scripts
+// get Awake, OnEnable, OnDisable and OnDestroy.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject _gameObject;
+        internal bool _awakeCalled;
+        internal bool _enabledSent;
+
+        public GameObject gameObject
+        {
+            get { return _gameObject; }
+        }
+
+        public Transform transform
+        {
+            get { return _gameObject == null ? null : _gameObject._transform; }
+        }
+
+        public string tag
+        {
+            get { return _gameObject.tag; }
+            set { _gameObject.tag = value; }
+        }
+
+        public bool CompareTag(string tag)
+        {
+            return _gameObject.CompareTag(tag);
+        }
+
+        public T GetComponent<T>()
+        {
+            return _gameObject.GetComponent<T>();
+        }
+
+        public Component GetComponent(Type type)
+        {
+            return _gameObject.GetComponent(type);
+        }
+
+        public Component GetComponent(string type)
+        {
+            return _gameObject.GetComponent(type);
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return _gameObject.GetComponents<T>();
+        }
+
+        public void GetComponents<T>(List<T> results)
+        {
+            _gameObject.GetComponents(results);
+        }
+
+        public Component[] GetComponents(Type type)
+        {
+            return _gameObject.GetComponents(type);
+        }
+
+        public T GetComponentInChildren<T>()
+        {
+            return _gameObject.GetComponentInChildren<T>();
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            return _gameObject.GetComponentInChildren<T>(includeInactive);
+        }
+
+        public Component GetComponentInChildren(Type type)
+        {
+            return _gameObject.GetComponentInChildren(type);
+        }
+
+        public Component GetComponentInChildren(Type type, bool includeInactive)
+        {
+            return _gameObject.GetComponentInChildren(type, includeInactive);
+        }
+
+        public T[] GetComponentsInChildren<T>()
+        {
+            return _gameObject.GetComponentsInChildren<T>();
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            return _gameObject.GetComponentsInChildren<T>(includeInactive);
+        }
+
+        public void GetComponentsInChildren<T>(List<T> results)
+        {
+            _gameObject.GetComponentsInChildren(results);
+        }
+
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
+        {
+            _gameObject.GetComponentsInChildren(includeInactive, results);
+        }
+
+        public Component[] GetComponentsInChildren(Type type)
+        {
+            return _gameObject.GetComponentsInChildren(type);
+        }
+
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
+        {
+            return _gameObject.GetComponentsInChildren(type, includeInactive);
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            return _gameObject.GetComponentInParent<T>();
+        }
+
+        public Component GetComponentInParent(Type type)
+        {
+            return _gameObject.GetComponentInParent(type);
+        }
+
+        public T[] GetComponentsInParent<T>()
+        {
+            return _gameObject.GetComponentsInParent<T>();
+        }
+
+        public T[] GetComponentsInParent<T>(bool includeInactive)
+        {
+            return _gameObject.GetComponentsInParent<T>(includeInactive);
+        }
+
+        public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
+        {
+            return _gameObject.GetComponentsInParent(type, includeInactive);
+        }
+
+        public void SendMessage(string methodName)
+        {
+            _gameObject.SendMessage(methodName);
+        }
+
+        public void SendMessage(string methodName, object value)
+        {
+            _gameObject.SendMessage(methodName, value);
+        }
+
+        public void SendMessage(string methodName, SendMessageOptions options)
+        {
+            _gameObject.SendMessage(methodName, options);
+        }
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            _gameObject.SendMessage(methodName, value, options);
+        }
+
+        public void BroadcastMessage(string methodName)
+        {
+            _gameObject.BroadcastMessage(methodName);
+        }
+
+        public void BroadcastMessage(string methodName, object parameter)
+        {
+            _gameObject.BroadcastMessage(methodName, parameter);
+        }
+
+        public void BroadcastMessage(string methodName, SendMessageOptions options)
+        {
+            _gameObject.BroadcastMessage(methodName, options);
+        }
+
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+        {
+            _gameObject.BroadcastMessage(methodName, parameter, options);
+        }
+
+        public void SendMessageUpwards(string methodName)
+        {
+            _gameObject.SendMessageUpwards(methodName);
+        }
+
+        public void SendMessageUpwards(string methodName, object value)
+        {
+            _gameObject.SendMessageUpwards(methodName, value);
+        }
+
+        public void SendMessageUpwards(string methodName, SendMessageOptions options)
+        {
+            _gameObject.SendMessageUpwards(methodName, options);
+        }
+
+        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
+        {
+            _gameObject.SendMessageUpwards(methodName, value, options);
+        }
+
+        // Whether the component counts as switched on (Behaviour.enabled; other components always).
+        internal virtual bool EngineEnabled
+        {
+            get { return true; }
+        }
+
+        internal virtual void EngineAwake()
+        {
+        }
+
+        internal virtual void EngineOnEnable()
+        {
+        }
+
+        internal virtual void EngineOnDisable()
+        {
+        }
+
+        internal virtual void EngineOnDestroy()
+        {
+        }
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool _enabled = true;
+
+        public bool enabled
+        {
+            get { return _enabled; }
+            set
+            {
+                if (_enabled == value)
+                {
+                    return;
+                }
+                _enabled = value;
+                EngineWorld.Refresh(this);
+            }
+        }
+
+        // True once OnEnable has been sent and until OnDisable.
+        public bool isActiveAndEnabled
+        {
+            get { return _enabledSent; }
+        }
+
+        internal override bool EngineEnabled
+        {
+            get { return _enabled; }
+        }
+    }
+}

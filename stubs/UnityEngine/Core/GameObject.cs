@@ -1,0 +1,476 @@
+// Plain stand-in for Unity's GameObject: name, tag (any string), layer, active state, its
+// Transform and components, messages, and the static Find calls (active objects only).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> _components = new List<Component>();
+        internal Transform _transform;
+        internal bool _activeSelf = true;
+        internal bool _isAsset;
+        internal bool _awaitingLoad;
+        internal bool _dontDestroyOnLoad;
+        string _tag = "Untagged";
+
+        public GameObject() : this("New Game Object")
+        {
+        }
+
+        public GameObject(string name) : this(name, new Type[0])
+        {
+        }
+
+        public GameObject(string name, params Type[] components) : this(typeof(Transform), name)
+        {
+            EngineWorld.Register(this);
+            foreach (Type type in components)
+            {
+                AddComponent(type);
+            }
+        }
+
+        // An object not yet in the scene (Instantiate's clones), with a Transform of that type.
+        internal GameObject(Type transformType, string name)
+        {
+            this.name = name;
+            _transform = (Transform)Activator.CreateInstance(transformType, true);
+            _transform._gameObject = this;
+            _components.Add(_transform);
+        }
+
+        public Transform transform
+        {
+            get { return _transform; }
+        }
+
+        public GameObject gameObject
+        {
+            get { return this; }
+        }
+
+        public string tag
+        {
+            get { return _tag; }
+            set { _tag = value ?? "Untagged"; }
+        }
+
+        public int layer { get; set; }
+
+        public bool isStatic { get; set; }
+
+        public bool activeSelf
+        {
+            get { return _activeSelf; }
+        }
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (_destroyed || !_activeSelf)
+                {
+                    return false;
+                }
+                Transform parent = _transform._parent;
+                return parent == null || parent._gameObject.activeInHierarchy;
+            }
+        }
+
+        public void SetActive(bool value)
+        {
+            EngineWorld.SetActive(this, value);
+        }
+
+        public bool CompareTag(string tag)
+        {
+            return _tag == tag;
+        }
+
+        public T AddComponent<T>() where T : Component
+        {
+            return (T)EngineWorld.AddComponent(this, typeof(T));
+        }
+
+        public Component AddComponent(Type componentType)
+        {
+            return EngineWorld.AddComponent(this, componentType);
+        }
+
+        public T GetComponent<T>()
+        {
+            foreach (Component component in _components)
+            {
+                if (component is T)
+                {
+                    return (T)(object)component;
+                }
+            }
+            return default(T);
+        }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (Component component in _components)
+            {
+                if (type.IsInstanceOfType(component))
+                {
+                    return component;
+                }
+            }
+            return null;
+        }
+
+        public Component GetComponent(string type)
+        {
+            foreach (Component component in _components)
+            {
+                if (component.GetType().Name == type)
+                {
+                    return component;
+                }
+            }
+            return null;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            var found = new List<T>();
+            GetComponents(found);
+            return found.ToArray();
+        }
+
+        public void GetComponents<T>(List<T> results)
+        {
+            results.Clear();
+            foreach (Component component in _components)
+            {
+                if (component is T)
+                {
+                    results.Add((T)(object)component);
+                }
+            }
+        }
+
+        public Component[] GetComponents(Type type)
+        {
+            return Collect(type, false, false).ToArray();
+        }
+
+        public T GetComponentInChildren<T>()
+        {
+            return GetComponentInChildren<T>(false);
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
+        }
+
+        public Component GetComponentInChildren(Type type)
+        {
+            return GetComponentInChildren(type, false);
+        }
+
+        public Component GetComponentInChildren(Type type, bool includeInactive)
+        {
+            List<Component> found = Collect(type, true, includeInactive);
+            return found.Count > 0 ? found[0] : null;
+        }
+
+        public T[] GetComponentsInChildren<T>()
+        {
+            return GetComponentsInChildren<T>(false);
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            var found = new List<T>();
+            GetComponentsInChildren(includeInactive, found);
+            return found.ToArray();
+        }
+
+        public void GetComponentsInChildren<T>(List<T> results)
+        {
+            GetComponentsInChildren(false, results);
+        }
+
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
+        {
+            results.Clear();
+            foreach (Component component in Collect(typeof(T), true, includeInactive))
+            {
+                results.Add((T)(object)component);
+            }
+        }
+
+        public Component[] GetComponentsInChildren(Type type)
+        {
+            return GetComponentsInChildren(type, false);
+        }
+
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
+        {
+            return Collect(type, true, includeInactive).ToArray();
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            return (T)(object)GetComponentInParent(typeof(T));
+        }
+
+        public Component GetComponentInParent(Type type)
+        {
+            List<Component> found = CollectUp(type, false);
+            return found.Count > 0 ? found[0] : null;
+        }
+
+        public T[] GetComponentsInParent<T>()
+        {
+            return GetComponentsInParent<T>(false);
+        }
+
+        public T[] GetComponentsInParent<T>(bool includeInactive)
+        {
+            List<Component> found = CollectUp(typeof(T), includeInactive);
+            var result = new T[found.Count];
+            for (int i = 0; i < result.Length; i++)
+            {
+                result[i] = (T)(object)found[i];
+            }
+            return result;
+        }
+
+        public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
+        {
+            return CollectUp(type, includeInactive).ToArray();
+        }
+
+        public void SendMessage(string methodName)
+        {
+            Message(methodName, null, false, SendMessageOptions.RequireReceiver, 0);
+        }
+
+        public void SendMessage(string methodName, object value)
+        {
+            Message(methodName, value, true, SendMessageOptions.RequireReceiver, 0);
+        }
+
+        public void SendMessage(string methodName, SendMessageOptions options)
+        {
+            Message(methodName, null, false, options, 0);
+        }
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            Message(methodName, value, true, options, 0);
+        }
+
+        public void BroadcastMessage(string methodName)
+        {
+            Message(methodName, null, false, SendMessageOptions.RequireReceiver, 1);
+        }
+
+        public void BroadcastMessage(string methodName, object parameter)
+        {
+            Message(methodName, parameter, true, SendMessageOptions.RequireReceiver, 1);
+        }
+
+        public void BroadcastMessage(string methodName, SendMessageOptions options)
+        {
+            Message(methodName, null, false, options, 1);
+        }
+
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+        {
+            Message(methodName, parameter, true, options, 1);
+        }
+
+        public void SendMessageUpwards(string methodName)
+        {
+            Message(methodName, null, false, SendMessageOptions.RequireReceiver, -1);
+        }
+
+        public void SendMessageUpwards(string methodName, object value)
+        {
+            Message(methodName, value, true, SendMessageOptions.RequireReceiver, -1);
+        }
+
+        public void SendMessageUpwards(string methodName, SendMessageOptions options)
+        {
+            Message(methodName, null, false, options, -1);
+        }
+
+        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
+        {
+            Message(methodName, value, true, options, -1);
+        }
+
+        // The first active object of that name; a name with '/' is a path from a root object.
+        public static GameObject Find(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+            {
+                return null;
+            }
+            if (name.Contains("/"))
+            {
+                string path = name.TrimStart('/');
+                int slash = path.IndexOf('/');
+                string rootName = slash < 0 ? path : path.Substring(0, slash);
+                foreach (GameObject root in EngineWorld.Roots())
+                {
+                    if (root.name != rootName)
+                    {
+                        continue;
+                    }
+                    Transform found = slash < 0 ? root._transform : root._transform.Find(path.Substring(slash + 1));
+                    if (found != null && found._gameObject.activeInHierarchy)
+                    {
+                        return found._gameObject;
+                    }
+                }
+                return null;
+            }
+            foreach (GameObject go in EngineWorld.GameObjects)
+            {
+                if (go.name == name && !go._isAsset && go.activeInHierarchy)
+                {
+                    return go;
+                }
+            }
+            return null;
+        }
+
+        public static GameObject FindWithTag(string tag)
+        {
+            return FindGameObjectWithTag(tag);
+        }
+
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            foreach (GameObject go in EngineWorld.GameObjects)
+            {
+                if (go._tag == tag && !go._isAsset && go.activeInHierarchy)
+                {
+                    return go;
+                }
+            }
+            return null;
+        }
+
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            var found = new List<GameObject>();
+            foreach (GameObject go in EngineWorld.GameObjects)
+            {
+                if (go._tag == tag && !go._isAsset && go.activeInHierarchy)
+                {
+                    found.Add(go);
+                }
+            }
+            return found.ToArray();
+        }
+
+        // This object's components of the type; with children, depth first, skipping inactive
+        // objects unless asked.
+        List<Component> Collect(Type type, bool children, bool includeInactive)
+        {
+            var found = new List<Component>();
+            CollectInto(this, type, children, includeInactive, found);
+            return found;
+        }
+
+        static void CollectInto(GameObject go, Type type, bool children, bool includeInactive, List<Component> found)
+        {
+            if (children && !includeInactive && !go.activeInHierarchy)
+            {
+                return;
+            }
+            foreach (Component component in go._components)
+            {
+                if (type.IsInstanceOfType(component))
+                {
+                    found.Add(component);
+                }
+            }
+            if (children)
+            {
+                foreach (Transform child in go._transform._children)
+                {
+                    CollectInto(child._gameObject, type, true, includeInactive, found);
+                }
+            }
+        }
+
+        List<Component> CollectUp(Type type, bool includeInactive)
+        {
+            var found = new List<Component>();
+            for (Transform t = _transform; t != null; t = t._parent)
+            {
+                GameObject go = t._gameObject;
+                if (!includeInactive && !go.activeInHierarchy)
+                {
+                    continue;
+                }
+                foreach (Component component in go._components)
+                {
+                    if (type.IsInstanceOfType(component))
+                    {
+                        found.Add(component);
+                    }
+                }
+            }
+            return found;
+        }
+
+        // direction 0: this object; 1: it and its active children; -1: it and its parents.
+        void Message(string methodName, object value, bool hasValue, SendMessageOptions options, int direction)
+        {
+            var targets = new List<GameObject>();
+            targets.Add(this);
+            if (direction > 0)
+            {
+                AddActiveChildren(this, targets);
+            }
+            else if (direction < 0)
+            {
+                for (Transform t = _transform._parent; t != null; t = t._parent)
+                {
+                    targets.Add(t._gameObject);
+                }
+            }
+            bool received = false;
+            foreach (GameObject go in targets)
+            {
+                foreach (Component component in go._components.ToArray())
+                {
+                    var script = component as MonoBehaviour;
+                    if (script != null && !script._destroyed &&
+                        EngineMessages.Send(script, methodName, value, hasValue))
+                    {
+                        received = true;
+                    }
+                }
+            }
+            if (!received && options == SendMessageOptions.RequireReceiver)
+            {
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            }
+        }
+
+        static void AddActiveChildren(GameObject go, List<GameObject> targets)
+        {
+            foreach (Transform child in go._transform._children)
+            {
+                if (child._gameObject.activeInHierarchy)
+                {
+                    targets.Add(child._gameObject);
+                    AddActiveChildren(child._gameObject, targets);
+                }
+            }
+        }
+    }
+}
