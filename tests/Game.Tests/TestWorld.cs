@@ -19,6 +19,7 @@ namespace Game.Tests
             dataPath = dataPath ?? NewDataPath();
             ForgetSettings();
             Steamworks.SteamClientStandIn.Reset();
+            Go.killAllTweens();
             GameStart.Begin(dataPath);
             return dataPath;
         }

@@ -34,11 +34,6 @@ public class AIPath : BaseObject
     /// <summary>The end of the current path; setting it does not search again.</summary>
     public Vector3 TargetPosition { get; set; }
 
-    public bool TargetReached
-    {
-        get { return _targetReached; }
-    }
-
     protected virtual void Awake()
     {
     }
