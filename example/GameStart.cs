@@ -110,6 +110,7 @@ namespace Example
                 case "ui":
                     Console.WriteLine(Ui(string.Join(" ", w.Skip(1))));
                     break;
+                case "rune": Evolution.Rune(w); break;
                 case "show":
                     Console.Write(Show());
                     break;
