@@ -199,6 +199,7 @@ namespace Sylania.UI
 			SteamWrapper.Initialize();
 			CheckDlc();
 			CheckTutorial();
+			CheckRateDialog();
 		}
 
 		public void ShowMobileStore()
