@@ -319,7 +319,7 @@ namespace Sylania.UI
             AllAntibodiesBtn.GetComponentInChildren<UILabel>().text = UserSettings.Instance.AllAntibodiesKey.ToString();
             AllSpheresBtn.GetComponentInChildren<UILabel>().text = UserSettings.Instance.AllSpheresKey.ToString();
             PlusSphereBtn.GetComponentInChildren<UILabel>().text = UserSettings.Instance.PlusSphereKey.ToString();
-            SkillHotkeyBtn.GetComponentInChildren<UILabel>().text = UserSettings.Instance.SkillHotKey.ToString();
+            SkillHotkeyBtn.GetComponentInChildren<UILabel>(true).text = UserSettings.Instance.SkillHotKey.ToString();
             TimeBoostBtn.GetComponentInChildren<UILabel>().text = UserSettings.Instance.TimeBoostKey.ToString();
 
             _langIdx = (int)UserSettings.Instance.Language;
