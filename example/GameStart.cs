@@ -219,12 +219,12 @@ namespace Example
 
         /// <summary>
         /// An NGUI click on the object at the path: refused, as a pointer would miss it, when the
-        /// object is missing or inactive, or its collider or button is disabled.
+        /// object is missing, inactive, scaled to nothing or faded out, or its collider or button is disabled.
         /// </summary>
         public static string Ui(string path)
         {
             var go = Find(path);
-            if (go == null || !go.activeInHierarchy)
+            if (go == null || !go.activeInHierarchy || !Visible(go.transform))
                 return "ui " + path + ": not there";
             var col = go.GetComponent<Collider2D>();
             var button = go.GetComponent<UIButton>();
@@ -233,6 +233,21 @@ namespace Example
             go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
             Engine.Frame();
             return "ui " + path + ": clicked";
+        }
+
+        /// <summary>False when the object or a parent is scaled to nothing or an NGUI rect on it is faded out.</summary>
+        public static bool Visible(Transform t)
+        {
+            var scale = t.lossyScale;
+            if (scale.x == 0 || scale.y == 0)
+                return false;
+            for (; t != null; t = t.parent)
+            {
+                var rect = t.GetComponent<UIRect>();
+                if (rect != null && rect.alpha < 0.001f)
+                    return false;
+            }
+            return true;
         }
 
         /// <summary>The scene, spheres, points per owner, open dialogs with their labels, and what was logged or opened.</summary>

@@ -71,7 +71,7 @@ namespace Example
                 return;
             foreach (Transform dialog in container.transform)
             {
-                if (!dialog.gameObject.activeInHierarchy)
+                if (!dialog.gameObject.activeInHierarchy || !GameStart.Visible(dialog))
                     continue;
                 sb.AppendLine("dialog " + dialog.name);
                 foreach (var label in dialog.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)))
