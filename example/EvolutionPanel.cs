@@ -27,6 +27,7 @@ namespace Example
         public static GameObject Panel()
         {
             var panel = Kit.Go("EvolutionPanel");
+            Kit.Add<UIPanel>(panel);
             Kit.Add<TweenPosition>(panel).from = new Vector3(0, -1000, 0);
             Kit.Add<TweenAlpha>(panel).from = 0;
             foreach (var tween in panel.GetComponents<UITweener>())

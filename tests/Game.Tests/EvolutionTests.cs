@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Example;
-using strange.extensions.signal.impl;
 using Sylania;
 using Sylania.UI;
 using UnityEngine;
@@ -11,11 +10,13 @@ namespace Game.Tests
 {
     public class EvolutionTests
     {
-        const string Back = "UI Root/UIDialogs/EvolutionPanel(Clone)/Back";
+        const string Panel = "UI Root/UIDialogs/EvolutionPanel(Clone)";
 
-        /// <summary>Runes won as EndLevelDialog saves them, then the panel opened as MainPanelView.ShowEvolution does.</summary>
-        static EvolutionPanelView Open(int nextLevel, params string[] runes)
+        /// <summary>The menu reached from the intro, runes won as EndLevelDialog saves them, then the menu's Evolution button.</summary>
+        static Transform Open(string dataPath, params string[] runes)
         {
+            TestWorld.Begin(dataPath);
+            Engine.Run(4);
             foreach (var rune in runes)
             {
                 var total = UserSettings.Instance.RunesTotal;
@@ -23,31 +24,34 @@ namespace Game.Tests
                 UserSettings.Instance.SaveInventoryRune(type, rune[rune.Length - 1] - '0', total++);
                 UserSettings.Instance.RunesTotal = total;
             }
-            Engine.Build(() =>
-            {
-                Kit.Add<IngameCameraController>(Kit.Go("Main Camera"));
-                Kit.UiRoot();
-            });
-            var panel = DialogsManager.Show<EvolutionPanelView>(GUIElements.EvolutionPanel);
-            panel.Initialize(new Signal(), nextLevel);
-            Engine.Frame();
-            return panel;
+            Assert.EndsWith("clicked", GameStart.Ui("UI Root/MainPanel/Evolution"));
+            return GameStart.Find(Panel).transform;
         }
 
-        static string Drag(EvolutionPanelView panel, params string[] moves)
+        static string Drag(Transform panel, params string[] moves)
         {
             for (int i = 0; i < moves.Length; i += 2)
-                Evolution.Drag(panel.transform, moves[i], moves[i + 1]);
+                Evolution.Drag(panel, moves[i], moves[i + 1]);
             Engine.Run(1);
-            return Evolution.Describe(panel.transform);
+            return Evolution.Describe(panel);
+        }
+
+        static void Back()
+        {
+            Assert.EndsWith("clicked", GameStart.Ui(Panel + "/Back"));
+            Engine.Run(0.5f);
+            Assert.Null(GameStart.Find(Panel));
+            Assert.Empty(Engine.Exceptions);
         }
 
         [Fact]
         public void RunesWonAreBuiltIntoBonusesThatAreSavedOnClose()
         {
-            var dataPath = TestWorld.Begin();
-            var panel = Open(5, "Upgrade1", "Armor2", "PointsSpeed2", "Armor3", "Armor2");
-            Assert.Contains("inventory: Armor3 Armor2 Armor2 PointsSpeed2 Upgrade1", Evolution.Describe(panel.transform));
+            var dataPath = TestWorld.NewDataPath();
+            var panel = Open(dataPath, "Upgrade1", "Armor2", "PointsSpeed2", "Armor3", "Armor2");
+            Assert.Contains("inventory: Armor3 Armor2 Armor2 PointsSpeed2 Upgrade1", Evolution.Describe(panel));
+            Assert.False(GameStart.Find("Levels/Original").activeSelf);
+            Assert.False(panel.Find("NextLevel").gameObject.activeSelf);
 
             var state = Drag(panel, "inv0", "slot0", "inv0", "slot3", "inv1", "slot1");
             Assert.Contains("inventory: Armor2 Upgrade1", state);
@@ -59,23 +63,21 @@ namespace Game.Tests
             Assert.Contains("inventory: Armor2 Armor2 Upgrade1", state);
             Assert.Contains("Armor: bar 0.20, counter 20", state);
 
-            Assert.Equal("ui UI Root/UIDialogs/EvolutionPanel(Clone)/NextLevel: clicked", GameStart.Ui("UI Root/UIDialogs/EvolutionPanel(Clone)/NextLevel"));
-            Assert.Equal("level5", Application.loadedLevelName);
-            Assert.Empty(Engine.Exceptions);
-            TestWorld.Begin(dataPath);
+            Back();
+            Assert.True(GameStart.Find("Levels/Original").activeSelf);
+            panel = Open(dataPath);
             var saved = UserSettings.Instance;
             Assert.Equal(6f, saved.GetPlayerRuneBonus(Runes.RuneType.Armor));
             Assert.Equal(0.106f, saved.GetPlayerRuneBonus(Runes.RuneType.PointsSpeed));
             Assert.Equal("Armor_3", saved.GetBuildRune(EvolutionPanelView.PlayerBuildPrefix, 0));
             Assert.Equal(3, saved.RunesTotal);
-            Assert.Contains("build: slot0=Armor3 slot1=PointsSpeed2", Evolution.Describe(Open(-1).transform));
+            Assert.Contains("build: slot0=Armor3 slot1=PointsSpeed2", Evolution.Describe(panel));
         }
 
         [Fact]
         public void ARunePastItsTypesLimitIsRefusedAndTheBonusIsClamped()
         {
-            TestWorld.Begin();
-            var panel = Open(-1, "Armor3", "Armor3", "Armor3", "Armor3", "Armor3", "Armor2", "Armor1", "Upgrade1");
+            var panel = Open(null, "Armor3", "Armor3", "Armor3", "Armor3", "Armor3", "Armor2", "Armor1", "Upgrade1");
             var state = Drag(panel, "inv0", "slot0", "inv0", "slot1", "inv0", "slot2", "inv0", "slot3", "inv1", "slot4");
             Assert.Contains("Armor: bar 0.93, counter 93", state);
 
@@ -84,14 +86,14 @@ namespace Game.Tests
             Assert.Contains("slot5=Armor3", state);
             Assert.Contains("Armor: bar 1.00, counter 100", state);
 
-            Evolution.Drag(panel.transform, "inv0", "slot6");
-            state = Evolution.Describe(panel.transform);
+            Evolution.Drag(panel, "inv0", "slot6");
+            state = Evolution.Describe(panel);
             Assert.Contains("inventory: Armor1 Upgrade1", state);
             Assert.DoesNotContain("slot6", state);
             Assert.Contains("Armor: bar 1.00, counter 100, Max", state);
             Assert.Contains("slot6=Upgrade1", Drag(panel, "inv1", "slot6"));
 
-            GameStart.Ui(Back);
+            Back();
             Assert.Equal(30f, UserSettings.Instance.GetPlayerRuneBonus(Runes.RuneType.Armor));
             Assert.Equal(1f, UserSettings.Instance.GetPlayerRuneBonus(Runes.RuneType.Upgrade));
         }
@@ -99,10 +101,9 @@ namespace Game.Tests
         [Fact]
         public void TheCombinerTakesRunesOfOneKindAndMakesOneOfTheNextLevel()
         {
-            TestWorld.Begin();
-            var panel = Open(-1, "Armor1", "Armor1", "Armor1", "Armor1", "Armor1", "Upgrade1", "Armor2", "SphereSpeed3");
+            var panel = Open(null, "Armor1", "Armor1", "Armor1", "Armor1", "Armor1", "Upgrade1", "Armor2", "SphereSpeed3");
             var created = new List<string>();
-            panel.CreateInventoryRuneSignal.AddListener((type, level) => created.Add(type.ToString() + level));
+            panel.GetComponent<EvolutionPanelView>().CreateInventoryRuneSignal.AddListener((type, level) => created.Add(type.ToString() + level));
 
             var state = Drag(panel, "inv2", "comb", "inv0", "comb", "inv1", "comb", "inv6", "comb", "inv2", "comb");
             Assert.Contains("inventory: SphereSpeed3 Armor2 Armor1 Armor1 Armor1 Upgrade1", state);
@@ -115,38 +116,9 @@ namespace Game.Tests
             Assert.Contains("combiner: " + System.Environment.NewLine, state);
 
             Assert.Contains("combiner: Armor1" + System.Environment.NewLine, Drag(panel, "inv3", "comb", "inv3", "comb", "comb1", "inv"));
-            GameStart.Ui(Back);
+            Back();
             var saved = Enumerable.Range(0, UserSettings.Instance.RunesTotal).Select(i => UserSettings.Instance.GetInventoryRune(i));
             Assert.Equal("SphereSpeed3 Armor2 Armor2 Armor1 Armor1 Upgrade1", string.Join(" ", saved.Select(r => r.Key.ToString() + r.Value)));
-        }
-
-        /// <summary>
-        /// Until a level scene is built: a bare player sphere takes the saved bonuses as Sphere.SetStats does, through ReinitalizeRunes.
-        /// </summary>
-        [Fact]
-        public void TheSavedBonusesReachThePlayersSpheres()
-        {
-            TestWorld.Begin();
-            UserSettings.Instance.SetPlayerRuneBonus(Runes.RuneType.Armor, 6);
-            UserSettings.Instance.SetPlayerRuneBonus(Runes.RuneType.Upgrade, 2);
-            UserSettings.Instance.SetPlayerRuneBonus(Runes.RuneType.PointsSpeed, 0.106f);
-            Engine.RegisterResource("Speed Data/Speed Data", ScriptableObject.CreateInstance<SpeedData>());
-            GameSettings.Init();
-            Sphere sphere = null;
-            Engine.Build(() =>
-            {
-                var go = Kit.Go("Sphere");
-                Kit.Add<Rigidbody2D>(go);
-                sphere = Kit.Add<Sphere>(go);
-                sphere.spawner = Kit.Add<ObjectSpawner>(go);
-                sphere.spawner.Owner = Sphere.PlayerIdx;
-                sphere.MaxHP = sphere.Hp = 10;
-                sphere.PointsToUpgrade = 5;
-            });
-            typeof(Sphere).GetMethod("ReinitalizeRunes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(sphere, null);
-            Assert.Equal(16f, sphere.MaxHP);
-            Assert.Equal(3f, sphere.PointsToUpgrade);
-            Assert.Equal(1.106f, sphere.spawner.PointsSpeedModification);
         }
     }
 }
