@@ -1,6 +1,7 @@
 // Plain stand-in for NGUI's UICamera: the script on the camera that sees the UI. `currentCamera`
 // is the last enabled UI camera's Camera, `mainCamera` the first one's; `hoveredObject` is the UI
-// object under the pointer, which whoever plays the pointer sets (no ray is cast here).
+// object under the mouse: each Update, the first collider under a UIRoot that this camera sees at
+// Input.mousePosition, or null.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -35,5 +36,14 @@ public class UICamera : MonoBehaviour
     private void Update()
     {
         currentCamera = cachedCamera;
+        hoveredObject = null;
+        foreach (Collider2D col in Physics2D.OverlapPointAll(cachedCamera.ScreenToWorldPoint(Input.mousePosition)))
+        {
+            if (col.GetComponentInParent<UIRoot>() != null)
+            {
+                hoveredObject = col.gameObject;
+                return;
+            }
+        }
     }
 }

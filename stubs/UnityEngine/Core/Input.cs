@@ -1,6 +1,7 @@
 // Plain stand-in for Unity's Input, Touch and TouchPhase. The start sets the state through Engine
-// (keys, mouse buttons, mouse position in screen pixels, wheel, touches); a Down or Up reads true
-// during the next frame only, and touches go Began -> Moved/Stationary -> Ended frame by frame.
+// (keys, mouse buttons, mouse position in screen pixels, starting at the screen's centre, wheel,
+// touches); a Down or Up reads true during the next frame only, and touches go Began ->
+// Moved/Stationary -> Ended frame by frame.
 using System;
 using System.Collections.Generic;
 
@@ -262,8 +263,8 @@ namespace UnityEngine
             _down.Clear();
             _up.Clear();
             _touches.Clear();
-            _mousePosition = Vector3.zero;
-            _lastFrameMouse = Vector3.zero;
+            _mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+            _lastFrameMouse = _mousePosition;
             _scroll = 0f;
             multiTouchEnabled = true;
             simulateMouseWithTouches = true;
