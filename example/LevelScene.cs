@@ -40,36 +40,10 @@ namespace Example
 
         static partial void BuildLevel(int number)
         {
-            LevelSpheres.Clear();
             int ais = Math.Min(1 + (number - 1) / 24, 3);
             int neutrals = 2 + number % 3;
             float w = 12 + 2 * ais, h = 7 + neutrals / 2;
-
-            var music = Kit.Go("MusicPlayer");
-            LevelKit.Add<AudioSource>(music);
-            LevelKit.Set(LevelKit.Add<MusicPlayer>(music), "TimeBoostEffectPrefab", TimeBoostEffectPrefab);
-            var sounds = Kit.Go("SoundPlayer");
-            LevelKit.Add<SoundPlayer>(sounds);
-            for (int i = 0; i < 2; i++)
-                LevelKit.Add<AudioSource>(Kit.Go("Channel", sounds));
-
-            BuildWall(w, h);
-            var background = LevelKit.Renderer(null, "Background");
-            var backgroundManager = LevelKit.Add<BackgroundManager>(background.gameObject);
-            backgroundManager.BackgroundElement = BackgroundElementPrefab;
-            backgroundManager.SpawnTime = 5f;
-            BuildCamera(h + 1, background.transform);
-            var input = Kit.Go("Input");
-            LevelKit.Add<EasyTouch>(input);
-            LevelKit.Add<Selector>(input).Player = Sphere.PlayerIdx;
-            LevelKit.Add<GlobalSkillsContainer>(Kit.Go("GlobalSkills"));
-
-            var master = Kit.Go("GameMaster");
-            LevelGameMaster = LevelKit.Add<GameMaster>(master);
-            LevelGameMaster.WinTime = 2f;
-            LevelGameMaster.SkillsControllerPrefab = SkillsControllerPrefab;
-            LevelGameMaster.tInterface = LevelCamera.GetComponent<TouchInterface>();
-
+            BuildPlayground(w, h);
             AddLevelSphere(Sphere.PlayerIdx, 1, 3 - w, 0);
             for (int i = 0; i < ais; i++)
             {
@@ -83,12 +57,49 @@ namespace Example
                 float r = h * 0.55f;
                 AddLevelSphere(Sphere.NeutralIdx, (i + number) % 3 == 0 ? 2 : 1, r * Mathf.Cos(angle), r * Mathf.Sin(angle));
             }
-
-            BuildUi();
+            BuildLevelUi();
             BuildLevelSkills(number);
             BuildLevelHazards(number);
             BuildLevelBoss(number);
             BuildLevelMutations(number);
+        }
+
+        /// <summary>
+        /// All of a level but its spheres and UI: the sound players, the wall around half-width w
+        /// and half-height h, the background, the camera, the input objects and the GameMaster.
+        /// </summary>
+        public static void BuildPlayground(float w, float h)
+        {
+            LevelSpheres.Clear();
+            var music = Kit.Go("MusicPlayer");
+            LevelKit.Add<AudioSource>(music);
+            LevelKit.Set(LevelKit.Add<MusicPlayer>(music), "TimeBoostEffectPrefab", TimeBoostEffectPrefab);
+            var sounds = Kit.Go("SoundPlayer");
+            LevelKit.Add<SoundPlayer>(sounds);
+            for (int i = 0; i < 2; i++)
+                LevelKit.Add<AudioSource>(Kit.Go("Channel", sounds));
+
+            BuildWall(w, h);
+            var background = LevelKit.Renderer(null, "Background");
+            var manager = LevelKit.Add<BackgroundManager>(background.gameObject);
+            manager.BackgroundElement = BackgroundElementPrefab;
+            manager.SpawnTime = 5f;
+            var small = LevelKit.Add<SmallBackgroundManager>(Kit.Go("Small", background.gameObject));
+            small.BackgroundElement = BackgroundElementPrefab;
+            small.SpawnTime = 10f;
+            small.SpawnCount = 4;
+            small.XSize = w;
+            small.YSize = h;
+            BuildCamera(h + 1, background.transform);
+            var input = Kit.Go("Input");
+            LevelKit.Add<EasyTouch>(input);
+            LevelKit.Add<Selector>(input).Player = Sphere.PlayerIdx;
+            LevelKit.Add<GlobalSkillsContainer>(Kit.Go("GlobalSkills"));
+
+            LevelGameMaster = LevelKit.Add<GameMaster>(Kit.Go("GameMaster"));
+            LevelGameMaster.WinTime = 2f;
+            LevelGameMaster.SkillsControllerPrefab = SkillsControllerPrefab;
+            LevelGameMaster.tInterface = LevelCamera.GetComponent<TouchInterface>();
         }
 
         /// <summary>The Wall with the camera's limits, and its four sides as Obstacle polygons.</summary>
@@ -192,7 +203,7 @@ namespace Example
         }
 
         /// <summary>The UI root with the drag listener and its screen edges, the HUD and the dialogs.</summary>
-        static void BuildUi()
+        public static void BuildLevelUi()
         {
             LevelUiRoot = Kit.UiRoot();
             LevelUiRoot.transform.position = new Vector3(0, 100, 0);
@@ -245,8 +256,9 @@ namespace Example
             LevelKit.Add<UIEventTrigger>(skill.Btn.gameObject);
             skill.CooldownSprite = Kit.Sprite(skill.gameObject, "Cooldown");
             skill.BackgroundSprite = Kit.Sprite(skill.gameObject, "Background");
-            LevelKit.Add<UI2DSprite>(Kit.Go("BossHpBar", LevelHud));
-            LevelKit.Add<BossHpBarView>(LevelHud.transform.Find("BossHpBar").gameObject);
+            var boss = Kit.Go("BossHpBar", LevelHud);
+            LevelKit.Add<UI2DSprite>(boss);
+            LevelKit.Add<BossHpBarView>(boss);
         }
 
         static partial void DescribeLevel(StringBuilder sb)

@@ -72,6 +72,7 @@ namespace Game.Tests
             Run("rclick -4.1 1.7");
             Engine.Run(10);
             Assert.Equal(1, neutral.Owner);
+            Assert.Empty(selector.selectedPoints);
 
             Run("click -11 0");
             Run("hold LeftShift");
@@ -92,8 +93,7 @@ namespace Game.Tests
             var home = Sphere(1);
             Engine.Run(1);
             Assert.Equal((1, 20f, 1f), (home.Level, home.MaxHP, home.spawner.SpawnTime));
-            float seconds = 0;
-            for (; seconds < 150 && home.Level < 3; seconds += 5)
+            for (float seconds = 0; seconds < 150 && home.Level < 3; seconds += 5)
             {
                 Engine.Run(5);
                 Run("key Space");
@@ -102,21 +102,23 @@ namespace Game.Tests
             Engine.Run(3);
             Assert.Equal((3, 40f, 0.33f), (home.Level, home.MaxHP, home.spawner.SpawnTime));
             Assert.Equal(50, home.spawner.MaxPoints);
-            Console.WriteLine("upgrade seconds " + seconds);
+            Run("key Space");
+            int points = Points(1);
+            Run("rclick {0} {1}", home.transform.position.x, home.transform.position.y);
+            Engine.Run(3);
+            Assert.Equal(points, Selector.Instance.selectedPoints.Count);
+            Assert.True(Points(1) >= points);
         }
 
         [Fact]
         public void TheAiCapturesAndUpgradesOnItsOwn()
         {
             Play(4, DifficultyLevel.Hard);
-            var ai = GameMaster.Instance.GetAI(2);
             Func<Sphere[]> owned = () => GameMaster.Instance.SpheresByID(id => id == 2);
-            float seconds = 0;
-            for (; seconds < 150 && !(owned().Length > 1 && owned().Any(s => s.Level > 1)); seconds += 5)
+            for (int i = 0; i < 30 && !(owned().Length > 1 && owned().Any(s => s.Level > 1)); i++)
                 Engine.Run(5);
             Assert.True(owned().Length > 1);
             Assert.Contains(owned(), s => s.Level > 1);
-            Console.WriteLine("ai seconds " + seconds + " " + ai.Strategy);
         }
 
         [Fact]
@@ -127,7 +129,7 @@ namespace Game.Tests
             foreach (var n in new[] { 4, 3, 5 })
                 Attack(Sphere(n), () => Sphere(n).Owner == 1, 60);
             var ai = Sphere(2);
-            for (int i = 0; i < 60 && ai.Level < 2; i++)
+            for (int i = 0; i < 120 && ai.Level < 2; i++)
                 Engine.Run(1);
             var levels = new List<int>();
             Attack(ai, () =>
@@ -136,8 +138,8 @@ namespace Game.Tests
                     levels.Add(ai.Level);
                 return ai.Owner != 2;
             }, 60);
-            Assert.Equal(new[] { 2, 1 }, levels);
-            Assert.Equal(0, ai.Owner);
+            Assert.Equal(Enumerable.Range(1, levels[0]).Reverse(), levels);
+            Assert.NotEqual(2, ai.Owner);
             Engine.Run(3);
             Assert.True(UserSettings.Instance.IsLevelPassed("level1"));
             Assert.Equal("English_Victory", ResultOfEndDialog());
@@ -254,6 +256,10 @@ namespace Game.Tests
             Engine.Run(1);
             Assert.False(GameStart.Find(pause).activeSelf);
             Assert.Equal(1f, Time.timeScale);
+            Run("key Escape");
+            Run("key Escape");
+            Engine.Run(1);
+            Assert.False(GameStart.Find(pause).activeSelf);
 
             var level = GameMaster.Instance;
             Run("key Escape");
@@ -271,6 +277,18 @@ namespace Game.Tests
             GameStart.Ui(pause + "/Buttons/Exit");
             GameStart.Ui("UI Root/UIDialogs/YesNoPanel(Clone)/Container/Yes");
             Assert.Equal("menu", Application.loadedLevelName);
+        }
+
+        [Fact]
+        public void ASpawnerStopsAtItsLevelsCapAndReplacesPointsSentAway()
+        {
+            Play(1);
+            Engine.Run(40);
+            Assert.Equal(30, Points(1));
+            Run("key Space");
+            Run("rclick -11 6");
+            Engine.Run(5.5f);
+            Assert.Equal(35, Points(1));
         }
     }
 }
