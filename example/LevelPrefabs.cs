@@ -24,7 +24,7 @@ namespace Example
 
         static partial void RegisterLevelPrefabs()
         {
-            PointPrefab = BuildPoint();
+            PointPrefab = BuildPointPrefab();
             SkillsControllerPrefab = LevelKit.Add<SkillsController>(Kit.Go("SkillsController"));
             TimeBoostEffectPrefab = Kit.Go("TimeBoostEffect");
             LevelKit.Add<AudioSource>(TimeBoostEffectPrefab);
@@ -38,24 +38,22 @@ namespace Example
             Engine.RegisterResource("Prefabs/UI/" + GUIElements.GameEndPanel, BuildGameEndPanel());
         }
 
-        static Point BuildPoint()
+        static Point BuildPointPrefab()
         {
             var go = Kit.Go("Point");
             go.tag = "Point";
             go.transform.localScale = Vector3.one * 0.4f;
             LevelKit.Add<Rigidbody2D>(go).bodyType = RigidbodyType2D.Kinematic;
-            var body = LevelKit.Add<CircleCollider2D>(go);
-            body.isTrigger = true;
-            body.radius = 1f;
-            var renderer = LevelKit.Add<SpriteRenderer>(Kit.Go("Renderer", go));
-            renderer.transform.localScale = Vector3.one * 2.5f;
+            var hit = LevelKit.Add<CircleCollider2D>(go);
+            hit.isTrigger = true;
+            hit.radius = 1f;
             var point = LevelKit.Add<Point>(go);
             point.Speed = 150f;
             point.MoveOrbitDistance = 1f;
-            point.PointRenderer = renderer;
+            point.PointRenderer = LevelKit.Renderer(go, "Renderer", 2.5f);
             point.RotationScript = LevelKit.Add<RotableObject>(go);
             point.RotationScript.Speed = 30f;
-            point.DeathParticle = Particle("DeathParticle", 0.5f);
+            point.DeathParticle = LevelKit.Particle("DeathParticle", 0.5f);
             var center = Kit.Go("PointCenter", go);
             center.tag = "PointCenter";
             var centerCollider = LevelKit.Add<CircleCollider2D>(center);
@@ -63,16 +61,6 @@ namespace Example
             centerCollider.radius = 0.1f;
             LevelKit.Add<CenterScript>(center).point = point;
             return point;
-        }
-
-        /// <summary>A particle effect that removes itself after the delay (none when 0).</summary>
-        static GameObject Particle(string name, float delay)
-        {
-            var go = Kit.Go(name);
-            LevelKit.Add<ParticleSystem>(go);
-            if (delay > 0)
-                LevelKit.Add<DestroyOnTime>(go).Delay = delay;
-            return go;
         }
 
         /// <summary>Blank placeholder sprites under every name spheres, points, glows and upgrade fills ask for.</summary>
@@ -117,38 +105,16 @@ namespace Example
         {
             var go = Kit.Go("SplashManager");
             var manager = LevelKit.Add<SplashManager>(go);
-            LevelKit.Set(manager, "Sample", Particle("Splash", 0));
-            LevelKit.Set(manager, "ClickEffect", Particle("ClickEffect", 1f));
+            LevelKit.Set(manager, "Sample", LevelKit.Particle("Splash", 0));
+            LevelKit.Set(manager, "ClickEffect", LevelKit.Particle("ClickEffect", 1f));
             return go;
-        }
-
-        /// <summary>A dialog root with the position and alpha tweens BaseAnimatedDialog plays.</summary>
-        public static GameObject DialogFrame(string name)
-        {
-            var go = Kit.Go(name);
-            LevelKit.Add<UIPanel>(go);
-            LevelKit.Add<TweenPosition>(go).duration = 0.25f;
-            LevelKit.Add<TweenAlpha>(go).duration = 0.25f;
-            return go;
-        }
-
-        /// <summary>Buttons under the parent, each calling the target's method of the same name in the list.</summary>
-        static UIButton[] Buttons(GameObject parent, MonoBehaviour target, params string[] namesAndMethods)
-        {
-            var buttons = new UIButton[namesAndMethods.Length / 2];
-            for (int i = 0; i < buttons.Length; i++)
-            {
-                buttons[i] = Kit.Button(parent, namesAndMethods[2 * i], target, namesAndMethods[2 * i + 1]);
-                buttons[i].transform.localPosition = new Vector3(0, -60 * i, 0);
-            }
-            return buttons;
         }
 
         static PauseDialog BuildPauseDialog()
         {
-            var go = DialogFrame("PauseDialog");
+            var go = LevelKit.Dialog("PauseDialog");
             var dialog = LevelKit.Add<PauseDialog>(go);
-            var b = Buttons(Kit.Go("Buttons", go), dialog, "Resume", "Resume", "Restart", "Restart", "Options", "OnOptionsClick",
+            var b = LevelKit.Buttons(Kit.Go("Buttons", go), dialog, "Resume", "Resume", "Restart", "Restart", "Options", "OnOptionsClick",
                 "Tutorial", "OnTutorialRequested", "Exit", "OnExitClick");
             LevelKit.Set(dialog, "RestartBtn", b[1]);
             LevelKit.Set(dialog, "OptionsBtn", b[2]);
@@ -163,7 +129,7 @@ namespace Example
         }
 
         /// <summary>The rune frame template (inactive) and the grid the end dialogs fill with runes.</summary>
-        static void RuneReward(EndDialogBase dialog)
+        static void BuildRuneReward(EndDialogBase dialog)
         {
             var frame = Kit.Go("RuneFrame", dialog.gameObject);
             var view = LevelKit.Add<RuneFrameView>(frame);
@@ -176,11 +142,11 @@ namespace Example
 
         static GameObject BuildLevelEndPanel()
         {
-            var go = DialogFrame(GUIElements.LevelEndPanel.ToString());
+            var go = LevelKit.Dialog(GUIElements.LevelEndPanel.ToString());
             var dialog = LevelKit.Add<EndLevelDialog>(go);
             LevelKit.Set(dialog, "ResultTexture", LevelKit.Add<UITexture>(Kit.Go("Result", go)));
             LevelKit.Set(dialog, "DefeatSpriteColor", new Color(1f, 0.3f, 0.3f, 1f));
-            RuneReward(dialog);
+            BuildRuneReward(dialog);
             dialog.transform.Find("Runes").gameObject.SetActive(false);
             var skill = Kit.Go("Skill", go);
             var skillView = LevelKit.Add<SkillFrameView>(skill);
@@ -189,7 +155,7 @@ namespace Example
             LevelKit.Set(dialog, "SkillFrame", skill);
             var buttons = Kit.Go("Buttons", go, 0, -200);
             LevelKit.Set(dialog, "ButtonsContainer", buttons);
-            var b = Buttons(buttons, dialog, "Next", "OnConditionalClick", "Evolution", "OnEvolutionClick", "Exit", "OnExitClick");
+            var b = LevelKit.Buttons(buttons, dialog, "Next", "OnConditionalClick", "Evolution", "OnEvolutionClick", "Exit", "OnExitClick");
             LevelKit.Set(dialog, "ConditionLabel", LevelKit.Add<UILocalize>(Kit.Label(b[0].gameObject, "Label").gameObject));
             LevelKit.Set(dialog, "ExitBtn", b[2]);
             return go;
@@ -197,12 +163,12 @@ namespace Example
 
         static GameObject BuildGameEndPanel()
         {
-            var go = DialogFrame(GUIElements.GameEndPanel.ToString());
+            var go = LevelKit.Dialog(GUIElements.GameEndPanel.ToString());
             var dialog = LevelKit.Add<GameEndDialog>(go);
             LevelKit.Set(dialog, "Label", Kit.Label(go, "Label"));
             LevelKit.Set(dialog, "CapSprite", LevelKit.Add<UITexture>(Kit.Go("Cap", go)));
-            RuneReward(dialog);
-            LevelKit.Set(dialog, "ExitBtn", Buttons(Kit.Go("Buttons", go, 0, -200), dialog, "Exit", "OnExitClick")[0]);
+            BuildRuneReward(dialog);
+            LevelKit.Set(dialog, "ExitBtn", LevelKit.Buttons(Kit.Go("Buttons", go, 0, -200), dialog, "Exit", "OnExitClick")[0]);
             return go;
         }
     }
@@ -245,6 +211,38 @@ namespace Example
                 }
             }
             throw new ArgumentException(target.GetType().Name + " has no field " + name);
+        }
+
+        /// <summary>A particle effect that removes itself after the delay (none when 0).</summary>
+        public static GameObject Particle(string name, float delay)
+        {
+            var go = Kit.Go(name);
+            Add<ParticleSystem>(go);
+            if (delay > 0)
+                Add<DestroyOnTime>(go).Delay = delay;
+            return go;
+        }
+
+        /// <summary>A dialog root with the position and alpha tweens BaseAnimatedDialog plays.</summary>
+        public static GameObject Dialog(string name)
+        {
+            var go = Kit.Go(name);
+            Add<UIPanel>(go);
+            Add<TweenPosition>(go).duration = 0.25f;
+            Add<TweenAlpha>(go).duration = 0.25f;
+            return go;
+        }
+
+        /// <summary>Buttons under the parent, one under the other, given as pairs of name and the target's method.</summary>
+        public static UIButton[] Buttons(GameObject parent, MonoBehaviour target, params string[] namesAndMethods)
+        {
+            var buttons = new UIButton[namesAndMethods.Length / 2];
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                buttons[i] = Kit.Button(parent, namesAndMethods[2 * i], target, namesAndMethods[2 * i + 1]);
+                buttons[i].transform.localPosition = new Vector3(0, -60 * i, 0);
+            }
+            return buttons;
         }
 
         public static Sprite Sprite(string name)

@@ -79,7 +79,7 @@ namespace Example
             for (int i = 0; i < 2; i++)
                 LevelKit.Add<AudioSource>(Kit.Go("Channel", sounds));
 
-            BuildWall(w, h);
+            BuildLevelWall(w, h);
             var background = LevelKit.Renderer(null, "Background");
             var manager = LevelKit.Add<BackgroundManager>(background.gameObject);
             manager.BackgroundElement = BackgroundElementPrefab;
@@ -90,7 +90,7 @@ namespace Example
             small.SpawnCount = 4;
             small.XSize = w;
             small.YSize = h;
-            BuildCamera(h + 1, background.transform);
+            BuildLevelCamera(h + 1, background.transform);
             var input = Kit.Go("Input");
             LevelKit.Add<EasyTouch>(input);
             LevelKit.Add<Selector>(input).Player = Sphere.PlayerIdx;
@@ -103,7 +103,7 @@ namespace Example
         }
 
         /// <summary>The Wall with the camera's limits, and its four sides as Obstacle polygons.</summary>
-        static void BuildWall(float w, float h)
+        static void BuildLevelWall(float w, float h)
         {
             var go = Kit.Go("Wall");
             go.tag = "Obstacle";
@@ -120,7 +120,7 @@ namespace Example
             }
         }
 
-        static void BuildCamera(float size, Transform background)
+        static void BuildLevelCamera(float size, Transform background)
         {
             LevelCamera = Kit.Go("Main Camera");
             LevelCamera.tag = "MainCamera";
@@ -289,10 +289,12 @@ namespace Example
             if (MainPanelView.Instance != null && MainPanelView.Instance.gameObject.activeInHierarchy)
                 foreach (var button in MainPanelView.Instance.GetComponentsInChildren<UIButton>().Where(b => b.isEnabled))
                     sb.AppendLine("hud button " + Path(button.transform));
-            foreach (var end in UnityEngine.Object.FindObjectsOfType<EndLevelDialog>())
+            foreach (var end in UnityEngine.Object.FindObjectsOfType<EndDialogBase>())
             {
-                var texture = end.transform.Find("Result").GetComponent<UITexture>().mainTexture;
-                sb.AppendLine("result: " + (texture == null ? "none" : texture.name));
+                var result = end.transform.Find("Result");
+                var texture = result == null ? null : result.GetComponent<UITexture>().mainTexture;
+                var runes = end.GetComponentsInChildren<RuneFrameView>().Select(r => r.GetComponentInChildren<UISprite>().spriteName);
+                sb.AppendLine((texture == null ? "" : "result: " + texture.name + ", ") + "runes: " + string.Join(", ", runes));
             }
             DescribeLevelMore(sb);
         }

@@ -8,12 +8,12 @@ namespace Example
     {
         static partial void RegisterSharedPrefabs()
         {
-            var go = DialogFrame(GUIElements.YesNoPanel.ToString());
+            var go = LevelKit.Dialog(GUIElements.YesNoPanel.ToString());
             var dialog = LevelKit.Add<YesNoDialog>(go);
             var container = Kit.Go("Container", go);
             LevelKit.Set(dialog, "Container", container.transform);
             Kit.Label(container, "Label", "AreYouSureLabel");
-            Buttons(container, dialog, "Yes", "OnYesPressed", "No", "OnNoPressed");
+            LevelKit.Buttons(container, dialog, "Yes", "OnYesPressed", "No", "OnNoPressed");
             Engine.RegisterResource("Prefabs/UI/" + GUIElements.YesNoPanel, go);
         }
     }
