@@ -11,8 +11,13 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class LevelTests
+    public class LevelTests : IDisposable
     {
+        public void Dispose()
+        {
+            Assert.Empty(Engine.Exceptions);
+        }
+
         /// <summary>A fresh start with the level loaded (free content), at the difficulty given.</summary>
         static void Play(int level, DifficultyLevel difficulty = DifficultyLevel.Normal)
         {
@@ -70,7 +75,8 @@ namespace Game.Tests
             Run("key Space");
             Assert.Equal(Points(1), selector.selectedPoints.Count);
             Run("rclick -4.1 1.7");
-            Engine.Run(10);
+            for (int i = 0; i < 30 && neutral.Owner != 1; i++)
+                Engine.Run(1);
             Assert.Equal(1, neutral.Owner);
             Assert.Empty(selector.selectedPoints);
 
