@@ -201,6 +201,8 @@ public class MenuManager : MonoBehaviour
         if (!Sphere.PlayerUpgraded) SteamWrapper.OnComleteWithoutUpgrades();
         if (!Sphere.IsSphereLost) SteamWrapper.OnCompleteWithoutLosingOrganism();
         if (UserSettings.Instance.GlobalEndShown) SteamWrapper.OnGameComplete();
+        if (MaxOriginalPassedSphereIndex == GameSettings.OriginalLastLevel) SteamWrapper.OnOriginalComplete();
+        if (MaxBiowallsPassedSphereIndex == GameSettings.BiowallsLastLevel) SteamWrapper.OnBiowallsComplete();
     }
 
     /// <summary>

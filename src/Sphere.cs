@@ -16,7 +16,7 @@ public class Sphere : Bouncer, IAttackable
     public static readonly float NormalAlpha = .4f;
     public static bool IsSphereLost = true;
     public static bool PlayerUpgraded = true;
-    public static bool IsSingleOrganism = true;
+    public static bool IsSingleOrganism = false;
     public static bool IsTouchedByEnemy = true;
     private static readonly Vector3 SizedUpScale = new Vector3(.5f, .5f, .5f);
     #endregion

@@ -626,6 +626,7 @@ public class SteamWrapper : MonoBehaviour
 		       && IsColorsDlcPurchased()
 		       && IsMutationDlcPurchased()
 		       && IsAliensDlcPurchased()
+		       && IsHotColdDlcPurchased()
 		       && IsStaticDlcPurchased();
 	}
 

@@ -3,7 +3,7 @@
 // stats and achievements live in memory (any name counts as registered, starting at 0 / locked);
 // answers come back as callback results queued here and delivered by SteamAPI.RunCallbacks
 // (SteamManager's Update); every DLC is unpaid unless a test sets it owned; overlay pages are
-// logged and kept.
+// printed and kept.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,11 +37,12 @@ namespace Steamworks
 
         /// <summary>
         /// Test-only: sets a DLC owned or not. Neither the game nor the start calls this; setting one
-        /// owned queues a DlcInstalled_t, as Steam sends when a DLC gets installed.
+        /// owned while the client runs queues a DlcInstalled_t, as Steam sends when a DLC gets
+        /// installed during a session; one set owned before the game starts Steam is owned at launch.
         /// </summary>
         public static void SetDlcOwnedForTest(uint appId, bool owned)
         {
-            if (owned && OwnedDlcs.Add(appId))
+            if (owned && OwnedDlcs.Add(appId) && IsRunning)
             {
                 PendingResults.Add(new DlcInstalled_t { m_nAppID = new AppId_t(appId) });
             }
@@ -263,7 +264,7 @@ namespace Steamworks
         internal static void OpenOverlayPage(string url)
         {
             OverlayPages.Add(url);
-            Debug.Log("Steam overlay: " + url);
+            Engine.Print("Steam overlay: " + url);
         }
     }
 }
