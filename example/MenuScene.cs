@@ -78,6 +78,7 @@ namespace Example
                 "MobileStoreBtnGO", Kit.Go("MobileStore", panel), "MobileMenuBtnGO", Kit.Go("MobileMenu", panel));
             ColorSelector(panel);
             SkillsSelector(panel);
+            TutorialPrompt(root, view);
             var dlc = Kit.Go("Dlc", panel);
             MenuKit.Btn(dlc, "Btn");
             Kit.Add<DlcBtnView>(dlc);
