@@ -1,22 +1,20 @@
 // Plain stand-in for NGUI's Localization. No strings file ships, so Get returns the key, as NGUI
-// does for a key it lacks. The language is kept; setting a new one re-localizes every enabled
-// UILocalize.
+// does for a key it lacks. The language is kept in PlayerPrefs ("Language", English at first), as
+// NGUI keeps it; setting a new one re-localizes every enabled UILocalize.
 using UnityEngine;
 
 public static class Localization
 {
-    private static string _language = "English";
-
     public static string language
     {
-        get { return _language; }
+        get { return PlayerPrefs.GetString("Language", "English"); }
         set
         {
-            if (_language == value)
+            if (language == value)
             {
                 return;
             }
-            _language = value;
+            PlayerPrefs.SetString("Language", value);
             foreach (UILocalize localize in Object.FindObjectsOfType<UILocalize>())
             {
                 if (localize.enabled)
