@@ -22,8 +22,6 @@ namespace Game.Tests
         static void Play(int level, DifficultyLevel difficulty = DifficultyLevel.Normal)
         {
             TestWorld.Begin();
-            // TimeController keeps its lerp timer in a static, on the TimerManager of the last world.
-            typeof(TimeController).GetField("_timer", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             UserSettings.Instance.Difficulty = difficulty;
             Engine.LoadLevel("level" + level);
             Engine.Frame();

@@ -15,20 +15,9 @@ namespace Game.Tests
         const uint HotCold = 1048360;
         static readonly uint[] Dlcs = { 412000, 461200, 437660, 574280, 736450, HotCold, 1735800 };
 
-        /// <summary>
-        /// A new run to the menu with levels 1 to lastPassed saved as passed; the game's Steam statics
-        /// start as in a new process, since the tests share one.
-        /// </summary>
+        /// <summary>A new run to the menu with levels 1 to lastPassed saved as passed.</summary>
         static void RunToMenu(int lastPassed)
         {
-            const BindingFlags any = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-            foreach (var callback in typeof(SteamWrapper).GetFields(any).Where(f => f.FieldType.Name.StartsWith("Callback")))
-                ((IDisposable)callback.GetValue(null))?.Dispose();
-            typeof(SteamWrapper).GetProperty("IsInitialized").SetValue(null, false);
-            typeof(SteamWrapper).GetField("_statsRecieved", any).SetValue(null, false);
-            ((IList)typeof(SteamWrapper).GetField("Achievements", any).GetValue(null)).Clear();
-            typeof(MenuManager).GetField("IsInitialized", any).SetValue(null, false);
-            typeof(Sphere).TypeInitializer.Invoke(null, null);
             TestWorld.Begin();
             for (int i = 1; i <= lastPassed; i++)
                 UserSettings.Instance.MarkLevelPassed("level" + i);

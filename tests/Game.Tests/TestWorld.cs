@@ -1,7 +1,9 @@
 // Test helper: a fresh engine and game state for each test, in a data folder of its own. The
 // engine and the game keep their state in statics, so tests run one at a time.
 using System;
+using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Example;
 using Sylania;
@@ -13,12 +15,25 @@ namespace Game.Tests
 {
     public static class TestWorld
     {
-        /// <summary>A new data folder, the saved settings forgotten, and the start on its first scene.</summary>
+        const BindingFlags Any = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+        /// <summary>
+        /// A new data folder and the start on its first scene, with the game's statics as in a new
+        /// process: the saved settings forgotten, Steam not yet started, no tween or timer left.
+        /// </summary>
         public static string Begin(string dataPath = null)
         {
             dataPath = dataPath ?? NewDataPath();
             ForgetSettings();
             Steamworks.SteamClientStandIn.Reset();
+            foreach (var callback in typeof(SteamWrapper).GetFields(Any).Where(f => f.FieldType.Name.StartsWith("Callback")))
+                ((IDisposable)callback.GetValue(null))?.Dispose();
+            typeof(SteamWrapper).GetProperty("IsInitialized").SetValue(null, false);
+            typeof(SteamWrapper).GetField("_statsRecieved", Any).SetValue(null, false);
+            ((IList)typeof(SteamWrapper).GetField("Achievements", Any).GetValue(null)).Clear();
+            typeof(MenuManager).GetField("IsInitialized", Any).SetValue(null, false);
+            typeof(Sphere).TypeInitializer.Invoke(null, null);
+            typeof(TimeController).GetField("_timer", Any).SetValue(null, null);
             Go.killAllTweens();
             GameStart.Begin(dataPath);
             return dataPath;
@@ -32,7 +47,7 @@ namespace Game.Tests
         /// <summary>Drops the loaded UserSettings, so the next read loads them from disk, as a new run does.</summary>
         public static void ForgetSettings()
         {
-            typeof(UserSettings).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(UserSettings).GetField("_instance", Any).SetValue(null, null);
         }
     }
 }
