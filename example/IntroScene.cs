@@ -11,7 +11,7 @@ namespace Example
         {
             var go = Kit.Go("Startscreen", Kit.UiRoot());
             Kit.Add<AudioSource>(go);
-            var screen = MenuKit.Set(Kit.Add<Startscreen>(go), "Intro", MenuKit.Clip("intro"));
+            var screen = Kit.Set(Kit.Add<Startscreen>(go), "Intro", MenuKit.Clip("intro"));
             var fade = MenuKit.Fade(Kit.Sprite(go, "Logo", "logo").gameObject, 0, 1, 3);
             fade.onFinished.Add(Kit.Call(screen, "LoadMainMenu"));
         }

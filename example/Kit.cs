@@ -1,6 +1,10 @@
 // Building blocks for the scenes and prefabs the start makes in code: objects with components,
 // NGUI labels, sprites and buttons wired as the inspector would wire them.
+using System;
+using System.Collections;
+using System.Reflection;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace Example
 {
@@ -21,9 +25,41 @@ namespace Example
             return Go(name, parent == null ? null : parent.transform, x, y);
         }
 
+        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+        /// <summary>
+        /// The component on the object (added when missing), its null serialized arrays and lists
+        /// made empty, as Unity's serializer leaves them.
+        /// </summary>
         public static T Add<T>(GameObject go) where T : Component
         {
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
+            var component = go.GetComponent<T>() ?? go.AddComponent<T>();
+            for (var t = component.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (var field in t.GetFields(Fields))
+                {
+                    var type = field.FieldType;
+                    bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), true);
+                    if (serialized && !field.IsInitOnly && field.GetValue(component) == null && (type.IsArray || typeof(IList).IsAssignableFrom(type) && !type.IsAbstract))
+                        field.SetValue(component, type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
+                }
+            }
+            return component;
+        }
+
+        /// <summary>Sets fields by name (serialized fields are often protected), as the inspector does: name, value, name, value...</summary>
+        public static T Set<T>(T target, params object[] fields)
+        {
+            for (int i = 0; i < fields.Length; i += 2)
+                Field(target.GetType(), (string)fields[i]).SetValue(target, fields[i + 1]);
+            return target;
+        }
+
+        static FieldInfo Field(Type type, string name)
+        {
+            if (type == null)
+                throw new ArgumentException("no field " + name);
+            return type.GetField(name, Fields) ?? Field(type.BaseType, name);
         }
 
         public static UILabel Label(GameObject parent, string name, string text = "")

@@ -1,9 +1,7 @@
 // The prefabs a level uses: the point, the skills controller, the sprites and splash managers, the
 // time-boost sound, the pause dialog and the end-level and campaign-complete dialogs.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using Sylania;
 using Sylania.UI;
 using UnityEngine;
@@ -25,12 +23,12 @@ namespace Example
         static partial void RegisterLevelPrefabs()
         {
             PointPrefab = BuildPointPrefab();
-            SkillsControllerPrefab = LevelKit.Add<SkillsController>(Kit.Go("SkillsController"));
+            SkillsControllerPrefab = Kit.Add<SkillsController>(Kit.Go("SkillsController"));
             TimeBoostEffectPrefab = Kit.Go("TimeBoostEffect");
-            LevelKit.Add<AudioSource>(TimeBoostEffectPrefab);
+            Kit.Add<AudioSource>(TimeBoostEffectPrefab);
             BackgroundElementPrefab = Kit.Go("BackgroundElement");
-            LevelKit.Add<SpriteRenderer>(BackgroundElementPrefab);
-            LevelKit.Add<DestroyOnTime>(BackgroundElementPrefab).Delay = 12f;
+            Kit.Add<SpriteRenderer>(BackgroundElementPrefab);
+            Kit.Add<DestroyOnTime>(BackgroundElementPrefab).Delay = 12f;
             PauseDialogPrefab = BuildPauseDialog();
             Engine.RegisterResource("SpritesManager", BuildSpritesManager());
             Engine.RegisterResource("SplashManager", BuildSplashManager());
@@ -43,23 +41,23 @@ namespace Example
             var go = Kit.Go("Point");
             go.tag = "Point";
             go.transform.localScale = Vector3.one * 0.4f;
-            LevelKit.Add<Rigidbody2D>(go).bodyType = RigidbodyType2D.Kinematic;
-            var hit = LevelKit.Add<CircleCollider2D>(go);
+            Kit.Add<Rigidbody2D>(go).bodyType = RigidbodyType2D.Kinematic;
+            var hit = Kit.Add<CircleCollider2D>(go);
             hit.isTrigger = true;
             hit.radius = 1f;
-            var point = LevelKit.Add<Point>(go);
+            var point = Kit.Add<Point>(go);
             point.Speed = 150f;
             point.MoveOrbitDistance = 1f;
             point.PointRenderer = LevelKit.Renderer(go, "Renderer", 2.5f);
-            point.RotationScript = LevelKit.Add<RotableObject>(go);
+            point.RotationScript = Kit.Add<RotableObject>(go);
             point.RotationScript.Speed = 30f;
             point.DeathParticle = LevelKit.Particle("DeathParticle", 0.5f);
             var center = Kit.Go("PointCenter", go);
             center.tag = "PointCenter";
-            var centerCollider = LevelKit.Add<CircleCollider2D>(center);
+            var centerCollider = Kit.Add<CircleCollider2D>(center);
             centerCollider.isTrigger = true;
             centerCollider.radius = 0.1f;
-            LevelKit.Add<CenterScript>(center).point = point;
+            Kit.Add<CenterScript>(center).point = point;
             return point;
         }
 
@@ -97,32 +95,32 @@ namespace Example
             var sprites = new List<Sprite>();
             foreach (var name in names)
                 sprites.Add(LevelKit.Sprite(name));
-            LevelKit.Set(LevelKit.Add<SpritesManager>(go), "DebugList", sprites);
+            Kit.Set(Kit.Add<SpritesManager>(go), "DebugList", sprites);
             return go;
         }
 
         static GameObject BuildSplashManager()
         {
             var go = Kit.Go("SplashManager");
-            var manager = LevelKit.Add<SplashManager>(go);
-            LevelKit.Set(manager, "Sample", LevelKit.Particle("Splash", 0));
-            LevelKit.Set(manager, "ClickEffect", LevelKit.Particle("ClickEffect", 1f));
+            var manager = Kit.Add<SplashManager>(go);
+            Kit.Set(manager, "Sample", LevelKit.Particle("Splash", 0));
+            Kit.Set(manager, "ClickEffect", LevelKit.Particle("ClickEffect", 1f));
             return go;
         }
 
         static PauseDialog BuildPauseDialog()
         {
             var go = LevelKit.Dialog("PauseDialog");
-            var dialog = LevelKit.Add<PauseDialog>(go);
+            var dialog = Kit.Add<PauseDialog>(go);
             var b = LevelKit.Buttons(Kit.Go("Buttons", go), dialog, "Resume", "Resume", "Restart", "Restart", "Options", "OnOptionsClick",
                 "Tutorial", "OnTutorialRequested", "Exit", "OnExitClick");
-            LevelKit.Set(dialog, "RestartBtn", b[1]);
-            LevelKit.Set(dialog, "OptionsBtn", b[2]);
-            LevelKit.Set(dialog, "TutorialBtn", b[3]);
-            LevelKit.Set(dialog, "ExitBtn", b[4]);
+            Kit.Set(dialog, "RestartBtn", b[1]);
+            Kit.Set(dialog, "OptionsBtn", b[2]);
+            Kit.Set(dialog, "TutorialBtn", b[3]);
+            Kit.Set(dialog, "ExitBtn", b[4]);
             var mobile = Kit.Go("MobileMenu", go);
             mobile.SetActive(false);
-            LevelKit.Set(dialog, "MobileMenuBtnGO", mobile);
+            Kit.Set(dialog, "MobileMenuBtnGO", mobile);
             Kit.Label(go, "Title", "PauseLabel");
             go.SetActive(false);
             return dialog;
@@ -132,43 +130,43 @@ namespace Example
         static void BuildRuneReward(EndDialogBase dialog)
         {
             var frame = Kit.Go("RuneFrame", dialog.gameObject);
-            var view = LevelKit.Add<RuneFrameView>(frame);
-            LevelKit.Set(view, "RuneSprite", Kit.Sprite(frame, "Rune"));
-            LevelKit.Set(view, "RuneLabel", Kit.Label(frame, "Label"));
+            var view = Kit.Add<RuneFrameView>(frame);
+            Kit.Set(view, "RuneSprite", Kit.Sprite(frame, "Rune"));
+            Kit.Set(view, "RuneLabel", Kit.Label(frame, "Label"));
             frame.SetActive(false);
-            LevelKit.Set(dialog, "RuneFrame", view);
-            LevelKit.Set(dialog, "RuneGrid", LevelKit.Add<UIGrid>(Kit.Go("Runes", dialog.gameObject)));
+            Kit.Set(dialog, "RuneFrame", view);
+            Kit.Set(dialog, "RuneGrid", Kit.Add<UIGrid>(Kit.Go("Runes", dialog.gameObject)));
         }
 
         static GameObject BuildLevelEndPanel()
         {
             var go = LevelKit.Dialog(GUIElements.LevelEndPanel.ToString());
-            var dialog = LevelKit.Add<EndLevelDialog>(go);
-            LevelKit.Set(dialog, "ResultTexture", LevelKit.Add<UITexture>(Kit.Go("Result", go)));
-            LevelKit.Set(dialog, "DefeatSpriteColor", new Color(1f, 0.3f, 0.3f, 1f));
+            var dialog = Kit.Add<EndLevelDialog>(go);
+            Kit.Set(dialog, "ResultTexture", Kit.Add<UITexture>(Kit.Go("Result", go)));
+            Kit.Set(dialog, "DefeatSpriteColor", new Color(1f, 0.3f, 0.3f, 1f));
             BuildRuneReward(dialog);
             dialog.transform.Find("Runes").gameObject.SetActive(false);
             var skill = Kit.Go("Skill", go);
-            var skillView = LevelKit.Add<SkillFrameView>(skill);
-            LevelKit.Set(skillView, "SkillSprite", Kit.Sprite(skill, "Icon"));
-            LevelKit.Set(skillView, "SkillLabel", Kit.Label(skill, "Label"));
-            LevelKit.Set(dialog, "SkillFrame", skill);
+            var skillView = Kit.Add<SkillFrameView>(skill);
+            Kit.Set(skillView, "SkillSprite", Kit.Sprite(skill, "Icon"));
+            Kit.Set(skillView, "SkillLabel", Kit.Label(skill, "Label"));
+            Kit.Set(dialog, "SkillFrame", skill);
             var buttons = Kit.Go("Buttons", go, 0, -200);
-            LevelKit.Set(dialog, "ButtonsContainer", buttons);
+            Kit.Set(dialog, "ButtonsContainer", buttons);
             var b = LevelKit.Buttons(buttons, dialog, "Next", "OnConditionalClick", "Evolution", "OnEvolutionClick", "Exit", "OnExitClick");
-            LevelKit.Set(dialog, "ConditionLabel", LevelKit.Add<UILocalize>(Kit.Label(b[0].gameObject, "Label").gameObject));
-            LevelKit.Set(dialog, "ExitBtn", b[2]);
+            Kit.Set(dialog, "ConditionLabel", Kit.Add<UILocalize>(Kit.Label(b[0].gameObject, "Label").gameObject));
+            Kit.Set(dialog, "ExitBtn", b[2]);
             return go;
         }
 
         static GameObject BuildGameEndPanel()
         {
             var go = LevelKit.Dialog(GUIElements.GameEndPanel.ToString());
-            var dialog = LevelKit.Add<GameEndDialog>(go);
-            LevelKit.Set(dialog, "Label", Kit.Label(go, "Label"));
-            LevelKit.Set(dialog, "CapSprite", LevelKit.Add<UITexture>(Kit.Go("Cap", go)));
+            var dialog = Kit.Add<GameEndDialog>(go);
+            Kit.Set(dialog, "Label", Kit.Label(go, "Label"));
+            Kit.Set(dialog, "CapSprite", Kit.Add<UITexture>(Kit.Go("Cap", go)));
             BuildRuneReward(dialog);
-            LevelKit.Set(dialog, "ExitBtn", LevelKit.Buttons(Kit.Go("Buttons", go, 0, -200), dialog, "Exit", "OnExitClick")[0]);
+            Kit.Set(dialog, "ExitBtn", LevelKit.Buttons(Kit.Go("Buttons", go, 0, -200), dialog, "Exit", "OnExitClick")[0]);
             return go;
         }
     }
@@ -176,50 +174,13 @@ namespace Example
     /// <summary>Building helpers of the level's scene and prefabs.</summary>
     public static class LevelKit
     {
-        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-
-        /// <summary>
-        /// The component on the object (added when missing), its null serialized arrays and lists
-        /// made empty, as Unity's serializer leaves them.
-        /// </summary>
-        public static T Add<T>(GameObject go) where T : Component
-        {
-            var component = Kit.Add<T>(go);
-            for (var t = component.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-            {
-                foreach (var field in t.GetFields(Fields))
-                {
-                    var type = field.FieldType;
-                    bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), true);
-                    if (serialized && !field.IsInitOnly && field.GetValue(component) == null && (type.IsArray || typeof(IList).IsAssignableFrom(type) && !type.IsAbstract))
-                        field.SetValue(component, type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
-                }
-            }
-            return component;
-        }
-
-        /// <summary>Sets a field by name (serialized fields are often protected), as the inspector does.</summary>
-        public static T Set<T>(T target, string name, object value)
-        {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var field = t.GetField(name, Fields);
-                if (field != null)
-                {
-                    field.SetValue(target, value);
-                    return target;
-                }
-            }
-            throw new ArgumentException(target.GetType().Name + " has no field " + name);
-        }
-
         /// <summary>A particle effect that removes itself after the delay (none when 0).</summary>
         public static GameObject Particle(string name, float delay)
         {
             var go = Kit.Go(name);
-            Add<ParticleSystem>(go);
+            Kit.Add<ParticleSystem>(go);
             if (delay > 0)
-                Add<DestroyOnTime>(go).Delay = delay;
+                Kit.Add<DestroyOnTime>(go).Delay = delay;
             return go;
         }
 
@@ -227,9 +188,9 @@ namespace Example
         public static GameObject Dialog(string name)
         {
             var go = Kit.Go(name);
-            Add<UIPanel>(go);
-            Add<TweenPosition>(go).duration = 0.25f;
-            Add<TweenAlpha>(go).duration = 0.25f;
+            Kit.Add<UIPanel>(go);
+            Kit.Add<TweenPosition>(go).duration = 0.25f;
+            Kit.Add<TweenAlpha>(go).duration = 0.25f;
             return go;
         }
 
@@ -255,7 +216,7 @@ namespace Example
         /// <summary>A child with a sprite renderer, scaled.</summary>
         public static SpriteRenderer Renderer(GameObject parent, string name, float scale = 1f)
         {
-            var renderer = Add<SpriteRenderer>(Kit.Go(name, parent));
+            var renderer = Kit.Add<SpriteRenderer>(Kit.Go(name, parent));
             renderer.transform.localScale = Vector3.one * scale;
             return renderer;
         }

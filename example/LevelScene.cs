@@ -72,19 +72,19 @@ namespace Example
         {
             LevelSpheres.Clear();
             var music = Kit.Go("MusicPlayer");
-            LevelKit.Add<AudioSource>(music);
-            LevelKit.Set(LevelKit.Add<MusicPlayer>(music), "TimeBoostEffectPrefab", TimeBoostEffectPrefab);
+            Kit.Add<AudioSource>(music);
+            Kit.Set(Kit.Add<MusicPlayer>(music), "TimeBoostEffectPrefab", TimeBoostEffectPrefab);
             var sounds = Kit.Go("SoundPlayer");
-            LevelKit.Add<SoundPlayer>(sounds);
+            Kit.Add<SoundPlayer>(sounds);
             for (int i = 0; i < 2; i++)
-                LevelKit.Add<AudioSource>(Kit.Go("Channel", sounds));
+                Kit.Add<AudioSource>(Kit.Go("Channel", sounds));
 
             BuildLevelWall(w, h);
             var background = LevelKit.Renderer(null, "Background");
-            var manager = LevelKit.Add<BackgroundManager>(background.gameObject);
+            var manager = Kit.Add<BackgroundManager>(background.gameObject);
             manager.BackgroundElement = BackgroundElementPrefab;
             manager.SpawnTime = 5f;
-            var small = LevelKit.Add<SmallBackgroundManager>(Kit.Go("Small", background.gameObject));
+            var small = Kit.Add<SmallBackgroundManager>(Kit.Go("Small", background.gameObject));
             small.BackgroundElement = BackgroundElementPrefab;
             small.SpawnTime = 10f;
             small.SpawnCount = 4;
@@ -92,11 +92,11 @@ namespace Example
             small.YSize = h;
             BuildLevelCamera(h + 1, background.transform);
             var input = Kit.Go("Input");
-            LevelKit.Add<EasyTouch>(input);
-            LevelKit.Add<Selector>(input).Player = Sphere.PlayerIdx;
-            LevelKit.Add<GlobalSkillsContainer>(Kit.Go("GlobalSkills"));
+            Kit.Add<EasyTouch>(input);
+            Kit.Add<Selector>(input).Player = Sphere.PlayerIdx;
+            Kit.Add<GlobalSkillsContainer>(Kit.Go("GlobalSkills"));
 
-            LevelGameMaster = LevelKit.Add<GameMaster>(Kit.Go("GameMaster"));
+            LevelGameMaster = Kit.Add<GameMaster>(Kit.Go("GameMaster"));
             LevelGameMaster.WinTime = 2f;
             LevelGameMaster.SkillsControllerPrefab = SkillsControllerPrefab;
             LevelGameMaster.tInterface = LevelCamera.GetComponent<TouchInterface>();
@@ -107,7 +107,7 @@ namespace Example
         {
             var go = Kit.Go("Wall");
             go.tag = "Obstacle";
-            LevelWall = LevelKit.Add<Wall>(go);
+            LevelWall = Kit.Add<Wall>(go);
             LevelWall.Radius = h;
             LevelWall.CameraSize = h + 1;
             LevelWall.CameraLimits = Rect.MinMaxRect(4 - w, 2 - h, w - 4, h - 2);
@@ -116,7 +116,7 @@ namespace Example
                 var side = Kit.Go("Side", go, i < 2 ? 0 : (i == 2 ? -1 : 1) * (w + 0.5f), i < 2 ? (i == 0 ? -1 : 1) * (h + 0.5f) : 0);
                 side.tag = "Obstacle";
                 float x = i < 2 ? w + 1 : 0.5f, y = i < 2 ? 0.5f : h + 1;
-                LevelKit.Add<PolygonCollider2D>(side).points = new[] { new Vector2(-x, -y), new Vector2(x, -y), new Vector2(x, y), new Vector2(-x, y) };
+                Kit.Add<PolygonCollider2D>(side).points = new[] { new Vector2(-x, -y), new Vector2(x, -y), new Vector2(x, y), new Vector2(-x, y) };
             }
         }
 
@@ -125,21 +125,21 @@ namespace Example
             LevelCamera = Kit.Go("Main Camera");
             LevelCamera.tag = "MainCamera";
             LevelCamera.transform.position = new Vector3(0, 0, -10);
-            LevelKit.Add<Camera>(LevelCamera).orthographicSize = size;
-            var touch = LevelKit.Add<TouchInterface>(LevelCamera);
+            Kit.Add<Camera>(LevelCamera).orthographicSize = size;
+            var touch = Kit.Add<TouchInterface>(LevelCamera);
             touch.StaticBackground = background;
             touch.MinZoom = 4f;
             touch.MoveSpeed = 50f;
             var data = Resources.Load<CameraControlsData>("Camera Controls Data/Camera Controls Data");
-            LevelKit.Set(LevelKit.Add<MouseController>(LevelCamera), "_cameraControlsData", data);
-            LevelKit.Add<IngameCameraController>(LevelCamera);
-            LevelKit.Add<CameraLimitator>(LevelCamera);
+            Kit.Set(Kit.Add<MouseController>(LevelCamera), "_cameraControlsData", data);
+            Kit.Add<IngameCameraController>(LevelCamera);
+            Kit.Add<CameraLimitator>(LevelCamera);
         }
 
         /// <summary>An AI under the GameMaster for the owner.</summary>
         public static AI AddLevelAI(int owner, AIStrategy strategy)
         {
-            var ai = LevelKit.Add<AI>(Kit.Go("AI " + owner, LevelGameMaster.gameObject));
+            var ai = Kit.Add<AI>(Kit.Go("AI " + owner, LevelGameMaster.gameObject));
             ai.UserID = owner;
             ai.Strategy = strategy;
             return ai;
@@ -153,51 +153,51 @@ namespace Example
         {
             var go = Kit.Go(name ?? "Sphere " + (LevelSpheres.Count + 1), (Transform)null, x, y);
             go.tag = "Sphere";
-            LevelKit.Add<Rigidbody2D>(go);
-            LevelKit.Add<CircleCollider2D>(go);
-            var spawner = LevelKit.Add<ObjectSpawner>(go);
+            Kit.Add<Rigidbody2D>(go);
+            Kit.Add<CircleCollider2D>(go);
+            var spawner = Kit.Add<ObjectSpawner>(go);
             spawner.Owner = owner;
             spawner.Obj = PointPrefab.gameObject;
             spawner.Layer = 1 << (8 + owner);
-            LevelKit.Set(spawner, "PrespwanedAmount", owner == Sphere.NeutralIdx ? 0 : 10);
-            LevelKit.Add<OrganismSkillsContainer>(go);
-            var expander = LevelKit.Add<Expander>(go);
+            Kit.Set(spawner, "PrespwanedAmount", owner == Sphere.NeutralIdx ? 0 : 10);
+            Kit.Add<OrganismSkillsContainer>(go);
+            var expander = Kit.Add<Expander>(go);
             expander.Speed = 1f;
             expander.enabled = false;
 
-            var sphere = LevelKit.Add<Sphere>(go);
+            var sphere = Kit.Add<Sphere>(go);
             sphere.spawner = spawner;
             sphere.Level = level;
             sphere.OrbitChange = 0.8f;
             sphere.Expander = expander;
             sphere.ChildMask = 1 << 20;
             sphere.SphereRenderer = LevelKit.Renderer(go, "Body", 2f);
-            var breath = LevelKit.Add<BreathScript>(sphere.SphereRenderer.gameObject);
-            breath.Expander = LevelKit.Add<Expander>(sphere.SphereRenderer.gameObject);
+            var breath = Kit.Add<BreathScript>(sphere.SphereRenderer.gameObject);
+            breath.Expander = Kit.Add<Expander>(sphere.SphereRenderer.gameObject);
             breath.Expander.Speed = 0.1f;
             breath.SizeChange = 0.05f;
             sphere.BackRenderer = LevelKit.Renderer(go, "Back", 2f);
             sphere.GlowRenderer = LevelKit.Renderer(go, "Glow", 2.5f);
-            sphere.HPBar = LevelKit.Add<HPBar>(Kit.Go("HPBar", go));
+            sphere.HPBar = Kit.Add<HPBar>(Kit.Go("HPBar", go));
             sphere.HPBar.GetComponent<SpriteRenderer>().enabled = false;
-            LevelKit.Set(sphere.HPBar, "Scales", Enumerable.Range(0, 4).Select(l => new HPBar.LevelScale { Level = l }).ToArray());
-            LevelKit.Set(sphere.HPBar, "Colors", Enumerable.Range(0, 11).Select(o => new HPBar.PlayerColor { PlayerIdx = o, Color = GameSettings.ActiveGlowColors[o] }).ToArray());
-            sphere.Upgrader = LevelKit.Add<UpgradeVisualiser>(Kit.Go("Upgrader", go));
+            Kit.Set(sphere.HPBar, "Scales", Enumerable.Range(0, 4).Select(l => new HPBar.LevelScale { Level = l }).ToArray());
+            Kit.Set(sphere.HPBar, "Colors", Enumerable.Range(0, 11).Select(o => new HPBar.PlayerColor { PlayerIdx = o, Color = GameSettings.ActiveGlowColors[o] }).ToArray());
+            sphere.Upgrader = Kit.Add<UpgradeVisualiser>(Kit.Go("Upgrader", go));
             sphere.Upgrader.GetComponent<SpriteRenderer>().enabled = false;
-            LevelKit.Set(sphere.Upgrader, "Scales", new[] { 1, 2 }.Select(l => new UpgradeVisualiser.LevelScale { Level = l, Scale = Vector3.one * (1 + l * 0.2f) }).ToArray());
-            sphere.JellySprite = LevelKit.Add<UnityJellySprite>(Kit.Go("Jelly", go));
-            var walls = LevelKit.Add<CircleCollider2D>(Kit.Go("WallCollider", go));
-            LevelKit.Set(sphere, "ColliderForWalls", walls);
+            Kit.Set(sphere.Upgrader, "Scales", new[] { 1, 2 }.Select(l => new UpgradeVisualiser.LevelScale { Level = l, Scale = Vector3.one * (1 + l * 0.2f) }).ToArray());
+            sphere.JellySprite = Kit.Add<UnityJellySprite>(Kit.Go("Jelly", go));
+            var walls = Kit.Add<CircleCollider2D>(Kit.Go("WallCollider", go));
+            Kit.Set(sphere, "ColliderForWalls", walls);
             var selectors = new GameObject[4];
             for (int i = 0; i < 4; i++)
             {
                 selectors[i] = LevelKit.Renderer(go, "Selector" + i, 2.4f + 0.4f * i).gameObject;
                 selectors[i].SetActive(false);
             }
-            LevelKit.Set(sphere, "_selectorsByLevel", selectors);
-            LevelKit.Set(sphere, "_jellyScales", Enumerable.Range(0, 4).Select(l => new Sphere.JellyScales { ScaleMesh = 1 + l * 0.2f, ScaleRigidbodies = 1 + l * 0.2f }).ToArray());
-            LevelKit.Set(sphere, "_massMultipliers", new[] { 1f, 1f, 1.5f, 2f });
-            LevelKit.Set(sphere, "_colliderMultipliers", new[] { 1f, 1f, 1.2f, 1.4f });
+            Kit.Set(sphere, "_selectorsByLevel", selectors);
+            Kit.Set(sphere, "_jellyScales", Enumerable.Range(0, 4).Select(l => new Sphere.JellyScales { ScaleMesh = 1 + l * 0.2f, ScaleRigidbodies = 1 + l * 0.2f }).ToArray());
+            Kit.Set(sphere, "_massMultipliers", new[] { 1f, 1f, 1.5f, 2f });
+            Kit.Set(sphere, "_colliderMultipliers", new[] { 1f, 1f, 1.2f, 1.4f });
             LevelSpheres.Add(sphere);
             return sphere;
         }
@@ -210,20 +210,20 @@ namespace Example
             LevelUiRoot.transform.localScale = Vector3.one * 2f / Screen.height;
             var uiCamera = LevelUiRoot.transform.Find("Camera").gameObject;
             uiCamera.GetComponent<Camera>().orthographicSize = 1f;
-            LevelKit.Add<UnityStandardAssets.ImageEffects.VignetteAndChromaticAberration>(uiCamera).enabled = false;
+            Kit.Add<UnityStandardAssets.ImageEffects.VignetteAndChromaticAberration>(uiCamera).enabled = false;
             var dialogs = LevelUiRoot.transform.Find("UIDialogs").gameObject;
 
             var dragListener = Kit.Go("MouseDragListener", LevelUiRoot);
-            LevelKit.Add<UIWidget>(dragListener);
+            Kit.Add<UIWidget>(dragListener);
             var selection = Kit.Sprite(dragListener, "Selection", "SelectionRect");
             selection.gameObject.SetActive(false);
-            LevelKit.Set(LevelKit.Add<CameraDragListener>(dragListener), "RectSelection", selection);
+            Kit.Set(Kit.Add<CameraDragListener>(dragListener), "RectSelection", selection);
             float sw = Screen.width / 2f, sh = Screen.height / 2f;
             for (int i = 0; i < 4; i++)
             {
                 bool vertical = i < 2;
                 var edge = Kit.Go("Edge" + i, dragListener, vertical ? (i == 0 ? -sw : sw) : 0, vertical ? 0 : (i == 2 ? -sh : sh));
-                LevelKit.Add<BoxCollider2D>(edge).size = vertical ? new Vector2(24, 2 * sh) : new Vector2(2 * sw, 24);
+                Kit.Add<BoxCollider2D>(edge).size = vertical ? new Vector2(24, 2 * sh) : new Vector2(2 * sw, 24);
             }
 
             var pause = UnityEngine.Object.Instantiate(PauseDialogPrefab, dialogs.transform);
@@ -232,33 +232,33 @@ namespace Example
             settings.SetActive(false);
 
             LevelHud = Kit.Go("HUD", LevelUiRoot);
-            var hud = LevelKit.Add<MainPanelView>(LevelHud);
-            LevelKit.Set(hud, "PauseDialog", pause);
-            LevelKit.Set(hud, "SettingsDialog", LevelKit.Add<SettingsDialog>(settings));
-            LevelKit.Set(hud, "MouseDragListener", dragListener);
-            LevelKit.Set(hud, "PauseBtn", Kit.Button(LevelHud, "Pause"));
-            LevelKit.Set(hud, "EvolutionBtn", Kit.Button(LevelHud, "Evolution"));
+            var hud = Kit.Add<MainPanelView>(LevelHud);
+            Kit.Set(hud, "PauseDialog", pause);
+            Kit.Set(hud, "SettingsDialog", Kit.Add<SettingsDialog>(settings));
+            Kit.Set(hud, "MouseDragListener", dragListener);
+            Kit.Set(hud, "PauseBtn", Kit.Button(LevelHud, "Pause"));
+            Kit.Set(hud, "EvolutionBtn", Kit.Button(LevelHud, "Evolution"));
             var pool = Kit.Go("Pool", LevelHud);
-            LevelKit.Set(hud, "PoolBtn", Kit.Button(pool, "Button"));
+            Kit.Set(hud, "PoolBtn", Kit.Button(pool, "Button"));
             pool.SetActive(false);
             foreach (var name in new[] { "FPSCounter", "Title", "UIContainer", "MobileStoreBtnGO", "MobileMenuBtnGO" })
-                LevelKit.Set(hud, name, Kit.Go(name, LevelHud));
+                Kit.Set(hud, name, Kit.Go(name, LevelHud));
             var tooltip = Kit.Go("Tooltip", LevelHud);
-            LevelKit.Set(hud, "Tooltip", LevelKit.Set(LevelKit.Add<RuneTooltip>(tooltip), "Label", Kit.Label(tooltip, "Label")));
+            Kit.Set(hud, "Tooltip", Kit.Set(Kit.Add<RuneTooltip>(tooltip), "Label", Kit.Label(tooltip, "Label")));
             tooltip.SetActive(false);
 
             var boost = Kit.Button(LevelHud, "TimeBoost");
             boost.hoverSprite = "TimeBoostActive";
             boost.disabledSprite = "TimeBoost";
-            LevelKit.Add<TimeBoostView>(boost.gameObject);
-            var skill = LevelKit.Add<SkillView>(Kit.Go("Skill", LevelHud));
+            Kit.Add<TimeBoostView>(boost.gameObject);
+            var skill = Kit.Add<SkillView>(Kit.Go("Skill", LevelHud));
             skill.Btn = Kit.Button(skill.gameObject, "Button");
-            LevelKit.Add<UIEventTrigger>(skill.Btn.gameObject);
+            Kit.Add<UIEventTrigger>(skill.Btn.gameObject);
             skill.CooldownSprite = Kit.Sprite(skill.gameObject, "Cooldown");
             skill.BackgroundSprite = Kit.Sprite(skill.gameObject, "Background");
             var boss = Kit.Go("BossHpBar", LevelHud);
-            LevelKit.Add<UI2DSprite>(boss);
-            LevelKit.Add<BossHpBarView>(boss);
+            Kit.Add<UI2DSprite>(boss);
+            Kit.Add<BossHpBarView>(boss);
         }
 
         static partial void DescribeLevel(StringBuilder sb)

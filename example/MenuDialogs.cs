@@ -22,31 +22,31 @@ namespace Example
             var splash = Kit.Go("SplashManager");
             var sample = Kit.Go("Splash");
             Kit.Add<ParticleSystem>(sample);
-            MenuKit.Set(Kit.Add<SplashManager>(splash), "Sample", sample, "ClickEffect", sample);
+            Kit.Set(Kit.Add<SplashManager>(splash), "Sample", sample, "ClickEffect", sample);
             Engine.RegisterResource("SplashManager", splash);
 
             GameObject c;
             var options = MenuKit.Prefab<OptionsDialog>(GUIElements.OptionsPanel, out c);
-            MenuKit.Set(options, "MusicSlider", Kit.Add<UISlider>(Kit.Go("Music", c)), "SoundSlider", Kit.Add<UISlider>(Kit.Go("Sound", c)),
+            Kit.Set(options, "MusicSlider", Kit.Add<UISlider>(Kit.Go("Music", c)), "SoundSlider", Kit.Add<UISlider>(Kit.Go("Sound", c)),
                 "KeyBindingsLines", Kit.Add<UIWidget>(Kit.Go("KeyBindings", c)), "KeyBindingsLinesWithoutDlc", 200f);
             foreach (var name in new[] { "MusicVolumeMinus", "MusicVolumePlus", "FXVolumeMinus", "FXVolumePlus" })
                 MenuKit.Btn(c, name, options, "OnClickButton" + name);
             foreach (var name in new[] { "CircleSelection", "RectSelection", "CircleCursor", "RectCursor", "DifficultyEasy", "DifficultySimple", "DifficultyNormal",
                 "DifficultyHard", "ResolutionMinus", "ResolutionPlus", "FullScreenBtn", "LangMinus", "LangPlus", "QualityMinus", "QualityPlus", "ResetBtn" })
-                MenuKit.Set(options, name, MenuKit.Btn(c, name));
+                Kit.Set(options, name, MenuKit.Btn(c, name));
             foreach (var name in new[] { "AllAntibodiesBtn", "AllSpheresBtn", "PlusSphereBtn", "TimeBoostBtn", "SkillHotkeyBtn" })
             {
                 var key = MenuKit.Btn(name == "SkillHotkeyBtn" ? Kit.Go("SkillRow", c) : c, name);
                 Kit.Label(key.gameObject, "Key");
-                MenuKit.Set(options, name, key);
+                Kit.Set(options, name, key);
             }
             foreach (var name in new[] { "ResolutionLabel", "LangLabel", "QualityLabel" })
-                MenuKit.Set(options, name, Kit.Label(c, name));
+                Kit.Set(options, name, Kit.Label(c, name));
             MenuKit.Btn(c, "Back", options, "Close");
 
             var reset = MenuKit.Prefab<ResetProgressDialog>(GUIElements.ResetDialogPanel, out c);
             Kit.Label(c, "Question", "ResetProgressQuestion");
-            MenuKit.Set(reset, "YesBtn", MenuKit.Btn(c, "Yes"), "NoBtn", MenuKit.Btn(c, "No"));
+            Kit.Set(reset, "YesBtn", MenuKit.Btn(c, "Yes"), "NoBtn", MenuKit.Btn(c, "No"));
 
             var rate = MenuKit.Prefab<RateDialog>(GUIElements.RecommendPanel, out c);
             Kit.Label(c, "Question", "RateGameQuestion");
@@ -74,8 +74,8 @@ namespace Example
             var slideType = typeof(FoldedTutorialDialog).GetNestedType("SlideData", BindingFlags.NonPublic);
             var slides = Array.CreateInstance(slideType, 13);
             for (int i = 0; i < slides.Length; i++)
-                slides.SetValue(MenuKit.Set(Activator.CreateInstance(slideType), "Texture", MenuKit.Texture((i + 1).ToString())), i);
-            MenuKit.Set(tutorial, "Slides", slides, "BtnSample", sample, "Grid", grid, "Frame", frame,
+                slides.SetValue(Kit.Set(Activator.CreateInstance(slideType), "Texture", MenuKit.Texture((i + 1).ToString())), i);
+            Kit.Set(tutorial, "Slides", slides, "BtnSample", sample, "Grid", grid, "Frame", frame,
                 "MajorLabel", Kit.Add<UILocalize>(Kit.Label(c, "Major").gameObject), "MinorLabel", Kit.Add<UILocalize>(Kit.Label(c, "Minor").gameObject));
             MenuKit.Btn(c, "Back", tutorial, "Close");
         }

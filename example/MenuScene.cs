@@ -35,7 +35,7 @@ namespace Example
             var explosion = Kit.Go("Explosion", levels);
             Kit.Add<ParticleSystem>(explosion);
             explosion.SetActive(false);
-            var manager = MenuKit.Set(Kit.Add<MenuManager>(levels), "GameCamera", camera, "Explosion", explosion, "Tail", _tail);
+            var manager = Kit.Set(Kit.Add<MenuManager>(levels), "GameCamera", camera, "Explosion", explosion, "Tail", _tail);
 
             var root = Kit.UiRoot();
             root.transform.Find("Camera").GetComponent<Camera>().cullingMask = 1 << 5;
@@ -56,11 +56,11 @@ namespace Example
                 var holder = Kit.Go(Campaigns[p], grid.gameObject);
                 // The pool has no levels: its button opens the pool dialog instead of a page.
                 var btn = p == 5 ? MenuKit.Btn(holder, "Btn", view, "ShowPool") : MenuKit.Btn(holder, "Btn");
-                pages.SetValue(MenuKit.Set(Activator.CreateInstance(pageType), "Page", page, "Btn", p == 5 ? null : btn,
+                pages.SetValue(Kit.Set(Activator.CreateInstance(pageType), "Page", page, "Btn", p == 5 ? null : btn,
                     "NotBuy", Kit.Label(holder, "NotBuy", "Buy").gameObject, "Offset", 20f, "ScrollMinY", -20f, "ScrollMaxY", 0f), p);
             }
             var tooltip = Kit.Go("Tooltip", panel);
-            var tip = MenuKit.Set(Kit.Add<RuneTooltip>(tooltip), "Label", Kit.Label(tooltip, "Level"));
+            var tip = Kit.Set(Kit.Add<RuneTooltip>(tooltip), "Label", Kit.Label(tooltip, "Level"));
             tooltip.SetActive(false);
             var title = Kit.Label(panel, "Title", "Sylania").gameObject;
             MenuKit.Fade(title, 0, 1, 1);
@@ -69,7 +69,7 @@ namespace Example
                 MenuKit.Btn(container, site, view, "On" + site + "Click");
             var pause = Kit.Add<PauseDialog>(Kit.Go("PauseDialog", root));
             pause.gameObject.SetActive(false);
-            MenuKit.Set(view, "MenuManager", manager, "FPSCounter", Kit.Go("FPS", panel), "MouseDragListener", Kit.Go("MouseDragListener", panel),
+            Kit.Set(view, "MenuManager", manager, "FPSCounter", Kit.Go("FPS", panel), "MouseDragListener", Kit.Go("MouseDragListener", panel),
                 "PauseDialog", pause, "PauseBtn", MenuKit.Btn(panel, "Settings"), "EvolutionBtn", MenuKit.Btn(panel, "Evolution"),
                 "PoolBtn", grid.transform.Find("Pool/Btn").GetComponent<UIButton>(), "SettingsDialog", SettingsDialog(root),
                 "ScrollTrigger", Kit.Add<UIEventListener>(Kit.Go("ScrollArea", panel)), "Title", title, "ButtonsGrid", grid,
@@ -90,7 +90,7 @@ namespace Example
             var cursor = Kit.Go("Cursor");
             cursor.layer = 2;
             Kit.Add<CircleCollider2D>(cursor);
-            MenuKit.Set(Kit.Add<CursorController>(cursor), "Cursors", Enum.GetValues(typeof(CursorShape)).Cast<CursorShape>()
+            Kit.Set(Kit.Add<CursorController>(cursor), "Cursors", Enum.GetValues(typeof(CursorShape)).Cast<CursorShape>()
                 .Select(s => new CursorController.CursorData
                 {
                     Shape = s, NormalCursor = MenuKit.Texture(s + "Cursor"), PressedCursor = MenuKit.Texture(s + "CursorPressed")
@@ -103,7 +103,7 @@ namespace Example
         {
             var music = Kit.Go("MusicPlayer");
             Kit.Add<AudioSource>(music);
-            MenuKit.Set(Kit.Add<MusicPlayer>(music), "TimeBoostEffectPrefab", _timeBoost);
+            Kit.Set(Kit.Add<MusicPlayer>(music), "TimeBoostEffectPrefab", _timeBoost);
             var sound = Kit.Go("SoundPlayer");
             Kit.Add<AudioSource>(sound);
             for (int i = 0; i < 3; i++)
@@ -131,7 +131,7 @@ namespace Example
         {
             var go = Kit.Go("SettingsDialog", root);
             var dialog = MenuKit.Dialog<SettingsDialog>(go);
-            MenuKit.Set(dialog, "OptionsBtn", MenuKit.Btn(go, "Options", dialog, "OnOptionsClick"),
+            Kit.Set(dialog, "OptionsBtn", MenuKit.Btn(go, "Options", dialog, "OnOptionsClick"),
                 "TutroialBtn", MenuKit.Btn(go, "Tutorial", dialog, "OnTutorialClick"), "ExitBtn", MenuKit.Btn(go, "Exit", dialog, "OnExitClick"));
             MenuKit.Btn(go, "Back", dialog, "Close");
             go.SetActive(false);
@@ -151,11 +151,11 @@ namespace Example
             var sample = Kit.Go("Sample", colours);
             Kit.Add<TweenRotation>(sample).enabled = false;
             var btn = MenuKit.Btn(sample, "Btn");
-            var sphereBtn = MenuKit.Set(Kit.Add<SphereBtn>(btn.gameObject), "Btn", btn, "SphereSprite", Kit.Sprite(btn.gameObject, "Sphere"),
+            var sphereBtn = Kit.Set(Kit.Add<SphereBtn>(btn.gameObject), "Btn", btn, "SphereSprite", Kit.Sprite(btn.gameObject, "Sphere"),
                 "GlowSprite", Kit.Sprite(btn.gameObject, "Glow"));
             Kit.OnClick(btn, sphereBtn, "OnBtnClick");
             sample.SetActive(false);
-            MenuKit.Set(Kit.Add<ColorSelectorView>(go), "SphereBtn", MenuKit.Btn(go, "Sphere"), "ZoomTweenContainer", zoom, "ColorerdSphereSample", sample,
+            Kit.Set(Kit.Add<ColorSelectorView>(go), "SphereBtn", MenuKit.Btn(go, "Sphere"), "ZoomTweenContainer", zoom, "ColorerdSphereSample", sample,
                 "ColorerdSphereContainer", colours.transform, "SphereSprite", Kit.Sprite(go, "Colour"), "GlowSprite", Kit.Sprite(go, "Glow"));
         }
 
@@ -171,7 +171,7 @@ namespace Example
             Kit.Add<UISprite>(sample);
             Kit.Add<UIButton>(sample);
             Kit.Add<SkillBtn>(sample);
-            MenuKit.Set(Kit.Add<SkillsSelector>(go), "SelectIcon", icon, "BtnSample", sample, "SkillNameLabel", Kit.Label(go, "Name"),
+            Kit.Set(Kit.Add<SkillsSelector>(go), "SelectIcon", icon, "BtnSample", sample, "SkillNameLabel", Kit.Label(go, "Name"),
                 "SkillDefinitionLabel", Kit.Label(go, "Definition"));
         }
 
@@ -224,19 +224,6 @@ namespace Example
     /// <summary>Building helpers of the intro and menu scenes and the menu's prefabs.</summary>
     static class MenuKit
     {
-        /// <summary>Sets fields by name, as the inspector sets serialized fields: name, value, name, value...</summary>
-        public static T Set<T>(T target, params object[] fields)
-        {
-            for (int i = 0; i < fields.Length; i += 2)
-                Field(target.GetType(), (string)fields[i]).SetValue(target, fields[i + 1]);
-            return target;
-        }
-
-        static FieldInfo Field(Type type, string name)
-        {
-            return type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) ?? Field(type.BaseType, name);
-        }
-
         public static AudioClip Clip(string name)
         {
             return Resources.Load<AudioClip>("Sounds/" + name);
@@ -282,7 +269,7 @@ namespace Example
             container = Kit.Go("Container", go);
             var dialog = Dialog<T>(go);
             if (dialog is FoldedDialog)
-                Set(dialog, "Container", container.transform);
+                Kit.Set(dialog, "Container", container.transform);
             Engine.RegisterResource("Prefabs/UI/" + name, go);
             return dialog;
         }

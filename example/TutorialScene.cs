@@ -22,7 +22,7 @@ namespace Example
                 slides[i] = MenuKit.Texture((i + 1).ToString());
             var evolution = TutorialText(go, "Evolution");
             Kit.Add<TweenAlpha>(evolution.gameObject).enabled = false;
-            MenuKit.Set(Kit.Add<SceneTutorialController>(go), "Slides", slides, "MainTexture", Kit.Add<UITexture>(Kit.Go("Slide", go)),
+            Kit.Set(Kit.Add<SceneTutorialController>(go), "Slides", slides, "MainTexture", Kit.Add<UITexture>(Kit.Go("Slide", go)),
                 "MajorLabel", TutorialText(go, "Major"), "MinorLabel", TutorialText(go, "Minor"), "EvolutionLabel", evolution);
         }
 

@@ -32,7 +32,8 @@ namespace Game.Tests
             typeof(SteamWrapper).GetField("_statsRecieved", Any).SetValue(null, false);
             ((IList)typeof(SteamWrapper).GetField("Achievements", Any).GetValue(null)).Clear();
             typeof(MenuManager).GetField("IsInitialized", Any).SetValue(null, false);
-            typeof(Sphere).TypeInitializer.Invoke(null, null);
+            Sphere.IsSphereLost = Sphere.PlayerUpgraded = Sphere.IsTouchedByEnemy = true;
+            Sphere.IsSingleOrganism = false;
             typeof(TimeController).GetField("_timer", Any).SetValue(null, null);
             Go.killAllTweens();
             GameStart.Begin(dataPath);
