@@ -74,6 +74,28 @@ namespace Game.Tests
             Assert.Contains("build: slot0=Armor3 slot1=PointsSpeed2", Evolution.Describe(panel));
         }
 
+        /// <summary>The player's sphere and its points in level1, after a second.</summary>
+        static string PlayerSphereInLevel1()
+        {
+            Engine.LoadLevel("level1");
+            Engine.Run(1);
+            var sphere = GameObject.Find("Sphere 1").GetComponent<Sphere>();
+            var speeds = sphere.GetPoints().Select(p => p.speed.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture));
+            return "hp " + sphere.MaxHP + ", to upgrade " + sphere.PointsToUpgrade + ", points' speed " + string.Join(" ", speeds.Distinct());
+        }
+
+        [Fact]
+        public void TheBuildClosedInThePanelGivesThePlayersSpheresItsBonusesInTheNextLevel()
+        {
+            TestWorld.Begin();
+            Assert.Equal("hp 20, to upgrade 40, points' speed 150.0", PlayerSphereInLevel1());
+            var panel = Open(null, "Armor3", "Upgrade1", "PointsSpeed2");
+            Drag(panel, "inv0", "slot0", "inv0", "slot1", "inv0", "slot2");
+            Back();
+            Assert.Equal("hp 26, to upgrade 39, points' speed 165.9", PlayerSphereInLevel1());
+            Assert.Empty(Engine.Exceptions);
+        }
+
         [Fact]
         public void ARunePastItsTypesLimitIsRefusedAndTheBonusIsClamped()
         {
