@@ -19,151 +19,127 @@ public abstract class AbstractTweenProperty
     public abstract void prepareForUse();
 
     internal abstract void Apply(float progress);
-
-    protected static Vector3 LerpUnclamped(Vector3 from, Vector3 to, float progress)
-    {
-        return from + (to - from) * progress;
-    }
 }
 
-public class PositionTweenProperty : AbstractTweenProperty
+/// <summary>
+/// A Vector3 of the tween's target transform, tweened value by value from where it is to the end
+/// value (added to the start when relative).
+/// </summary>
+public abstract class TransformTweenProperty : AbstractTweenProperty
 {
     private readonly bool _isRelative;
-    private readonly bool _useLocalPosition;
     private Vector3 _originalEndValue;
     private Vector3 _startValue;
     private Vector3 _endValue;
     private Transform _target;
 
-    public PositionTweenProperty(Vector3 endValue, bool isRelative = false, bool useLocalPosition = false)
+    protected TransformTweenProperty(Vector3 endValue, bool isRelative)
     {
         _originalEndValue = endValue;
         _isRelative = isRelative;
+    }
+
+    protected abstract Vector3 Read(Transform target);
+
+    protected abstract void Write(Transform target, Vector3 value);
+
+    /// <summary>Takes a new end value and starts again from the target's current value.</summary>
+    public void resetWithNewEndValue(Vector3 endValue)
+    {
+        _originalEndValue = endValue;
+        prepareForUse();
+    }
+
+    public override void prepareForUse()
+    {
+        _target = OwnerTween == null ? null : OwnerTween.target as Transform;
+        if (_target == null)
+        {
+            return;
+        }
+        _startValue = Read(_target);
+        _endValue = _isRelative ? _startValue + _originalEndValue : _originalEndValue;
+    }
+
+    internal override void Apply(float progress)
+    {
+        if (_target != null)
+        {
+            Write(_target, _startValue + (_endValue - _startValue) * progress);
+        }
+    }
+}
+
+public class PositionTweenProperty : TransformTweenProperty
+{
+    private readonly bool _useLocalPosition;
+
+    public PositionTweenProperty(Vector3 endValue, bool isRelative = false, bool useLocalPosition = false) : base(endValue, isRelative)
+    {
         _useLocalPosition = useLocalPosition;
     }
 
-    /// <summary>Takes a new end value and starts again from the target's current position.</summary>
-    public void resetWithNewEndValue(Vector3 endValue)
+    protected override Vector3 Read(Transform target)
     {
-        _originalEndValue = endValue;
-        prepareForUse();
+        return _useLocalPosition ? target.localPosition : target.position;
     }
 
-    public override void prepareForUse()
+    protected override void Write(Transform target, Vector3 value)
     {
-        _target = OwnerTween == null ? null : OwnerTween.target as Transform;
-        if (_target == null)
-        {
-            return;
-        }
-        _startValue = _useLocalPosition ? _target.localPosition : _target.position;
-        _endValue = _isRelative ? _startValue + _originalEndValue : _originalEndValue;
-    }
-
-    internal override void Apply(float progress)
-    {
-        if (_target == null)
-        {
-            return;
-        }
-        var value = LerpUnclamped(_startValue, _endValue, progress);
         if (_useLocalPosition)
         {
-            _target.localPosition = value;
+            target.localPosition = value;
         }
         else
         {
-            _target.position = value;
+            target.position = value;
         }
     }
 }
 
-public class ScaleTweenProperty : AbstractTweenProperty
+public class ScaleTweenProperty : TransformTweenProperty
 {
-    private readonly bool _isRelative;
-    private Vector3 _originalEndValue;
-    private Vector3 _startValue;
-    private Vector3 _endValue;
-    private Transform _target;
-
-    public ScaleTweenProperty(Vector3 endValue, bool isRelative = false)
+    public ScaleTweenProperty(Vector3 endValue, bool isRelative = false) : base(endValue, isRelative)
     {
-        _originalEndValue = endValue;
-        _isRelative = isRelative;
     }
 
-    /// <summary>Takes a new end value and starts again from the target's current scale.</summary>
-    public void resetWithNewEndValue(Vector3 endValue)
+    protected override Vector3 Read(Transform target)
     {
-        _originalEndValue = endValue;
-        prepareForUse();
+        return target.localScale;
     }
 
-    public override void prepareForUse()
+    protected override void Write(Transform target, Vector3 value)
     {
-        _target = OwnerTween == null ? null : OwnerTween.target as Transform;
-        if (_target == null)
-        {
-            return;
-        }
-        _startValue = _target.localScale;
-        _endValue = _isRelative ? _startValue + _originalEndValue : _originalEndValue;
-    }
-
-    internal override void Apply(float progress)
-    {
-        if (_target == null)
-        {
-            return;
-        }
-        _target.localScale = LerpUnclamped(_startValue, _endValue, progress);
+        target.localScale = value;
     }
 }
 
 /// <summary>
 /// Tweens Euler angles value by value, so an end 270 degrees away turns 270 degrees.
 /// </summary>
-public class RotationTweenProperty : AbstractTweenProperty
+public class RotationTweenProperty : TransformTweenProperty
 {
-    private readonly bool _isRelative;
     private readonly bool _useLocalRotation;
-    private readonly Vector3 _originalEndValue;
-    private Vector3 _startValue;
-    private Vector3 _endValue;
-    private Transform _target;
 
-    public RotationTweenProperty(Vector3 endValue, bool isRelative = false, bool useLocalRotation = false)
+    public RotationTweenProperty(Vector3 endValue, bool isRelative = false, bool useLocalRotation = false) : base(endValue, isRelative)
     {
-        _originalEndValue = endValue;
-        _isRelative = isRelative;
         _useLocalRotation = useLocalRotation;
     }
 
-    public override void prepareForUse()
+    protected override Vector3 Read(Transform target)
     {
-        _target = OwnerTween == null ? null : OwnerTween.target as Transform;
-        if (_target == null)
-        {
-            return;
-        }
-        _startValue = _useLocalRotation ? _target.localEulerAngles : _target.eulerAngles;
-        _endValue = _isRelative ? _startValue + _originalEndValue : _originalEndValue;
+        return _useLocalRotation ? target.localEulerAngles : target.eulerAngles;
     }
 
-    internal override void Apply(float progress)
+    protected override void Write(Transform target, Vector3 value)
     {
-        if (_target == null)
-        {
-            return;
-        }
-        var value = LerpUnclamped(_startValue, _endValue, progress);
         if (_useLocalRotation)
         {
-            _target.localEulerAngles = value;
+            target.localEulerAngles = value;
         }
         else
         {
-            _target.eulerAngles = value;
+            target.eulerAngles = value;
         }
     }
 }
