@@ -62,6 +62,7 @@ namespace Example
             BuildLevelHazards(number);
             BuildLevelBoss(number);
             BuildLevelMutations(number);
+            StaticHint(number);
         }
 
         /// <summary>
@@ -94,6 +95,7 @@ namespace Example
             var input = Kit.Go("Input");
             Kit.Add<EasyTouch>(input);
             Kit.Add<Selector>(input).Player = Sphere.PlayerIdx;
+            Kit.Add<TouchController>(input);
             Kit.Add<GlobalSkillsContainer>(Kit.Go("GlobalSkills"));
 
             LevelGameMaster = Kit.Add<GameMaster>(Kit.Go("GameMaster"));
@@ -259,6 +261,7 @@ namespace Example
             var boss = Kit.Go("BossHpBar", LevelHud);
             Kit.Add<UI2DSprite>(boss);
             Kit.Add<BossHpBarView>(boss);
+            MobilePause(dialogs);
         }
 
         static partial void DescribeLevel(StringBuilder sb)

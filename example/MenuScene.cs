@@ -79,6 +79,7 @@ namespace Example
             ColorSelector(panel);
             SkillsSelector(panel);
             TutorialPrompt(root, view);
+            MobileMenuViews(root, view);
             var dlc = Kit.Go("Dlc", panel);
             MenuKit.Btn(dlc, "Btn");
             Kit.Add<DlcBtnView>(dlc);

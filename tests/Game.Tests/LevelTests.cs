@@ -18,11 +18,12 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        /// <summary>A fresh start with the level loaded (free content), at the difficulty given.</summary>
+        /// <summary>A fresh start with the level loaded (free content), at the difficulty given, the in-game tutorial seen.</summary>
         static void Play(int level, DifficultyLevel difficulty = DifficultyLevel.Normal)
         {
             TestWorld.Begin();
             UserSettings.Instance.Difficulty = difficulty;
+            UserSettings.Instance.TutorShown = true;
             Engine.LoadLevel("level" + level);
             Engine.Frame();
         }

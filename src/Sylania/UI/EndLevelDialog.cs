@@ -116,6 +116,7 @@ namespace Sylania.UI
                 UserSettings.Instance.PoolWins++;
             else
                 UserSettings.Instance.PoolLoses++;
+            UserSettings.Instance.Save();
         }
 
         #region Runes

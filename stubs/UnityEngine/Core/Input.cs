@@ -1,7 +1,7 @@
 // Plain stand-in for Unity's Input, Touch and TouchPhase. The start sets the state through Engine
 // (keys, mouse buttons, mouse position in screen pixels, starting at the screen's centre, wheel,
 // touches); a Down or Up reads true during the next frame only, and touches go Began ->
-// Moved/Stationary -> Ended frame by frame.
+// Moved/Stationary -> Ended frame by frame; the mouse position follows the first touch.
 using System;
 using System.Collections.Generic;
 
@@ -209,6 +209,7 @@ namespace UnityEngine
             touch.phase = TouchPhase.Began;
             touch.pressure = 1f;
             _touches.Add(touch);
+            SimulateMouse();
         }
 
         internal static void TouchMove(int fingerId, Vector2 position)
@@ -227,6 +228,16 @@ namespace UnityEngine
                 touch.phase = TouchPhase.Moved;
             }
             _touches[index] = touch;
+            SimulateMouse();
+        }
+
+        // As Unity does with simulateMouseWithTouches, the mouse position follows the first touch.
+        static void SimulateMouse()
+        {
+            if (simulateMouseWithTouches)
+            {
+                _mousePosition = _touches[0].position;
+            }
         }
 
         internal static void TouchUp(int fingerId)

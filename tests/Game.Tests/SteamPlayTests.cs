@@ -1,0 +1,58 @@
+using Example;
+using Steamworks;
+using Sylania;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class SteamPlayTests
+    {
+        static int Stat(string name)
+        {
+            int value;
+            SteamUserStats.GetStat(name, out value);
+            return value;
+        }
+
+        static bool Achieved(SteamWrapper.Achievement id)
+        {
+            bool achieved;
+            SteamUserStats.GetAchievement(id.ToString(), out achieved);
+            return achieved;
+        }
+
+        /// <summary>Level 1 from the menu: a neutral captured, then the AI's sphere brought down, without an upgrade or a sphere lost.</summary>
+        [Fact]
+        public void CapturingASphereAndWinningALevelAdvanceTheStatsAndUnlockTheirAchievements()
+        {
+            TestWorld.Begin();
+            UserSettings.Instance.TutorShown = true;
+            Engine.Run(4);
+            GameStart.Click(0, -55, 25);
+            Engine.Run(3);
+            Assert.Equal(0, Stat("100SpheresProgress"));
+            var neutral = GameObject.Find("Sphere 4").GetComponent<Sphere>();
+            for (int i = 0; i < 10 && neutral.Owner != Sphere.PlayerIdx; i++)
+            {
+                GameStart.Execute("key Space");
+                GameStart.Execute("rclick -4.1 1.7");
+                Engine.Run(3);
+            }
+            Assert.Equal(1, Stat("100SpheresProgress"));
+            Assert.Equal(1, Stat("3000SpheresProgress"));
+            Assert.False(Achieved(SteamWrapper.Achievement.First_step));
+
+            foreach (var sphere in GameMaster.Instance.SpheresByID(id => id > Sphere.PlayerIdx))
+                sphere.ApplyDamage(100);
+            Engine.Run(6);
+            Assert.NotNull(GameStart.Find("UI Root/UIDialogs/LevelEndPanel(Clone)"));
+            Assert.Equal(1, Stat("10LevelsProgress"));
+            Assert.Equal(1, Stat("40LevelsProgress"));
+            Assert.True(Achieved(SteamWrapper.Achievement.First_step));
+            Assert.True(Achieved(SteamWrapper.Achievement.Strategist) && Achieved(SteamWrapper.Achievement.Ascetic));
+            Assert.False(Achieved(SteamWrapper.Achievement.Continuation));
+            Assert.Empty(Engine.Exceptions);
+        }
+    }
+}

@@ -1,0 +1,96 @@
+using Example;
+using Sylania;
+using Sylania.UI;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class TouchTests
+    {
+        static void Ui(string path)
+        {
+            Assert.EndsWith("clicked", GameStart.Ui(path));
+        }
+
+        static bool Active(string path)
+        {
+            var go = GameStart.Find(path);
+            return go != null && go.activeInHierarchy;
+        }
+
+        [Fact]
+        public void ATouchSelectsAndAPinchZooms()
+        {
+            TestWorld.Begin();
+            UserSettings.Instance.TutorShown = true;
+            Engine.LoadLevel("level1");
+            Engine.Run(1);
+            var home = GameObject.Find("Sphere 1").GetComponent<Sphere>();
+            GameStart.Execute("touch -11 0");
+            Assert.Equal(new[] { home }, Selector.Instance.selectedSpheres);
+            GameStart.Execute("touch 0 -8");
+            Assert.Empty(Selector.Instance.selectedSpheres);
+            var cam = Camera.main;
+            GameStart.Execute("pinch 300");
+            Assert.InRange(cam.orthographicSize, 3.5f, 8.5f);
+            float zoomed = cam.orthographicSize;
+            GameStart.Execute("pinch -300");
+            Assert.True(cam.orthographicSize > zoomed);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TheMobileStoreScrollsAndClosesBackToTheMenu()
+        {
+            const string store = "UI Root/UIDialogs/MobileStoreDialog";
+            TestWorld.Begin();
+            Engine.Run(4);
+            Assert.False(Active("UI Root/MainPanel/MobileStore"));
+            MainPanelView.Instance.ShowMobileStore();
+            Engine.Run(1);
+            Assert.True(Active(store));
+            var bar = GameStart.Find(store + "/ScrollBar").GetComponent<UIScrollBar>();
+            Ui(store + "/ScrollDown");
+            Assert.Equal(1f, bar.value);
+            Ui(store + "/ScrollUp");
+            Assert.Equal(0f, bar.value);
+            Ui(store + "/Close");
+            Engine.Run(1);
+            Assert.False(Active(store));
+            Assert.True(GameStart.Visible(MainPanelView.Instance.transform));
+
+            var rate = GameStart.Find("UI Root/UIDialogs/RateDialogView");
+            rate.SetActive(true);
+            Engine.Frame();
+            Assert.False(rate.activeSelf);
+            Assert.Equal("Rated", PlayerPrefs.GetString("ShowRate"));
+            Assert.True(MenuManager.InputEnabled);
+        }
+
+        /// <summary>The view disables the input in its Start, so only on its first showing.</summary>
+        [Fact]
+        public void TheSimplePauseViewResumesOrQuitsAfterItsConfirmation()
+        {
+            const string pause = "UI Root/UIDialogs/PauseDialogView", confirm = "UI Root/UIDialogs/ConfirmDialogView";
+            TestWorld.Begin();
+            UserSettings.Instance.TutorShown = true;
+            Engine.LoadLevel("level1");
+            Engine.Run(1);
+            for (int round = 0; round < 2; round++)
+            {
+                GameStart.Find(pause).SetActive(true);
+                Engine.Frame();
+                Assert.Equal(round == 1, MenuManager.InputEnabled);
+                Ui(pause + "/Quit");
+                Assert.False(Active(pause));
+                Ui(confirm + (round == 0 ? "/No" : "/Yes"));
+                Assert.False(Active(confirm));
+            }
+            Engine.Frame();
+            Assert.Equal("menu", Application.loadedLevelName);
+            Assert.True(MenuManager.InputEnabled);
+            Assert.Empty(Engine.Exceptions);
+        }
+    }
+}
