@@ -21,6 +21,7 @@ namespace Example
             MenuKit.Fade(slide.gameObject, 0, 1, tutorial.SwitchDuration).enabled = false;
             Kit.Set(tutorial, "Slides", Textures(1, IngameSlides), "SingleSlides", Textures(IngameSlides + 1, SingleHints), "MainTexture", slide,
                 "MajorLabel", TutorialText(c, "Major"), "MinorLabel", TutorialText(c, "Minor"), "FramesCounterLabel", Kit.Label(c, "Counter"));
+            // StartTransition fades the slide in again (or, past the last slide, finishes); OnClick then shows the next one.
             var next = MenuKit.Btn(c, "Next", tutorial, "StartTransition");
             Kit.OnClick(next, tutorial, "OnClick");
         }
