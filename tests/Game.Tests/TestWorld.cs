@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Example;
+using strange.extensions.signal.impl;
 using Sylania;
 using Xunit;
 
@@ -35,6 +36,7 @@ namespace Game.Tests
             Sphere.IsSphereLost = Sphere.PlayerUpgraded = Sphere.IsTouchedByEnemy = true;
             Sphere.IsSingleOrganism = false;
             typeof(TimeController).GetField("_timer", Any).SetValue(null, null);
+            TutorialControllerBase.OnFinished = new Signal();
             Go.killAllTweens();
             GameStart.Begin(dataPath);
             return dataPath;
