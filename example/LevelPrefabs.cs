@@ -17,15 +17,12 @@ namespace Example
         public static SkillsController SkillsControllerPrefab;
 
         public static PauseDialog PauseDialogPrefab;
-        public static GameObject TimeBoostEffectPrefab;
         public static GameObject BackgroundElementPrefab;
 
         static partial void RegisterLevelPrefabs()
         {
             PointPrefab = BuildPointPrefab();
             SkillsControllerPrefab = Kit.Add<SkillsController>(Kit.Go("SkillsController"));
-            TimeBoostEffectPrefab = Kit.Go("TimeBoostEffect");
-            Kit.Add<AudioSource>(TimeBoostEffectPrefab);
             BackgroundElementPrefab = Kit.Go("BackgroundElement");
             Kit.Add<SpriteRenderer>(BackgroundElementPrefab);
             Kit.Add<DestroyOnTime>(BackgroundElementPrefab).Delay = 12f;

@@ -72,14 +72,8 @@ namespace Example
         public static void BuildPlayground(float w, float h)
         {
             LevelSpheres.Clear();
-            var music = Kit.Go("MusicPlayer");
-            Kit.Add<AudioSource>(music);
-            Kit.Set(Kit.Add<MusicPlayer>(music), "TimeBoostEffectPrefab", TimeBoostEffectPrefab);
-            var sounds = Kit.Go("SoundPlayer");
-            Kit.Add<SoundPlayer>(sounds);
-            for (int i = 0; i < 2; i++)
-                Kit.Add<AudioSource>(Kit.Go("Channel", sounds));
-
+            AudioPlayers();
+            Kit.Add<QualityController>(Kit.Go("Quality"));
             BuildLevelWall(w, h);
             var background = LevelKit.Renderer(null, "Background");
             var manager = Kit.Add<BackgroundManager>(background.gameObject);
