@@ -5,7 +5,8 @@
 // body's). A pair needs a dynamic or kinematic Rigidbody2D on at least one side, as in Unity; it
 // is a trigger pair if either collider is a trigger. Every solid pair reports, kinematic ones too
 // (Unity leaves out a kinematic body's solid pairs with bodiless colliders; here a bodiless solid
-// collider such as an explosion meets kinematic movers too). All layers collide. Touching (within
+// collider such as an explosion meets kinematic movers too). All layers collide but the pairs that
+// IgnoreLayerCollision takes out, as the project's layer collision matrix does. Touching (within
 // a small skin) counts as overlapping, so bodies pushed apart stay in contact.
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +22,7 @@ namespace UnityEngine
         const float Skin = 0.01f;
 
         static List<Contact> _contacts = new List<Contact>();
+        static int[] _ignoredLayers = new int[32];
 
         public static Collider2D OverlapPoint(Vector2 point, int layerMask = AllLayers)
         {
@@ -55,9 +57,21 @@ namespace UnityEngine
             return false;
         }
 
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            _ignoredLayers[layer1] = ignore ? _ignoredLayers[layer1] | 1 << layer2 : _ignoredLayers[layer1] & ~(1 << layer2);
+            _ignoredLayers[layer2] = ignore ? _ignoredLayers[layer2] | 1 << layer1 : _ignoredLayers[layer2] & ~(1 << layer1);
+        }
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+        {
+            return (_ignoredLayers[layer1] & 1 << layer2) != 0;
+        }
+
         internal static void EngineReset()
         {
             _contacts = new List<Contact>();
+            _ignoredLayers = new int[32];
             ResetMouse();
         }
 
@@ -135,7 +149,8 @@ namespace UnityEngine
                 for (int j = i + 1; j < shapes.Count && shapes[j].MinX <= a.MaxX + Skin; j++)
                 {
                     Shape b = shapes[j];
-                    if (!a.Moves && !b.Moves || a.Body != null && ReferenceEquals(a.Body, b.Body))
+                    if (!a.Moves && !b.Moves || a.Body != null && ReferenceEquals(a.Body, b.Body) ||
+                        GetIgnoreLayerCollision(a.Collider.gameObject.layer, b.Collider.gameObject.layer))
                     {
                         continue;
                     }
