@@ -103,6 +103,9 @@ public static class GameSettings
     /// </summary>
     private static Dictionary<PlayerSkill, int> SkillsStaticDLCPerLevel = new Dictionary<PlayerSkill, int>()
     {
+        {PlayerSkill.Connection, 274},
+        {PlayerSkill.Nipper, 274},
+        {PlayerSkill.Shield, 274},
         {PlayerSkill.CaptureAntibodies, 275},
         {PlayerSkill.Gravitation, 283},
         {PlayerSkill.PushAntibodies, 293},

@@ -69,7 +69,7 @@ namespace Sylania
 						point.Stop();
 						// Step is proportional to the point's current speed, so a stopped point
 						// with zero velocity is not moved.
-						point.CachedTransform.Translate(point.CachedRigidbody.velocity.magnitude * dir.normalized * _force * Time.deltaTime);
+						point.CachedTransform.Translate(point.CachedRigidbody.velocity.magnitude * dir.normalized * _force * Time.deltaTime, Space.World);
 					}
 				}
 				yield return null;

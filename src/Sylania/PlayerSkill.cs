@@ -15,6 +15,8 @@ namespace Sylania
         Connection,
         CaptureAntibodies,
         Gravitation,
-        PushAntibodies
+        PushAntibodies,
+        Nipper,
+        Shield
     }
 }

@@ -42,7 +42,7 @@ namespace Sylania
 				point.Stop();
 				Vector2 dir = point.CachedTransform.position - this.transform.position;
 				// Uses fixedDeltaTime because trigger callbacks run on the physics step.
-				point.CachedTransform.Translate(point.CachedRigidbody.velocity.magnitude * dir.normalized * _force * Time.fixedDeltaTime);
+				point.CachedTransform.Translate(point.CachedRigidbody.velocity.magnitude * dir.normalized * _force * Time.fixedDeltaTime, Space.World);
 			}
 		}
 	}
