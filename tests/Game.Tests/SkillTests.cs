@@ -31,6 +31,7 @@ namespace Game.Tests
         {
             TestWorld.Begin();
             SteamClientStandIn.SetDlcOwnedForTest(dlc, true);
+            UserSettings.Instance.TutorShown = true;
             for (int i = first; i < level; i++)
                 UserSettings.Instance.MarkLevelPassed("level" + i);
             UserSettings.Instance.Save();
