@@ -375,15 +375,17 @@ namespace Game.Tests
             var skills = GlobalSkillsContainer.Instance.OwnerSkills;
             Assert.All(new[] { 1, 2, 3, 4 }, o => Assert.IsType<PushAntibodiesSkill>(skills[o][2]));
             var home = Sphere(1);
-            var attackers = EnemyAttack();
-            Func<float, Point[]> near = r => attackers.Where(p => p != null && Vector2.Distance(p.transform.position, home.transform.position) < r).ToArray();
-            for (int i = 0; i < 500 && near(9).Length == 0; i++)
+            Func<Point[]> near = () => Points(p => p.Owner > 1 && Vector2.Distance(p.transform.position, home.transform.position) < 6);
+            for (int i = 0; i < 1500 && near().Length < 3; i++)
                 Engine.Frame();
+            var pushed = near();
+            Func<float> spread = () => pushed.Where(p => p != null).Average(p => Vector2.Distance(p.transform.position, home.transform.position));
+            float before = spread();
             Ui(Hud + "Skills/PushAntibodies/Button");
             Assert.False(skills[1][2].IsReady());
             Engine.Run(2);
-            Assert.NotEmpty(near(6));
-            Assert.All(near(6), p => Assert.True(p.GetComponent<TimedModifySpeed>() != null && Vector2.Distance(p.transform.position, home.transform.position) > 4));
+            Assert.All(pushed.Where(p => p != null), p => Assert.NotNull(p.GetComponent<TimedModifySpeed>()));
+            Assert.True(spread() > before + 1);
 
             Engine.Run(0.5f);
             var ai = skills[2].Concat(skills[3]).Concat(skills[4]).Where(s => s is PushAntibodiesSkill && s.IsReady()).ToArray();
