@@ -18,11 +18,8 @@ namespace Game.Tests
         const uint NewLife = 461200, Static = 1735800;
         const string EndPanel = "UI Root/UIDialogs/LevelEndPanel(Clone)", Hud = "UI Root/HUD/";
 
-        /// <summary>No engine exceptions; the menu's page, a static of MainPanelView, back to the first as in a new process.</summary>
         public void Dispose()
         {
-            typeof(MainPanelView).GetField("CurrentLevelPage", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
-            typeof(MainPanelView).GetField("_pageCachedPositions", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             Assert.Empty(Engine.Exceptions);
         }
 

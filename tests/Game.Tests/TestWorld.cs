@@ -8,6 +8,7 @@ using System.Reflection;
 using Example;
 using strange.extensions.signal.impl;
 using Sylania;
+using Sylania.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -37,6 +38,8 @@ namespace Game.Tests
             Sphere.IsSingleOrganism = false;
             typeof(TimeController).GetField("_timer", Any).SetValue(null, null);
             TutorialControllerBase.OnFinished = new Signal();
+            typeof(MainPanelView).GetField("CurrentLevelPage", Any).SetValue(null, 0);
+            typeof(MainPanelView).GetField("_pageCachedPositions", Any).SetValue(null, null);
             Go.killAllTweens();
             GameStart.Begin(dataPath);
             return dataPath;
