@@ -74,11 +74,8 @@ namespace Example
 
         static GameObject Trigger(string name, float radius, string tag = "Untagged")
         {
-            var go = Kit.Go(name);
+            var go = Trigger(Kit.Go(name), radius).gameObject;
             go.tag = tag;
-            var collider = Kit.Add<CircleCollider2D>(go);
-            collider.isTrigger = true;
-            collider.radius = radius;
             return go;
         }
 

@@ -373,6 +373,8 @@ public class Sphere : Bouncer, IAttackable
 	
     private void OnCollisionEnter2D(Collision2D col)
     {
+	    if (col.gameObject.CompareTag("Sphere"))
+		    OnSphereContactSignal.Dispatch(col.gameObject.GetComponent<Sphere>());
 	    if (InTrap) return;
 	    if (!this.IsPlayerSphere())
 		    OnMove = false;
