@@ -43,17 +43,8 @@ namespace Example
             shrink.duration = 0.5f;
             shrink.enabled = false;
 
-            var infidel = Object.Instantiate(PointPrefab.gameObject);
-            infidel.name = "Infidel";
-            Object.DestroyImmediate(infidel.GetComponent<Point>());
-            HazardInfidel = Kit.Add<InfidelPoint>(infidel);
+            HazardInfidel = InfidelFromPoint("Infidel");
             HazardInfidel.Owner = -1;
-            HazardInfidel.Speed = PointPrefab.Speed;
-            HazardInfidel.MoveOrbitDistance = PointPrefab.MoveOrbitDistance;
-            HazardInfidel.PointRenderer = infidel.transform.Find("Renderer").GetComponent<SpriteRenderer>();
-            HazardInfidel.RotationScript = infidel.GetComponent<RotableObject>();
-            HazardInfidel.DeathParticle = PointPrefab.DeathParticle;
-            Object.DestroyImmediate(infidel.transform.Find("PointCenter").gameObject);
             HazardInfidelMaster = Kit.Add<InfidelMaster>(Kit.Go("InfidelMaster"));
             Kit.Add<Rigidbody2D>(HazardInfidelMaster.gameObject).bodyType = RigidbodyType2D.Kinematic;
             Kit.Set(HazardInfidelMaster, "PointToSpawn", HazardInfidel).Speed = 100;

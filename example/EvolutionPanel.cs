@@ -3,7 +3,6 @@
 // panel's buttons; and the `rune` command, the player's mouse dragging a rune in the open panel.
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using Sylania;
 using Sylania.UI;
@@ -39,31 +38,31 @@ namespace Example
             scroll.verticalScrollBar.value = 0;
             var table = Kit.Add<UITable>(Kit.Go("Inventory", scroll.gameObject));
             table.columns = 3;
-            Set(view, "ScrollView", scroll);
-            Set(view, "InventoryTable", table);
-            Set(view, "RuneViewSample", RuneSample());
-            Set(view, "RuneTransitionParent", Kit.Go("Drag", panel).transform);
-            Set(view, "StatsView", Stats(panel));
-            Set(view, "CombinerView", Combiner(panel));
+            Kit.Set(view, "ScrollView", scroll);
+            Kit.Set(view, "InventoryTable", table);
+            Kit.Set(view, "RuneViewSample", RuneSample());
+            Kit.Set(view, "RuneTransitionParent", Kit.Go("Drag", panel).transform);
+            Kit.Set(view, "StatsView", Stats(panel));
+            Kit.Set(view, "CombinerView", Combiner(panel));
 
             var tooltip = Kit.Go("Tooltip", panel);
             var runeTooltip = Kit.Add<RuneTooltip>(tooltip);
-            Set(runeTooltip, "Label", Kit.Label(tooltip, "Label"));
-            Set(runeTooltip, "Offset", new Vector2(60, 60));
-            Set(view, "Tooltip", runeTooltip);
+            Kit.Set(runeTooltip, "Label", Kit.Label(tooltip, "Label"));
+            Kit.Set(runeTooltip, "Offset", new Vector2(60, 60));
+            Kit.Set(view, "Tooltip", runeTooltip);
             tooltip.SetActive(false);
 
             Kit.Button(panel, "Back", view, "OnClickBackButton");
             Kit.Button(panel, "ScrollUp", view, "ScrollUp");
             Kit.Button(panel, "ScrollDown", view, "ScrollDown");
-            Set(view, "NextLevelBtn", Kit.Button(panel, "NextLevel"));
+            Kit.Set(view, "NextLevelBtn", Kit.Button(panel, "NextLevel"));
             return panel;
         }
 
         static RuneView RuneSample()
         {
             var rune = Kit.Add<RuneView>(Kit.Go("Rune"));
-            Set(rune, "RuneSprite", Kit.Add<UISprite>(rune.gameObject));
+            Kit.Set(rune, "RuneSprite", Kit.Add<UISprite>(rune.gameObject));
             Kit.Add<DragAndDropRune>(rune.gameObject);
             return rune;
         }
@@ -94,7 +93,7 @@ namespace Example
                 };
             }).ToArray();
             var runeStats = Kit.Add<RuneStats>(stats);
-            Set(runeStats, "Sliders", sliders);
+            Kit.Set(runeStats, "Sliders", sliders);
             return runeStats;
         }
 
@@ -105,16 +104,8 @@ namespace Example
             var grid = Kit.Add<UIGrid>(Kit.Go("Grid", combiner));
             grid.cellWidth = 110;
             var view = Kit.Add<RuneCombiner>(combiner);
-            Set(view, "Grid", grid);
+            Kit.Set(view, "Grid", grid);
             return view;
-        }
-
-        static void Set(object target, string field, object value)
-        {
-            FieldInfo info = null;
-            for (var t = target.GetType(); info == null; t = t.BaseType)
-                info = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            info.SetValue(target, value);
         }
 
         /// <summary>

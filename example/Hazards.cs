@@ -206,27 +206,16 @@ namespace Example
         {
             var element = h as OneTrickElement;
             if (element != null)
-                return ", health " + element.Health + (h is AlienReaper ? ", paws " + Get(h, "State") : "");
+                return ", health " + element.Health + (h is AlienReaper ? ", paws " + Kit.Get(h, "State") : "");
             if (h is GrassTrigger)
                 return h.transform.Find("Blade").GetComponent<Collider2D>().isTrigger ? ", open" : ", closed";
             if (h is FrozenFieldBase)
-                return ", " + Get(h, "Mode");
+                return ", " + Kit.Get(h, "Mode");
             if (h is StaticTrap)
-                return ", scale " + h.transform.localScale.x.ToString("0.00", CultureInfo.InvariantCulture) + ((bool)Get(h, "IsEmpty") ? ", empty" : ", holding");
+                return ", scale " + h.transform.localScale.x.ToString("0.00", CultureInfo.InvariantCulture) + ((bool)Kit.Get(h, "IsEmpty") ? ", empty" : ", holding");
             if (h is BossSpawnerBase)
                 return h.enabled ? ", active" : ", idle";
             return "";
-        }
-
-        static object Get(object target, string field)
-        {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
-                if (f != null)
-                    return f.GetValue(target);
-            }
-            return null;
         }
     }
 }

@@ -55,6 +55,12 @@ namespace Example
             return target;
         }
 
+        /// <summary>A field's value by name, as Set finds it.</summary>
+        public static object Get(object target, string name)
+        {
+            return Field(target.GetType(), name).GetValue(target);
+        }
+
         static FieldInfo Field(Type type, string name)
         {
             if (type == null)

@@ -92,26 +92,33 @@ namespace Example
         /// <summary>The layer of the player's antibodies, which the player's points (layer 8 + owner) do not meet.</summary>
         const int AntibodyLayer = 19;
 
-        /// <summary>
-        /// The point prefab with an InfidelPoint in place of its Point and a RandomMover, on its own
-        /// layer, without the centre that kills a point on touching another side's sphere (it starts
-        /// on the player's).
-        /// </summary>
+        /// <summary>The point prefab with an InfidelPoint and a RandomMover, on its own layer (it starts on the player's).</summary>
         static InfidelPoint AntibodyPrefab()
         {
-            var go = Object.Instantiate(PointPrefab.gameObject);
-            go.name = "Antibody";
+            var antibody = InfidelFromPoint("Antibody");
+            var go = antibody.gameObject;
             go.layer = AntibodyLayer;
             Physics2D.IgnoreLayerCollision(8 + Sphere.PlayerIdx, AntibodyLayer);
-            var point = go.GetComponent<Point>();
-            var antibody = go.AddComponent<InfidelPoint>();
-            for (var t = typeof(Point); t != typeof(MonoBehaviour); t = t.BaseType)
-                foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    field.SetValue(antibody, field.GetValue(point));
-            Object.DestroyImmediate(point, true);
-            Object.DestroyImmediate(go.GetComponentInChildren<CenterScript>().gameObject, true);
             Kit.Add<RandomMover>(go).DelayBetweenMoves = new Vector2(0.5f, 2f);
             return antibody;
+        }
+
+        /// <summary>
+        /// The point prefab with an InfidelPoint in place of its Point (the point's fields copied),
+        /// without the centre that kills a point on touching another side's sphere.
+        /// </summary>
+        static InfidelPoint InfidelFromPoint(string name)
+        {
+            var go = Object.Instantiate(PointPrefab.gameObject);
+            go.name = name;
+            var point = go.GetComponent<Point>();
+            var infidel = go.AddComponent<InfidelPoint>();
+            for (var t = typeof(Point); t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    field.SetValue(infidel, field.GetValue(point));
+            Object.DestroyImmediate(point, true);
+            Object.DestroyImmediate(go.GetComponentInChildren<CenterScript>().gameObject, true);
+            return infidel;
         }
 
         static FrozenField FrozenFieldPrefab()
