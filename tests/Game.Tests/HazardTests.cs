@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Example;
-using Steamworks;
 using Sylania;
 using UnityEngine;
 using Xunit;
@@ -24,43 +23,8 @@ namespace Game.Tests
 
         public void Dispose()
         {
-            ForgetMenuPage();
             _watch = null;
             Assert.Empty(Engine.Exceptions);
-        }
-
-        /// <summary>The menu's page and scroll, kept in statics across menu loads, as in a new process.</summary>
-        static void ForgetMenuPage()
-        {
-            var flags = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic;
-            typeof(Sylania.UI.MainPanelView).GetField("CurrentLevelPage", flags).SetValue(null, 0);
-            typeof(Sylania.UI.MainPanelView).GetField("_pageCachedPositions", flags).SetValue(null, null);
-        }
-
-        /// <summary>
-        /// A new run with the DLC owned at launch and the campaign's levels before this one saved as
-        /// passed (and whatever else saved gives): the menu, the campaign's page, then a click on the
-        /// level's sphere. keep false: the DLC answers unpaid from the moment the page is open.
-        /// </summary>
-        static void Play(uint dlc, string page, int first, int level, bool keep = true, Action<UserSettings> saved = null)
-        {
-            ForgetMenuPage();
-            TestWorld.Begin();
-            SteamClientStandIn.SetDlcOwnedForTest(dlc, true);
-            UserSettings.Instance.TutorShown = true;
-            for (int i = first; i < level; i++)
-                UserSettings.Instance.MarkLevelPassed("level" + i);
-            UserSettings.Instance.RateDialogShown = true;
-            saved?.Invoke(UserSettings.Instance);
-            UserSettings.Instance.Save();
-            Engine.Run(4);
-            Assert.EndsWith("clicked", GameStart.Ui("UI Root/MainPanel/Pages/" + page + "/Btn"));
-            Engine.Run(1);
-            SteamClientStandIn.SetDlcOwnedForTest(dlc, keep);
-            var p = GameObject.Find("level" + level).transform.position;
-            GameStart.Click(0, p.x, p.y);
-            Engine.Run(1.5f);
-            Assert.Equal("level" + level, Application.loadedLevelName);
         }
 
         /// <summary>The AI spheres of the owners given brought down to neutral.</summary>
@@ -113,7 +77,7 @@ namespace Game.Tests
         [Fact]
         public void AliensComeUpToTheNestsLimitFleeDieAndHoldTheWinUntilTheLastIsGone()
         {
-            Play(Aliens, "Aliens", 174, 174);
+            TestWorld.Play(Aliens, "Aliens", 174, 174);
             Calm(id => true);
             var reaper = Get<AlienReaper>("Reaper");
             var stalker = Get<AlienStalker>("Stalker");
@@ -160,7 +124,7 @@ namespace Game.Tests
         [Fact]
         public void AThornKillsPointsGrassLetsASphereThroughAndClosesAPlantHoldsPointsAndSlowsSpheres()
         {
-            Play(NewLife, "NewLife", 73, 73);
+            TestWorld.Play(NewLife, "NewLife", 73, 73);
             Calm(id => id != 3);
             Run("key Space");
             var sent = Selector.Instance.selectedPoints.ToArray();
@@ -208,7 +172,7 @@ namespace Game.Tests
         [Fact]
         public void FrozenFieldsFreezeThenSlowAndReleaseWhatLeaves()
         {
-            Play(HotCold, "HotCold", 224, 224);
+            TestWorld.Play(HotCold, "HotCold", 224, 224);
             Run("key Space");
             var sent = Selector.Instance.selectedPoints.ToArray();
             Click("rclick", Get<Transform>("FrozenGrass"));
@@ -240,7 +204,7 @@ namespace Game.Tests
         [Fact]
         public void ABombKillsPointsAndHurtsASphereOnceTrapsHoldTheFirstBombOrSphereAndFitIt()
         {
-            Play(Static, "Static", 274, 274, saved: s => s.SetPlayerRuneBonus(Runes.RuneType.Upgrade, 30));
+            TestWorld.Play(Static, "Static", 274, 274, saved: s => s.SetPlayerRuneBonus(Runes.RuneType.Upgrade, 30));
             Calm(id => id != 4);
             var traps = Object.FindObjectsOfType<StaticTrap>().OrderBy(t => t.transform.position.y).ToArray();
             var bomb = Get<Bomb>("Bomb");
@@ -282,7 +246,7 @@ namespace Game.Tests
         [Fact]
         public void BossSpawnersActWhileTheBossOwnsItsSphereItsBarFollowsItAndBeatingItUnlocksTheSkill()
         {
-            Play(NewLife, "NewLife", 73, 82);
+            TestWorld.Play(NewLife, "NewLife", 73, 82);
             var boss = Get<Sphere>("Boss");
             var bar = Object.FindObjectOfType<BossHpBarView>();
             Assert.True(Until(() => Object.FindObjectOfType<SlimeCloud>() != null, 7));
@@ -295,7 +259,7 @@ namespace Game.Tests
             Engine.Run(7);
             Assert.Null(Object.FindObjectOfType<SlimeCloud>());
 
-            Play(NewLife, "NewLife", 73, 92);
+            TestWorld.Play(NewLife, "NewLife", 73, 92);
             boss = Get<Sphere>("Boss");
             Func<InfidelPoint[]> infidels = () => Object.FindObjectsOfType<InfidelPoint>();
             Assert.True(Until(() => infidels().Length > 0, 2));
@@ -304,11 +268,11 @@ namespace Game.Tests
             var left = infidels();
             Assert.True(Until(() => infidels().Except(left).Any(), 8));
 
-            Play(NewLife, "NewLife", 73, 102);
+            TestWorld.Play(NewLife, "NewLife", 73, 102);
             Assert.True(Until(() => Object.FindObjectOfType<FrozenTrail>() != null, 2));
             Assert.True(Until(() => Object.FindObjectsOfType<FrozenField>().Any(f => f.BossIdx == 8), 11));
 
-            Play(NewLife, "NewLife", 73, 112);
+            TestWorld.Play(NewLife, "NewLife", 73, 112);
             Calm(id => id < 9);
             var blobs = new List<PointsIncubator>();
             var died = new float[0];
@@ -332,7 +296,7 @@ namespace Game.Tests
             }
             Assert.Contains(died, d => d > 13.9f);
 
-            Play(NewLife, "NewLife", 73, 122);
+            TestWorld.Play(NewLife, "NewLife", 73, 122);
             Calm(id => id < 10);
             boss = Get<Sphere>("Boss");
             Engine.Run(12);
@@ -354,12 +318,12 @@ namespace Game.Tests
         [Fact]
         public void MutationsComeWithTheirDlcArmorDoublesHpTheBombExplodesSpeedMutationsSpeedUp()
         {
-            Play(Mutations, "Mutations", 124, 125, false);
+            TestWorld.Play(Mutations, "Mutations", 124, 125, keep: false);
             Engine.Run(1);
             Assert.Empty(Object.FindObjectsOfType<MutationBase>());
             Assert.Equal(20f, Get<Sphere>("Sphere 5").MaxHP);
 
-            Play(Mutations, "Mutations", 124, 125);
+            TestWorld.Play(Mutations, "Mutations", 124, 125);
             Engine.Run(0.5f);
             var armor = Get<Sphere>("Sphere 5");
             Assert.Equal((Mutation.Armor, 40f, 1.5f), (armor.MutationType, armor.MaxHP, armor.speed));

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Example;
-using Steamworks;
 using Sylania;
 using Sylania.UI;
 using UnityEngine;
@@ -22,33 +21,6 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        /// <summary>A new run with the DLC owned at launch and the campaign's levels before `level` passed, then the level's sphere clicked on its page.</summary>
-        static void Play(uint dlc, string page, int first, int level)
-        {
-            TestWorld.Begin();
-            SteamClientStandIn.SetDlcOwnedForTest(dlc, true);
-            UserSettings.Instance.TutorShown = true;
-            for (int i = first; i < level; i++)
-                UserSettings.Instance.MarkLevelPassed("level" + i);
-            UserSettings.Instance.Save();
-            Engine.Run(4);
-            if (first <= 117 && level > 117)
-            {
-                Ui("UI Root/UIDialogs/RecommendPanel(Clone)/Container/Later");
-                Engine.Run(1);
-            }
-            Open(page, level);
-        }
-
-        static void Open(string page, int level)
-        {
-            Ui("UI Root/MainPanel/Pages/" + page + "/Btn");
-            var sphere = Object.FindObjectOfType<MenuManager>().Spheres.First(s => s.LevelIndex == level).transform.position;
-            GameStart.Click(0, sphere.x, sphere.y);
-            Engine.Run(2);
-            Assert.Equal("level" + level, Application.loadedLevelName);
-        }
-
         /// <summary>
         /// Wins the boss level with New Life owned (the enemies' spheres worn down to neutral), which
         /// unlocks its skill, the first one won and so the active one; the end dialog's Exit leads to
@@ -56,7 +28,7 @@ namespace Game.Tests
         /// </summary>
         static void WinBoss(int boss)
         {
-            Play(NewLife, "NewLife", 73, boss);
+            TestWorld.Play(NewLife, "NewLife", 73, boss);
             foreach (var sphere in GameMaster.Instance.Spheres.Where(s => s.Owner > 1))
                 while (sphere.Owner > 1)
                     sphere.ApplyDamage(50);
@@ -65,7 +37,7 @@ namespace Game.Tests
             Assert.True(GameStart.Find(EndPanel + "/Skill").activeSelf);
             Ui(EndPanel + "/Buttons/Exit");
             Engine.Run(2);
-            Open("Original", 1);
+            TestWorld.Open("Original", 1);
             Assert.True(GameStart.Find(Hud + "Skill").activeSelf);
         }
 
@@ -258,7 +230,7 @@ namespace Game.Tests
         [Fact]
         public void OrganismSkillsOfASelectedSphereShieldStopsEnemyPointsNipperIsSentAtAnEnemy()
         {
-            Play(Static, "Static", 274, 274);
+            TestWorld.Play(Static, "Static", 274, 274);
             Engine.Run(1);
             Assert.EndsWith("disabled", GameStart.Ui(Hud + "Skills/Shield/Button"));
             Assert.False(GameStart.Find(Hud + "Skills/CaptureAntibodies").activeSelf);
@@ -294,7 +266,7 @@ namespace Game.Tests
         [Fact]
         public void ConnectionLinksTwoOwnSpheresAndSharesTheirDamage()
         {
-            Play(Static, "Static", 274, 274);
+            TestWorld.Play(Static, "Static", 274, 274);
             Sphere home = Sphere(1), other = GameMaster.Instance.Spheres.Where(s => s.Owner == 0 && s.Level == 1)
                 .OrderBy(s => Vector2.Distance(s.transform.position, home.transform.position)).First();
             Engine.Run(10);
@@ -323,7 +295,7 @@ namespace Game.Tests
         [Fact]
         public void GlobalSkillsFromTheirLevelsOnForThePlayerOnAClickAndForTheAi()
         {
-            Play(Static, "Static", 274, 283);
+            TestWorld.Play(Static, "Static", 274, 283);
             Engine.Run(1);
             Assert.True(GameStart.Find(Hud + "Skills/Gravitation").activeSelf);
             Assert.False(GameStart.Find(Hud + "Skills/PushAntibodies").activeSelf);
@@ -367,7 +339,7 @@ namespace Game.Tests
         [Fact]
         public void PushAntibodiesFromItsLevelOnForThePlayerAndTheAi()
         {
-            Play(Static, "Static", 274, 293);
+            TestWorld.Play(Static, "Static", 274, 293);
             Engine.Run(1);
             var skills = GlobalSkillsContainer.Instance.OwnerSkills;
             Assert.All(new[] { 1, 2, 3, 4 }, o => Assert.IsType<PushAntibodiesSkill>(skills[o][2]));

@@ -15,13 +15,6 @@ namespace Game.Tests
             return value;
         }
 
-        static bool Achieved(SteamWrapper.Achievement id)
-        {
-            bool achieved;
-            SteamUserStats.GetAchievement(id.ToString(), out achieved);
-            return achieved;
-        }
-
         /// <summary>Level 1 from the menu: a neutral captured, then the AI's sphere brought down, without an upgrade or a sphere lost.</summary>
         [Fact]
         public void CapturingASphereAndWinningALevelAdvanceTheStatsAndUnlockTheirAchievements()
@@ -41,7 +34,7 @@ namespace Game.Tests
             }
             Assert.Equal(1, Stat("100SpheresProgress"));
             Assert.Equal(1, Stat("3000SpheresProgress"));
-            Assert.False(Achieved(SteamWrapper.Achievement.First_step));
+            Assert.False(SteamTests.Achieved(SteamWrapper.Achievement.First_step));
 
             foreach (var sphere in GameMaster.Instance.SpheresByID(id => id > Sphere.PlayerIdx))
                 sphere.ApplyDamage(100);
@@ -49,9 +42,9 @@ namespace Game.Tests
             Assert.NotNull(GameStart.Find("UI Root/UIDialogs/LevelEndPanel(Clone)"));
             Assert.Equal(1, Stat("10LevelsProgress"));
             Assert.Equal(1, Stat("40LevelsProgress"));
-            Assert.True(Achieved(SteamWrapper.Achievement.First_step));
-            Assert.True(Achieved(SteamWrapper.Achievement.Strategist) && Achieved(SteamWrapper.Achievement.Ascetic));
-            Assert.False(Achieved(SteamWrapper.Achievement.Continuation));
+            Assert.True(SteamTests.Achieved(SteamWrapper.Achievement.First_step));
+            Assert.True(SteamTests.Achieved(SteamWrapper.Achievement.Strategist) && SteamTests.Achieved(SteamWrapper.Achievement.Ascetic));
+            Assert.False(SteamTests.Achieved(SteamWrapper.Achievement.Continuation));
             Assert.Empty(Engine.Exceptions);
         }
     }

@@ -26,7 +26,7 @@ namespace Game.Tests
             Assert.Equal("menu", Application.loadedLevelName);
         }
 
-        static bool Achieved(SteamWrapper.Achievement id)
+        internal static bool Achieved(SteamWrapper.Achievement id)
         {
             bool achieved;
             SteamUserStats.GetAchievement(id.ToString(), out achieved);

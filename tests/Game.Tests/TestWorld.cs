@@ -6,9 +6,11 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Example;
+using Steamworks;
 using strange.extensions.signal.impl;
 using Sylania;
 using Sylania.UI;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -43,6 +45,46 @@ namespace Game.Tests
             Go.killAllTweens();
             GameStart.Begin(dataPath);
             return dataPath;
+        }
+
+        /// <summary>
+        /// A new run with the DLC owned at launch (and what `saved` sets), the in-game tutorial seen
+        /// and the campaign's levels before `level` passed; on the menu, the campaign's page, then the
+        /// level's sphere clicked. keep false: the DLC answers unpaid from the moment the page is open.
+        /// </summary>
+        public static void Play(uint dlc, string page, int first, int level, Action<UserSettings> saved = null, bool keep = true)
+        {
+            Begin();
+            SteamClientStandIn.SetDlcOwnedForTest(dlc, true);
+            UserSettings.Instance.TutorShown = true;
+            for (int i = first; i < level; i++)
+                UserSettings.Instance.MarkLevelPassed("level" + i);
+            saved?.Invoke(UserSettings.Instance);
+            UserSettings.Instance.Save();
+            Engine.Run(4);
+            if (first <= 117 && level > 117)
+            {
+                Assert.EndsWith("clicked", GameStart.Ui("UI Root/UIDialogs/RecommendPanel(Clone)/Container/Later"));
+                Engine.Run(1);
+            }
+            Assert.EndsWith("clicked", GameStart.Ui("UI Root/MainPanel/Pages/" + page + "/Btn"));
+            SteamClientStandIn.SetDlcOwnedForTest(dlc, keep);
+            ClickLevel(level);
+        }
+
+        /// <summary>The campaign's page on the menu, then the level's sphere clicked.</summary>
+        public static void Open(string page, int level)
+        {
+            Assert.EndsWith("clicked", GameStart.Ui("UI Root/MainPanel/Pages/" + page + "/Btn"));
+            ClickLevel(level);
+        }
+
+        static void ClickLevel(int level)
+        {
+            var sphere = UnityEngine.Object.FindObjectOfType<MenuManager>().Spheres.First(s => s.LevelIndex == level).transform.position;
+            GameStart.Click(0, sphere.x, sphere.y);
+            Engine.Run(2);
+            Assert.Equal("level" + level, Application.loadedLevelName);
         }
 
         public static string NewDataPath()

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using Example;
 using Steamworks;
 using Sylania;
@@ -12,10 +11,8 @@ namespace Game.Tests
     {
         const string Panel = "UI Root/UIDialogs/IngameTutorialPanel(Clone)";
 
-        /// <summary>The menu keeps its page in a static: back to the first, as in a new process.</summary>
         public void Dispose()
         {
-            typeof(Sylania.UI.MainPanelView).GetField("CurrentLevelPage", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
             Assert.Empty(Engine.Exceptions);
         }
 
