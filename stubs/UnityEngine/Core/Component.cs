@@ -144,61 +144,6 @@ namespace UnityEngine
             _gameObject.SendMessage(methodName);
         }
 
-        public void SendMessage(string methodName, object value)
-        {
-            _gameObject.SendMessage(methodName, value);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            _gameObject.SendMessage(methodName, options);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            _gameObject.SendMessage(methodName, value, options);
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            _gameObject.BroadcastMessage(methodName);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            _gameObject.BroadcastMessage(methodName, parameter);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            _gameObject.BroadcastMessage(methodName, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            _gameObject.BroadcastMessage(methodName, parameter, options);
-        }
-
-        public void SendMessageUpwards(string methodName)
-        {
-            _gameObject.SendMessageUpwards(methodName);
-        }
-
-        public void SendMessageUpwards(string methodName, object value)
-        {
-            _gameObject.SendMessageUpwards(methodName, value);
-        }
-
-        public void SendMessageUpwards(string methodName, SendMessageOptions options)
-        {
-            _gameObject.SendMessageUpwards(methodName, options);
-        }
-
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            _gameObject.SendMessageUpwards(methodName, value, options);
-        }
-
         // Whether the component counts as switched on (Behaviour.enabled; other components always).
         internal virtual bool EngineEnabled
         {

@@ -250,62 +250,22 @@ namespace UnityEngine
 
         public void SendMessage(string methodName)
         {
-            Message(methodName, null, false, SendMessageOptions.RequireReceiver, 0);
+            Message(methodName, null, false, SendMessageOptions.RequireReceiver);
         }
 
         public void SendMessage(string methodName, object value)
         {
-            Message(methodName, value, true, SendMessageOptions.RequireReceiver, 0);
+            Message(methodName, value, true, SendMessageOptions.RequireReceiver);
         }
 
         public void SendMessage(string methodName, SendMessageOptions options)
         {
-            Message(methodName, null, false, options, 0);
+            Message(methodName, null, false, options);
         }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            Message(methodName, value, true, options, 0);
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            Message(methodName, null, false, SendMessageOptions.RequireReceiver, 1);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            Message(methodName, parameter, true, SendMessageOptions.RequireReceiver, 1);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            Message(methodName, null, false, options, 1);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            Message(methodName, parameter, true, options, 1);
-        }
-
-        public void SendMessageUpwards(string methodName)
-        {
-            Message(methodName, null, false, SendMessageOptions.RequireReceiver, -1);
-        }
-
-        public void SendMessageUpwards(string methodName, object value)
-        {
-            Message(methodName, value, true, SendMessageOptions.RequireReceiver, -1);
-        }
-
-        public void SendMessageUpwards(string methodName, SendMessageOptions options)
-        {
-            Message(methodName, null, false, options, -1);
-        }
-
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            Message(methodName, value, true, options, -1);
+            Message(methodName, value, true, options);
         }
 
         // The first active object of that name; a name with '/' is a path from a root object.
@@ -342,11 +302,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
         }
 
         public static GameObject FindGameObjectWithTag(string tag)
@@ -427,49 +382,21 @@ namespace UnityEngine
         }
 
         // direction 0: this object; 1: it and its active children; -1: it and its parents.
-        void Message(string methodName, object value, bool hasValue, SendMessageOptions options, int direction)
+        void Message(string methodName, object value, bool hasValue, SendMessageOptions options)
         {
-            var targets = new List<GameObject>();
-            targets.Add(this);
-            if (direction > 0)
-            {
-                AddActiveChildren(this, targets);
-            }
-            else if (direction < 0)
-            {
-                for (Transform t = _transform._parent; t != null; t = t._parent)
-                {
-                    targets.Add(t._gameObject);
-                }
-            }
             bool received = false;
-            foreach (GameObject go in targets)
+            foreach (Component component in _components.ToArray())
             {
-                foreach (Component component in go._components.ToArray())
+                var script = component as MonoBehaviour;
+                if (script != null && !script._destroyed &&
+                    EngineMessages.Send(script, methodName, value, hasValue))
                 {
-                    var script = component as MonoBehaviour;
-                    if (script != null && !script._destroyed &&
-                        EngineMessages.Send(script, methodName, value, hasValue))
-                    {
-                        received = true;
-                    }
+                    received = true;
                 }
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        static void AddActiveChildren(GameObject go, List<GameObject> targets)
-        {
-            foreach (Transform child in go._transform._children)
-            {
-                if (child._gameObject.activeInHierarchy)
-                {
-                    targets.Add(child._gameObject);
-                    AddActiveChildren(child._gameObject, targets);
-                }
             }
         }
     }

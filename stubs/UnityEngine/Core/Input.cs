@@ -160,17 +160,6 @@ namespace UnityEngine
             }
         }
 
-        public static float GetAxisRaw(string axisName)
-        {
-            return GetAxis(axisName);
-        }
-
-        public static void ResetInputAxes()
-        {
-            _held.Clear();
-            _scroll = 0f;
-        }
-
         internal static void Press(KeyCode key)
         {
             if (_held.Add(key))

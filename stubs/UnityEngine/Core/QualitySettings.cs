@@ -14,11 +14,6 @@ namespace UnityEngine
 
         public static int antiAliasing { get; set; }
 
-        public static int GetQualityLevel()
-        {
-            return _level;
-        }
-
         public static void SetQualityLevel(int index)
         {
             SetQualityLevel(index, true);

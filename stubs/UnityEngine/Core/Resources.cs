@@ -114,17 +114,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public static void UnloadAsset(Object assetToUnload)
-        {
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            var operation = new AsyncOperation();
-            operation.isDone = true;
-            return operation;
-        }
-
         internal static void Register(string path, Object asset)
         {
             string key = Normalize(path);

@@ -85,13 +85,6 @@ namespace UnityEngine
                 new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }
 
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return new AnimationCurve(
-                new Keyframe(timeStart, value, 0f, 0f),
-                new Keyframe(timeEnd, value, 0f, 0f));
-        }
-
         // Returns the index of the new key, or -1 if a key already sits at that time.
         public int AddKey(float time, float value)
         {
@@ -111,11 +104,6 @@ namespace UnityEngine
             }
             _keys.Insert(index, key);
             return index;
-        }
-
-        public void RemoveKey(int index)
-        {
-            _keys.RemoveAt(index);
         }
 
         public float Evaluate(float time)

@@ -27,15 +27,6 @@ namespace UnityEngine
             return mask;
         }
 
-        public static string LayerToName(int layer)
-        {
-            if (layer < 0 || layer >= _layerNames.Length)
-            {
-                return "";
-            }
-            return _layerNames[layer] ?? "";
-        }
-
         // -1 when no layer has that name.
         public static int NameToLayer(string layerName)
         {
@@ -47,20 +38,6 @@ namespace UnityEngine
                 }
             }
             return -1;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string layerName in layerNames)
-            {
-                int layer = NameToLayer(layerName);
-                if (layer != -1)
-                {
-                    mask |= 1 << layer;
-                }
-            }
-            return mask;
         }
 
         // Names a user layer (8..31), as the project's tag manager would.

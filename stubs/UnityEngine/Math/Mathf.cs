@@ -176,11 +176,6 @@ namespace UnityEngine
             return (float)Math.Log10(f);
         }
 
-        public static float Ceil(float f)
-        {
-            return (float)Math.Ceiling(f);
-        }
-
         public static float Floor(float f)
         {
             return (float)Math.Floor(f);
@@ -278,23 +273,6 @@ namespace UnityEngine
             return current + Sign(target - current) * maxDelta;
         }
 
-        public static float MoveTowardsAngle(float current, float target, float maxDelta)
-        {
-            float delta = DeltaAngle(current, target);
-            if (-maxDelta < delta && delta < maxDelta)
-            {
-                return target;
-            }
-            return MoveTowards(current, current + delta, maxDelta);
-        }
-
-        public static float SmoothStep(float from, float to, float t)
-        {
-            t = Clamp01(t);
-            t = -2f * t * t * t + 3f * t * t;
-            return to * t + from * (1f - t);
-        }
-
         // True when the two values differ by less than a millionth of the larger one
         // (or by a tiny absolute amount near zero).
         public static bool Approximately(float a, float b)
@@ -326,19 +304,5 @@ namespace UnityEngine
             return delta;
         }
 
-        public static bool IsPowerOfTwo(int value)
-        {
-            return value > 0 && (value & (value - 1)) == 0;
-        }
-
-        public static int NextPowerOfTwo(int value)
-        {
-            int result = 1;
-            while (result < value)
-            {
-                result <<= 1;
-            }
-            return result;
-        }
     }
 }

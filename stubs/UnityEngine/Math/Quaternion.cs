@@ -86,25 +86,6 @@ namespace UnityEngine
             return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
         }
 
-        public void ToAngleAxis(out float angle, out Vector3 axis)
-        {
-            Quaternion q = Normalize(this);
-            if (q.w < 0f)
-            {
-                q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-            }
-            angle = 2f * (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-            float s = (float)Math.Sqrt(Math.Max(0.0, 1.0 - q.w * q.w));
-            if (s < 1e-6f)
-            {
-                axis = Vector3.right;
-            }
-            else
-            {
-                axis = new Vector3(q.x / s, q.y / s, q.z / s);
-            }
-        }
-
         // Rotation whose forward (z) axis points along 'forward' and whose up leans toward 'upwards'.
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
@@ -153,16 +134,6 @@ namespace UnityEngine
                 return AngleAxis(180f, axis);
             }
             return AngleAxis((float)Math.Acos(dot) * Mathf.Rad2Deg, axis);
-        }
-
-        public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection)
-        {
-            this = FromToRotation(fromDirection, toDirection);
-        }
-
-        public void SetLookRotation(Vector3 view, Vector3 up)
-        {
-            this = LookRotation(view, up);
         }
 
         public static Quaternion Inverse(Quaternion rotation)

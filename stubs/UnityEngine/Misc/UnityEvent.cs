@@ -27,11 +27,6 @@ namespace UnityEngine.Events
             _listeners.Remove(call);
         }
 
-        public void RemoveAllListeners()
-        {
-            _listeners.Clear();
-        }
-
         public void Invoke()
         {
             foreach (UnityAction call in _listeners.ToArray())
