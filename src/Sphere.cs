@@ -78,6 +78,7 @@ public class Sphere : Bouncer, IAttackable
 	protected Vector3 InitialPosition;
 	private int _damageLeft;
 	private Vector3 _defaultScale;
+	private float _authoredMass;
 	private bool _speedRunesInitialized;
 	private OrganismSkillsContainer _organismSkillsContainer;
     
@@ -158,6 +159,7 @@ public class Sphere : Bouncer, IAttackable
         // Physics setup comes first because ReinitalizeRunes, called from SetStats below, reads
         // and sets the rigidbody mass.
         SetDynamicPhysics();
+        _authoredMass = CachedRigidbody.mass;
 
         //Avoiding sphere slowing down on players interaction (manually setting movement physics)
         CachedRigidbody.interpolation = RigidbodyInterpolation2D.None;
@@ -567,6 +569,7 @@ public class Sphere : Bouncer, IAttackable
         var gameMaster = GameMaster.Instance;
         
         Speed = GameSettings.DefaultConqueredSphereSpeed;
+        CachedRigidbody.mass = _authoredMass;
         _acceleration = GameSettings.ConqueredSphereAcceleration;
         _distanceDeacceleration = GameSettings.ConqueredSphereDistanceDeacceleration;
 
@@ -1033,6 +1036,8 @@ public class Sphere : Bouncer, IAttackable
 	{
 		sizeMode = SizeMode.None;
 		SetStats();
+		// Damage carried by a downgrade lasts to the end of its animation, not into the next upgrade.
+		_damageLeft = 0;
 		ContinueBreath();
 		OnUpgradeSignal.Dispatch(this);
 	}

@@ -202,7 +202,7 @@ public class TouchInterface : MonoBehaviour
     {
         if (MainCamera.orthographicSize > MinZoom)
         {
-            MainCamera.orthographicSize -= ZoomSpeed*mod*Time.deltaTime;
+            MainCamera.orthographicSize = Mathf.Clamp(MainCamera.orthographicSize - ZoomSpeed*mod*Time.deltaTime, MinZoom, MaxZoom);
         }
     }
 
@@ -210,7 +210,7 @@ public class TouchInterface : MonoBehaviour
     {
         if (MainCamera.orthographicSize < MaxZoom)
         {
-            MainCamera.orthographicSize += ZoomSpeed*mod*Time.deltaTime;
+            MainCamera.orthographicSize = Mathf.Clamp(MainCamera.orthographicSize + ZoomSpeed*mod*Time.deltaTime, MinZoom, MaxZoom);
         }
     }
 

@@ -47,6 +47,7 @@ namespace Sylania
 		{
 			if (SetAreaPositionOnEnemyPoint() == false)
 			{
+				IsActive = false;
 				yield break;
 			}
 

@@ -31,6 +31,7 @@ namespace Sylania
 		{
 			if (SetAreaPositionOnEnemyPoint() == false)
 			{
+				IsActive = false;
 				yield break;
 			}
 

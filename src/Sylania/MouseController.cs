@@ -300,19 +300,19 @@ namespace Sylania
                 OnDrag();
             }
 
+            // Releasing the right button always counts as a right-click, but OnTap does nothing
+            // while a drag still owns the state.
+            if (Input.GetMouseButtonUp(1))
+            {
+                OnTap();
+            }
+
             if(Input.GetMouseButtonUp(2) || Input.GetMouseButtonUp(1))
             {
                 if (IsState(InputState.MouseDrag))
                 {
                         OnDragEnd();
                 }               
-            }
-
-            // Releasing the right button always counts as a right-click, but OnTap does nothing
-            // while a drag still owns the state.
-            if (Input.GetMouseButtonUp(1))
-            {
-                OnTap();
             }
 
             // MouseMove only lasts one frame, so an edge scroll does not block other input in the

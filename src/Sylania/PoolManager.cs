@@ -111,7 +111,7 @@ namespace Sylania
 
             for (int i = 0; i < wallsNum; i++)
             {
-                int key = Random.Range(0, InnerWalls.Length - 1);
+                int key = Random.Range(0, InnerWalls.Length);
                 Wall innerWall = InnerWalls[key].GetComponent<Wall>();
 
                 if (innerWall.Radius > areaRadius)

@@ -92,6 +92,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARightButtonDragPansTheCameraAndGivesNoOrder()
+        {
+            Play(1);
+            Run("click -8 -4");
+            Run("key LeftAlt");
+            Run("hold Mouse1");
+            Run("rclick -2 -1");
+            Engine.Run(3);
+            Assert.NotEqual(Vector2.zero, (Vector2)Camera.main.transform.position);
+            Assert.Equal(new Vector2(-11, 0), (Vector2)Sphere(1).transform.position);
+        }
+
+        [Fact]
         public void FeedingPointsUpgradesAnOwnSphereToLevelThree()
         {
             Play(1);
@@ -120,10 +133,28 @@ namespace Game.Tests
         {
             Play(4, DifficultyLevel.Hard);
             Func<Sphere[]> owned = () => GameMaster.Instance.SpheresByID(id => id == 2);
-            for (int i = 0; i < 30 && !(owned().Length > 1 && owned().Any(s => s.Level > 1)); i++)
+            for (int i = 0; i < 30 && !(owned().Length > 1 && owned().Any(s => s.Level == 3)); i++)
                 Engine.Run(5);
+            Engine.Run(1);
             Assert.True(owned().Length > 1);
-            Assert.Contains(owned(), s => s.Level > 1);
+            Assert.Contains(owned(), s => s.Level == 3);
+            Assert.All(owned(), s => Assert.InRange(s.CachedRigidbody.mass, 1f, 2f));
+        }
+
+        /// <summary>Hit past its HP at level 2, the player's sphere carries the rest into level 1, and not into its next upgrade.</summary>
+        [Fact]
+        public void DamageCarriedIntoALowerLevelIsNotTakenAgainAtTheNextUpgrade()
+        {
+            Play(1);
+            var home = Sphere(1);
+            Attack(home, () => home.Level == 2, 150);
+            Engine.Run(2);
+            home.ApplyDamage(35);
+            Engine.Run(2);
+            Assert.Equal((1, 15f), (home.Level, home.Hp));
+            Attack(home, () => home.Level == 2, 150);
+            Engine.Run(2);
+            Assert.Equal((2, 30f), (home.Level, home.Hp));
         }
 
         [Fact]
@@ -146,7 +177,9 @@ namespace Game.Tests
             Assert.Equal(Enumerable.Range(1, levels[0]).Reverse(), levels);
             Assert.NotEqual(2, ai.Owner);
             Engine.Run(3);
+            TestWorld.ForgetSettings();
             Assert.True(UserSettings.Instance.IsLevelPassed("level1"));
+            Assert.Equal(GameStart.Find(EndPanel + "/Runes").transform.childCount, UserSettings.Instance.RunesTotal);
             Assert.Equal("English_Victory", ResultOfEndDialog());
             Assert.Equal("NextLabel", GameStart.Find(EndPanel + "/Buttons/Next/Label").GetComponent<UILabel>().text);
             Assert.EndsWith("clicked", GameStart.Ui(EndPanel + "/Buttons/Next"));
@@ -238,7 +271,7 @@ namespace Game.Tests
             Run("hold Z");
             Engine.Run(1);
             Run("release Z");
-            Assert.InRange(cam.orthographicSize, 3.4f, 4f);
+            Assert.Equal(4f, cam.orthographicSize);
         }
 
         [Fact]

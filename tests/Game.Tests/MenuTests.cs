@@ -134,6 +134,14 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OptionsClosedWithNoLanguageChosenLeaveNguisLanguage()
+        {
+            ToMenu();
+            Ui("UI Root/MainPanel/Settings", "UI Root/SettingsDialog/Options", Options + "Back");
+            Assert.Equal("English", Localization.language);
+        }
+
+        [Fact]
         public void ResetProgressAsksThenClearsPassedLevelsOnDisk()
         {
             TestWorld.Begin();

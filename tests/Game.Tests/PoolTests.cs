@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Example;
 using Steamworks;
@@ -26,8 +27,8 @@ namespace Game.Tests
             Assert.Null(GameStart.Find("UI Root/UIDialogs/PoolDialogPanel(Clone)"));
         }
 
-        [Fact]
-        public void APoolLevelIsBuiltAtRandomAndItsResultCountsInThePoolStats()
+        /// <summary>A fresh start with the Pool DLC owned, the menu's Pool button, then the dialog's Play.</summary>
+        static void PlayPool()
         {
             TestWorld.Begin();
             SteamClientStandIn.SetDlcOwnedForTest(412000, true);
@@ -36,6 +37,12 @@ namespace Game.Tests
             Assert.EndsWith("clicked", GameStart.Ui(Pool));
             Assert.Equal(("0", "0"), (Label("Wins"), Label("Losses")));
             Assert.EndsWith("clicked", GameStart.Ui(Dialog + "Play"));
+        }
+
+        [Fact]
+        public void APoolLevelIsBuiltAtRandomAndItsResultCountsInThePoolStats()
+        {
+            PlayPool();
             Assert.Equal("pool", Application.loadedLevelName);
             Engine.Run(1);
             var wall = Utils.FindWall();
@@ -58,6 +65,20 @@ namespace Game.Tests
             Assert.EndsWith("clicked", GameStart.Ui(Pool));
             Assert.Equal(("0", "1"), (Label("Wins"), Label("Losses")));
             Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void RestartedArenasPlaceEveryInnerWall()
+        {
+            PlayPool();
+            var walls = new HashSet<string>();
+            for (int i = 0; i < 30 && walls.Count < 2; i++)
+            {
+                Engine.Run(0.1f);
+                walls.UnionWith(Object.FindObjectsOfType<Wall>().Select(w => w.name).Where(n => n.StartsWith("Inner")));
+                Utils.RestartLevel();
+            }
+            Assert.Equal(new[] { "Inner Wall Long(Clone)", "Inner Wall Short(Clone)" }, walls.OrderBy(n => n));
         }
     }
 }

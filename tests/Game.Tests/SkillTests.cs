@@ -337,6 +337,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnAisAreaSkillsFiredWithNoPointOfAnotherOwnerFireAgainAfterTheirCooldown()
+        {
+            TestWorld.Play(Static, "Static", 274, 283);
+            Engine.Run(1);
+            var skills = GlobalSkillsContainer.Instance.OwnerSkills[2].OfType<BaseMouseClickSkill>().ToArray();
+            Assert.Equal(2, skills.Count(s => s.IsReady()));
+            foreach (var point in Points(p => p.Owner != 2))
+                point.Owner = 2;
+            foreach (var skill in skills)
+                skill.Activate();
+            Engine.Run(30.5f);
+            Assert.NotEmpty(Points(p => p.Owner != 2));
+            foreach (var skill in skills)
+                skill.Activate();
+            Assert.All(skills, s => Assert.False(s.IsReady()));
+        }
+
+        [Fact]
         public void PushAntibodiesFromItsLevelOnForThePlayerAndTheAi()
         {
             TestWorld.Play(Static, "Static", 274, 293);

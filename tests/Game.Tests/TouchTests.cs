@@ -32,8 +32,8 @@ namespace Game.Tests
             GameStart.Execute("touch 0 -8");
             Assert.Empty(Selector.Instance.selectedSpheres);
             var cam = Camera.main;
-            GameStart.Execute("pinch 300");
-            Assert.InRange(cam.orthographicSize, 3.5f, 8.5f);
+            GameStart.Execute("pinch 1500");
+            Assert.Equal(4f, cam.orthographicSize);
             float zoomed = cam.orthographicSize;
             GameStart.Execute("pinch -300");
             Assert.True(cam.orthographicSize > zoomed);

@@ -144,6 +144,7 @@ namespace Sylania.UI
                 var runeVal = Mathf.Min(GetLevel(runeChance.Values) + 1, val);
                 CreateRune(runeVal, runeChance.Type);
             }
+            UserSettings.Instance.Save();
         }
 
         /// <summary>

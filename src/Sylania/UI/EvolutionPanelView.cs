@@ -194,7 +194,7 @@ namespace Sylania.UI
 
 		private static int SortByLevelAndType(RuneView x, RuneView y)
 		{
-			// Higher levels come first; within a level None goes first, and among Upgrade,
+			// Higher levels come first; within a level Armor goes first, and among Upgrade,
 			// SphereSpeed and PointsSpeed that order holds.
 			if (x.Level != y.Level)
 			{

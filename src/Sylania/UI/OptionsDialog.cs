@@ -269,7 +269,8 @@ namespace Sylania.UI
         public override void Close()
         {
             base.Close();
-            Localization.language = UserSettings.Instance.Language.ToString();
+            if (UserSettings.Instance.Language != Localizer.Lanuages.Undefined)
+                Localization.language = UserSettings.Instance.Language.ToString();
             UserSettings.Instance.Save();
             SetResolution();
             SetQuality();
