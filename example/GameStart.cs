@@ -107,8 +107,17 @@ namespace Example
                 case "pinch":
                     Pinch(F(w[1]));
                     break;
+                case "pan":
+                    Pan(F(w[1]), F(w[2]));
+                    break;
                 case "ui":
                     Console.WriteLine(Ui(string.Join(" ", w.Skip(1))));
+                    break;
+                case "uihold":
+                    Console.WriteLine(Ui(string.Join(" ", w.Skip(1)), true));
+                    break;
+                case "uirelease":
+                    Console.WriteLine(Ui(string.Join(" ", w.Skip(1)), false));
                     break;
                 case "rune": Evolution.Rune(w); break;
                 case "show":
@@ -187,15 +196,29 @@ namespace Example
         /// <summary>Two fingers around the screen's centre moving apart (d &gt; 0) or together by d pixels.</summary>
         public static void Pinch(float d)
         {
-            float cx = Screen.width / 2f, cy = Screen.height / 2f, start = 200f;
-            Engine.TouchDown(0, cx - start, cy);
-            Engine.TouchDown(1, cx + start, cy);
+            TwoFingers(-200, 200, -d / 2, d / 2, 0);
+        }
+
+        /// <summary>
+        /// Two fingers a little apart at the screen's centre moving together by dx, dy pixels: the
+        /// camera pans away from the first finger's offset.
+        /// </summary>
+        public static void Pan(float dx, float dy)
+        {
+            TwoFingers(0, 40, dx, dx, dy);
+        }
+
+        /// <summary>Two fingers down x0 and x1 pixels right of the screen's centre, moved by (dx0, dy) and (dx1, dy) over ten frames.</summary>
+        static void TwoFingers(float x0, float x1, float dx0, float dx1, float dy)
+        {
+            float cx = Screen.width / 2f, cy = Screen.height / 2f;
+            Engine.TouchDown(0, cx + x0, cy);
+            Engine.TouchDown(1, cx + x1, cy);
             Engine.Frame();
             for (int i = 1; i <= 10; i++)
             {
-                float half = start + d / 2f * i / 10f;
-                Engine.TouchMove(0, cx - half, cy);
-                Engine.TouchMove(1, cx + half, cy);
+                Engine.TouchMove(0, cx + x0 + dx0 * i / 10f, cy + dy * i / 10f);
+                Engine.TouchMove(1, cx + x1 + dx1 * i / 10f, cy + dy * i / 10f);
                 Engine.Frame();
             }
             Engine.TouchUp(0);
@@ -204,35 +227,43 @@ namespace Example
             Engine.Frame();
         }
 
-        /// <summary>Finds an object by its path from a root object, as "UI Root/Panel/Button".</summary>
+        /// <summary>
+        /// Finds an object by its path from a root object, as "UI Root/Panel/Button"; of several
+        /// there, the first a pointer could hit.
+        /// </summary>
         public static GameObject Find(string path)
         {
             var parts = path.Split('/');
-            foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.name == parts[0]))
-            {
-                var found = parts.Length == 1 ? root : root.Find(string.Join("/", parts.Skip(1)));
-                if (found != null)
-                    return found.gameObject;
-            }
-            return null;
+            var found = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.name == parts[0]);
+            foreach (var part in parts.Skip(1))
+                found = found.SelectMany(t => t.Cast<Transform>().Where(c => c.name == part));
+            return found.Select(t => t.gameObject).OrderBy(go => Miss(go) != null).FirstOrDefault();
         }
 
         /// <summary>
-        /// An NGUI click on the object at the path: refused, as a pointer would miss it, when the
-        /// object is missing, inactive, scaled to nothing or faded out, or its collider or button is disabled.
+        /// An NGUI click on the object at the path, or with press NGUI's OnPress(press): refused, as a
+        /// pointer would miss it, when the object is missing, inactive, scaled to nothing or faded
+        /// out, or its collider or button is disabled.
         /// </summary>
-        public static string Ui(string path)
+        public static string Ui(string path, bool? press = null)
         {
             var go = Find(path);
+            var miss = Miss(go);
+            if (miss != null)
+                return "ui " + path + ": " + miss;
+            go.SendMessage(press == null ? "OnClick" : "OnPress", press, SendMessageOptions.DontRequireReceiver);
+            Engine.Frame();
+            return "ui " + path + ": " + (press == null ? "clicked" : press.Value ? "pressed" : "released");
+        }
+
+        /// <summary>Why a pointer would miss the object ("not there" or "disabled"), or null.</summary>
+        static string Miss(GameObject go)
+        {
             if (go == null || !go.activeInHierarchy || !Visible(go.transform))
-                return "ui " + path + ": not there";
+                return "not there";
             var col = go.GetComponent<Collider2D>();
             var button = go.GetComponent<UIButton>();
-            if ((col != null && !col.enabled) || (button != null && !button.isEnabled))
-                return "ui " + path + ": disabled";
-            go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-            Engine.Frame();
-            return "ui " + path + ": clicked";
+            return (col != null && !col.enabled) || (button != null && !button.isEnabled) ? "disabled" : null;
         }
 
         /// <summary>False when the object or a parent is scaled to nothing or an NGUI rect on it is faded out.</summary>
@@ -250,13 +281,16 @@ namespace Example
             return true;
         }
 
-        /// <summary>The scene, spheres, points per owner, open dialogs with their labels, and what was logged or opened.</summary>
+        /// <summary>The scene, spheres, points per owner, open dialogs with their labels, the effects played, and what was logged or opened.</summary>
         public static string Show()
         {
             var sb = new StringBuilder();
             sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "scene {0} (index {1}) at {2:0.00} s, time scale {3}",
                 Application.loadedLevelName, Application.loadedLevel, Time.time, Time.timeScale));
             Scenes.Describe(sb);
+            if (AudioSource.OneShots.Count > 0)
+                sb.AppendLine("effects: " + string.Join(", ", AudioSource.OneShots));
+            AudioSource.OneShots.Clear();
             foreach (var line in Engine.TakeLog())
                 sb.AppendLine("log: " + line);
             return sb.ToString();

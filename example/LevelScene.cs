@@ -128,6 +128,7 @@ namespace Example
             touch.MoveSpeed = 50f;
             var data = Resources.Load<CameraControlsData>("Camera Controls Data/Camera Controls Data");
             Kit.Set(Kit.Add<MouseController>(LevelCamera), "_cameraControlsData", data);
+            Kit.Add<UnityStandardAssets.ImageEffects.VignetteAndChromaticAberration>(LevelCamera).enabled = false;
             Kit.Add<IngameCameraController>(LevelCamera);
             Kit.Add<CameraLimitator>(LevelCamera);
         }

@@ -25,6 +25,7 @@ namespace Example
             cam.tag = "MainCamera";
             var camera = Kit.Add<Camera>(cam);
             camera.orthographicSize = 40;
+            Kit.Add<UnityStandardAssets.ImageEffects.VignetteAndChromaticAberration>(cam).enabled = false;
             Kit.Add<IngameCameraController>(cam);
             AudioPlayers();
             // The settings button unselects through the Selector; the GameMaster disables itself in

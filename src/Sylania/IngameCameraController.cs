@@ -17,11 +17,6 @@ namespace Sylania
         {
             Instance = this;
             _vignette = GetComponent<VignetteAndChromaticAberration>();
-            if (!_vignette)
-            {
-                _vignette = gameObject.AddComponent<VignetteAndChromaticAberration>();
-                _vignette.enabled = false;
-            }
         }
 
         /// <summary>

@@ -324,7 +324,6 @@ namespace Game.Tests
             Assert.Equal(20f, Get<Sphere>("Sphere 5").MaxHP);
 
             TestWorld.Play(Mutations, "Mutations", 124, 125);
-            Engine.Run(0.5f);
             var armor = Get<Sphere>("Sphere 5");
             Assert.Equal((Mutation.Armor, 40f, 1.5f), (armor.MutationType, armor.MaxHP, armor.speed));
             Assert.Equal(Mutation.OrganismSpeed, Get<Sphere>("Sphere 6").MutationType);

@@ -73,9 +73,7 @@ namespace Game.Tests
             Assert.InRange(selector.selectedPoints.Count, 5, Points(1));
             Run("key Space");
             Assert.Equal(Points(1), selector.selectedPoints.Count);
-            Run("rclick -4.1 1.7");
-            for (int i = 0; i < 30 && neutral.Owner != 1; i++)
-                Engine.Run(1);
+            Attack(neutral, () => neutral.Owner == 1, 60);
             Assert.Equal(1, neutral.Owner);
             Assert.Empty(selector.selectedPoints);
 
@@ -245,12 +243,16 @@ namespace Game.Tests
         public void TimeBoostAndThePauseDialog()
         {
             Play(1);
-            Run("hold Tab");
-            Engine.Run(1);
-            Assert.Equal(2f, Time.timeScale);
-            Run("release Tab");
-            Engine.Run(1);
-            Assert.Equal(1f, Time.timeScale);
+            // By the key, then by the HUD button.
+            foreach (var target in new[] { "{0} Tab", "ui{0} UI Root/HUD/TimeBoost" })
+            {
+                Run(target, "hold");
+                Engine.Run(1);
+                Assert.Equal(2f, Time.timeScale);
+                Run(target, "release");
+                Engine.Run(1);
+                Assert.Equal(1f, Time.timeScale);
+            }
 
             const string pause = "UI Root/UIDialogs/PauseDialog";
             Run("key Escape");

@@ -250,7 +250,8 @@ namespace Game.Tests
             Ui("UI Root/MainPanel/Settings");
             Assert.True(SoundPlayer.Instance.GetComponent<AudioSource>().isPlaying);
             Engine.LoadLevel("level1");
-            Engine.Run(3);
+            // The menu track plays to its end, once more, then a game track follows.
+            Engine.Run(120);
             Assert.StartsWith("game", music.clip.name);
         }
     }

@@ -20,7 +20,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ATouchSelectsAndAPinchZooms()
+        public void ATouchSelectsTwoFingersPanAndAPinchZooms()
         {
             TestWorld.Begin();
             UserSettings.Instance.TutorShown = true;
@@ -32,6 +32,8 @@ namespace Game.Tests
             GameStart.Execute("touch 0 -8");
             Assert.Empty(Selector.Instance.selectedSpheres);
             var cam = Camera.main;
+            GameStart.Execute("pan 100 50");
+            Assert.True(cam.transform.position.x < 0 && cam.transform.position.y < 0);
             GameStart.Execute("pinch 300");
             Assert.InRange(cam.orthographicSize, 3.5f, 8.5f);
             float zoomed = cam.orthographicSize;

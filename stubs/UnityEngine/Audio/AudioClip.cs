@@ -1,10 +1,10 @@
 // Plain stand-in for Unity's AudioClip: a named sound of a length in seconds. A placeholder clip
-// is one second long.
+// is a minute long, so a track plays through MusicPlayer's fades.
 namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
-        float _length = 1f;
+        float _length = 60f;
 
         internal AudioClip()
         {

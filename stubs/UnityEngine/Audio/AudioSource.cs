@@ -1,11 +1,15 @@
 // Plain stand-in for Unity's AudioSource: nothing is heard, but a source plays on the real (not
 // scaled) clock. Play plays its clip from the start for the clip's length; PlayOneShot plays a
 // clip over it; isPlaying is true while either sounds, and Stop ends both. time is the position in
-// the clip that Play started.
+// the clip that Play started. OneShots names the one-shot clips played, for the start to print.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public sealed class AudioSource : Behaviour
     {
+        internal static readonly List<string> OneShots = new List<string>();
+
         AudioClip _clip;
         float _volume = 1f;
         float _spatialBlend;
@@ -54,6 +58,7 @@ namespace UnityEngine
             {
                 return;
             }
+            OneShots.Add(clip.name);
             _oneShotEnd = Mathf.Max(_oneShotEnd, Now + clip.length);
         }
 

@@ -50,7 +50,6 @@ namespace UnityEngine
             Time.EngineReset();
             Input.EngineReset();
             Random.EngineReset();
-            Screen.EngineReset();
             Cursor.EngineReset();
             QualitySettings.EngineReset();
             if (!string.IsNullOrEmpty(dataPath))
@@ -59,12 +58,14 @@ namespace UnityEngine
             }
             Application.EngineReset(dataPath);
             PlayerPrefs.EngineReset();
+            Screen.EngineReset();
             Resources.EngineReset(resourcesDir);
             _builders.Clear();
             _buildList.Clear();
             _pendingScene = null;
             _pendingOperation = null;
             Logged.Clear();
+            AudioSource.OneShots.Clear();
             Exceptions.Clear();
             QuitRequested = false;
             Platform = RuntimePlatform.WindowsPlayer;

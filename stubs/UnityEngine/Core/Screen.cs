@@ -1,5 +1,6 @@
 // Plain stand-in for Unity's Screen and Resolution: a 1920 x 1080 full-screen display unless the game
-// or the start sets another size; dpi is 0, Unity's "unknown".
+// or the start sets another size; dpi is 0, Unity's "unknown". SetResolution keeps the size and
+// full-screen flag in PlayerPrefs under Unity's keys, and the engine reads them back at its start.
 namespace UnityEngine
 {
     public struct Resolution
@@ -23,6 +24,10 @@ namespace UnityEngine
             { 800, 600 }, { 1024, 768 }, { 1280, 720 }, { 1280, 1024 }, { 1366, 768 },
             { 1600, 900 }, { 1680, 1050 }, { 1920, 1080 }
         };
+
+        const string WidthKey = "Screenmanager Resolution Width";
+        const string HeightKey = "Screenmanager Resolution Height";
+        const string FullScreenKey = "Screenmanager Is Fullscreen mode";
 
         static int _width = 1920;
         static int _height = 1080;
@@ -67,6 +72,9 @@ namespace UnityEngine
             _width = width;
             _height = height;
             fullScreen = fullscreen;
+            PlayerPrefs.SetInt(WidthKey, width);
+            PlayerPrefs.SetInt(HeightKey, height);
+            PlayerPrefs.SetInt(FullScreenKey, fullscreen ? 1 : 0);
         }
 
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
@@ -76,10 +84,10 @@ namespace UnityEngine
 
         internal static void EngineReset()
         {
-            _width = 1920;
-            _height = 1080;
+            _width = PlayerPrefs.GetInt(WidthKey, 1920);
+            _height = PlayerPrefs.GetInt(HeightKey, 1080);
             dpi = 0f;
-            fullScreen = true;
+            fullScreen = PlayerPrefs.GetInt(FullScreenKey, 1) == 1;
             sleepTimeout = 0;
         }
 
