@@ -77,9 +77,9 @@ namespace Game.Tests
         /// <summary>The player's sphere and its points in level1, after a second.</summary>
         static string PlayerSphereInLevel1()
         {
-            Engine.LoadLevel("level1");
+            Application.LoadLevel("level1");
             Engine.Run(1);
-            var sphere = GameObject.Find("Sphere 1").GetComponent<Sphere>();
+            var sphere = GameStart.Find("Sphere 1").GetComponent<Sphere>();
             var speeds = sphere.GetPoints().Select(p => p.speed.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture));
             return "hp " + sphere.MaxHP + ", to upgrade " + sphere.PointsToUpgrade + ", points' speed " + string.Join(" ", speeds.Distinct());
         }

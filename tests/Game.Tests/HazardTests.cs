@@ -36,7 +36,7 @@ namespace Game.Tests
 
         static T Get<T>(string name) where T : Component
         {
-            return GameObject.Find(name).GetComponent<T>();
+            return GameStart.Find(name).GetComponent<T>();
         }
 
         static void Run(string format, params object[] args)
@@ -179,7 +179,7 @@ namespace Game.Tests
             Func<FrozenField> field = () => Object.FindObjectOfType<FrozenField>();
             Assert.True(Until(() => field() != null, 5));
             var frozen = field();
-            Assert.True(GameObject.Find("FrozenGrass") == null);
+            Assert.True(GameStart.Find("FrozenGrass") == null);
             Engine.Run(1);
             var held = sent.Where(p => p != null && p.IgnoreMoveCommands).ToArray();
             Assert.NotEmpty(held);

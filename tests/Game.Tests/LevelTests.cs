@@ -24,13 +24,13 @@ namespace Game.Tests
             TestWorld.Begin();
             UserSettings.Instance.Difficulty = difficulty;
             UserSettings.Instance.TutorShown = true;
-            Engine.LoadLevel("level" + level);
-            Engine.Frame();
+            Application.LoadLevel("level" + level);
+            Engine.Run(0.04f);
         }
 
         static Sphere Sphere(int n)
         {
-            return GameObject.Find("Sphere " + n).GetComponent<Sphere>();
+            return GameStart.Find("Sphere " + n).GetComponent<Sphere>();
         }
 
         static void Run(string format, params object[] args)
@@ -199,7 +199,7 @@ namespace Game.Tests
                     Assert.Equal(4, complete.transform.Find("Runes").childCount);
                 }
                 Assert.Equal(round == 1, GameStart.Find(EndPanel) != null);
-                Engine.LoadLevel("level72");
+                Application.LoadLevel("level72");
             }
         }
 

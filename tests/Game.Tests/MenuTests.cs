@@ -127,8 +127,8 @@ namespace Game.Tests
             Assert.Equal(Quality.Medium, s.QualityLevel);
             Assert.Equal(KeyCode.F, s.AllAntibodiesKey);
             Assert.Equal(KeyCode.LeftShift, s.PlusSphereKey);
-            Engine.LoadLevel("menu");
-            Engine.Frame();
+            Application.LoadLevel("menu");
+            Engine.Run(0.04f);
             Assert.Equal(30, Application.targetFrameRate);
             Assert.Empty(Engine.Exceptions);
         }
@@ -179,7 +179,7 @@ namespace Game.Tests
             Engine.Run(1);
             Assert.True(GameStart.Find("UI Root/MainPanel").activeSelf);
             Assert.True(Saved().RateDialogShown);
-            Engine.LoadLevel("menu");
+            Application.LoadLevel("menu");
             Engine.Run(1);
             Assert.Null(Dialog("RecommendPanel"));
         }
@@ -249,7 +249,7 @@ namespace Game.Tests
             Assert.True(music.isPlaying && music.volume > 0);
             Ui("UI Root/MainPanel/Settings");
             Assert.True(SoundPlayer.Instance.GetComponent<AudioSource>().isPlaying);
-            Engine.LoadLevel("level1");
+            Application.LoadLevel("level1");
             Engine.Run(3);
             Assert.StartsWith("game", music.clip.name);
         }

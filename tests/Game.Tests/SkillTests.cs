@@ -53,7 +53,7 @@ namespace Game.Tests
 
         static Sphere Sphere(int n)
         {
-            return GameObject.Find("Sphere " + n).GetComponent<Sphere>();
+            return GameStart.Find("Sphere " + n).GetComponent<Sphere>();
         }
 
         static Point[] Points(Func<Point, bool> which)

@@ -25,7 +25,7 @@ namespace Game.Tests
             GameStart.Click(0, -55, 25);
             Engine.Run(3);
             Assert.Equal(0, Stat("100SpheresProgress"));
-            var neutral = GameObject.Find("Sphere 4").GetComponent<Sphere>();
+            var neutral = GameStart.Find("Sphere 4").GetComponent<Sphere>();
             for (int i = 0; i < 10 && neutral.Owner != Sphere.PlayerIdx; i++)
             {
                 GameStart.Execute("key Space");

@@ -24,9 +24,9 @@ namespace Game.Tests
         {
             TestWorld.Begin();
             UserSettings.Instance.TutorShown = true;
-            Engine.LoadLevel("level1");
+            Application.LoadLevel("level1");
             Engine.Run(1);
-            var home = GameObject.Find("Sphere 1").GetComponent<Sphere>();
+            var home = GameStart.Find("Sphere 1").GetComponent<Sphere>();
             GameStart.Execute("touch -11 0");
             Assert.Equal(new[] { home }, Selector.Instance.selectedSpheres);
             GameStart.Execute("touch 0 -8");
@@ -75,7 +75,7 @@ namespace Game.Tests
             const string pause = "UI Root/UIDialogs/PauseDialogView", confirm = "UI Root/UIDialogs/ConfirmDialogView";
             TestWorld.Begin();
             UserSettings.Instance.TutorShown = true;
-            Engine.LoadLevel("level1");
+            Application.LoadLevel("level1");
             Engine.Run(1);
             for (int round = 0; round < 2; round++)
             {

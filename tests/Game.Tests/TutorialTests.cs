@@ -30,7 +30,7 @@ namespace Game.Tests
         /// <summary>Loads the level and waits past the five seconds MainPanelView waits.</summary>
         static void Play(int level)
         {
-            Engine.LoadLevel("level" + level);
+            Application.LoadLevel("level" + level);
             Engine.Run(6);
         }
 
