@@ -7,15 +7,8 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
         OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
-        WebGLPlayer = 17
+        WindowsPlayer = 2
     }
 
     public static class Application
@@ -29,25 +22,10 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
-        public static bool isFocused
-        {
-            get { return true; }
-        }
-
         // Windows unless the start or a test says otherwise (Engine.Platform).
         public static RuntimePlatform platform
         {
             get { return Engine.Platform; }
-        }
-
-        public static bool isMobilePlatform
-        {
-            get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; }
         }
 
         public static string dataPath
@@ -55,14 +33,7 @@ namespace UnityEngine
             get { return EngineDataPath; }
         }
 
-        public static string persistentDataPath
-        {
-            get { return EngineDataPath; }
-        }
-
         public static int targetFrameRate { get; set; } = -1;
-
-        public static bool runInBackground { get; set; }
 
         public static int loadedLevel
         {
@@ -89,11 +60,6 @@ namespace UnityEngine
             Engine.RequestLoad(name, Engine.SceneIndex(name));
         }
 
-        public static AsyncOperation LoadLevelAsync(int index)
-        {
-            return Engine.RequestLoad(Engine.SceneName(index), index);
-        }
-
         public static AsyncOperation LoadLevelAsync(string name)
         {
             return Engine.RequestLoad(name, Engine.SceneIndex(name));
@@ -116,7 +82,6 @@ namespace UnityEngine
             EngineLoadedLevel = -1;
             EngineLoadedLevelName = "";
             targetFrameRate = -1;
-            runInBackground = false;
         }
     }
 }

@@ -2,9 +2,6 @@
 // messages that go through it, and the enabled switch. Engine components (colliders, bodies,
 // renderers, audio, camera...) override the internal Engine* hooks, called at the moments scripts
 // get Awake, OnEnable, OnDisable and OnDestroy.
-using System;
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -39,29 +36,9 @@ namespace UnityEngine
             return _gameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return _gameObject.GetComponent(type);
-        }
-
-        public Component GetComponent(string type)
-        {
-            return _gameObject.GetComponent(type);
-        }
-
         public T[] GetComponents<T>()
         {
             return _gameObject.GetComponents<T>();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            _gameObject.GetComponents(results);
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return _gameObject.GetComponents(type);
         }
 
         public T GetComponentInChildren<T>()
@@ -74,16 +51,6 @@ namespace UnityEngine
             return _gameObject.GetComponentInChildren<T>(includeInactive);
         }
 
-        public Component GetComponentInChildren(Type type)
-        {
-            return _gameObject.GetComponentInChildren(type);
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            return _gameObject.GetComponentInChildren(type, includeInactive);
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return _gameObject.GetComponentsInChildren<T>();
@@ -94,49 +61,9 @@ namespace UnityEngine
             return _gameObject.GetComponentsInChildren<T>(includeInactive);
         }
 
-        public void GetComponentsInChildren<T>(List<T> results)
-        {
-            _gameObject.GetComponentsInChildren(results);
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            _gameObject.GetComponentsInChildren(includeInactive, results);
-        }
-
-        public Component[] GetComponentsInChildren(Type type)
-        {
-            return _gameObject.GetComponentsInChildren(type);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            return _gameObject.GetComponentsInChildren(type, includeInactive);
-        }
-
         public T GetComponentInParent<T>()
         {
             return _gameObject.GetComponentInParent<T>();
-        }
-
-        public Component GetComponentInParent(Type type)
-        {
-            return _gameObject.GetComponentInParent(type);
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            return _gameObject.GetComponentsInParent<T>();
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            return _gameObject.GetComponentsInParent<T>(includeInactive);
-        }
-
-        public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
-        {
-            return _gameObject.GetComponentsInParent(type, includeInactive);
         }
 
         public void SendMessage(string methodName)

@@ -5,7 +5,7 @@
 //   RegisterScene(builder)          builder(name) builds that scene in code and returns true, or returns false
 //   RegisterResource(path, asset)   what Resources.Load(path) returns before the files of resourcesDir
 //   CreatePrefab(name[, parent]), BuildingPrefabs()   GameObjects that are prefab assets: no messages, not in the scene
-//   LoadLevel(name|index)           loads a scene now (Application.LoadLevel waits for the end of the frame)
+//   LoadLevel(index)                loads a scene now (Application.LoadLevel waits for the end of the frame)
 //   Build(action)                   runs building code, then wakes what it made (Awake, OnEnable) as a scene load does
 //   Frame(), Run(seconds)           one frame of 0.02 s; as many frames as the seconds hold
 //   PressKey/ReleaseKey, PressMouse/ReleaseMouse, SetMousePosition, Scroll, TouchDown/TouchMove/TouchUp, ClearInput
@@ -13,7 +13,7 @@
 //   FrameUpdated                    raised every frame after LateUpdate (plug-ins that advance tweens)
 //   Logged, TakeLog(), EchoLog, Exceptions, QuitRequested   what Debug logged, what OpenURL and Quit printed
 // A frame: time advances; Start for new scripts; fixed steps (FixedUpdate, Physics2D.EngineStep,
-// WaitForFixedUpdate); Physics2D.EngineMouse; Update; Invokes and coroutines; LateUpdate;
+// WaitForFixedUpdate); Physics2D.EngineMouse; Update; coroutines; LateUpdate;
 // FrameUpdated; WaitForEndOfFrame; deferred destroys; a requested scene load; input flags reset.
 using System;
 using System.Collections.Generic;
@@ -27,7 +27,6 @@ namespace UnityEngine
         static readonly List<string> _buildList = new List<string>();
         static string _pendingScene;
         static int _pendingIndex;
-        static AsyncOperation _pendingOperation;
 
         public static event Action FrameUpdated;
 
@@ -52,7 +51,6 @@ namespace UnityEngine
             Random.EngineReset();
             Screen.EngineReset();
             Cursor.EngineReset();
-            QualitySettings.EngineReset();
             if (!string.IsNullOrEmpty(dataPath))
             {
                 Directory.CreateDirectory(dataPath);
@@ -63,7 +61,6 @@ namespace UnityEngine
             _builders.Clear();
             _buildList.Clear();
             _pendingScene = null;
-            _pendingOperation = null;
             Logged.Clear();
             Exceptions.Clear();
             QuitRequested = false;
@@ -123,11 +120,6 @@ namespace UnityEngine
             EngineWorld.Build(build);
         }
 
-        public static void LoadLevel(string name)
-        {
-            LoadNow(name, SceneIndex(name));
-        }
-
         public static void LoadLevel(int index)
         {
             LoadNow(SceneName(index), index);
@@ -148,7 +140,6 @@ namespace UnityEngine
             Physics2D.EngineMouse();
             EngineWorld.RunStarts();
             EngineWorld.CallFrameMessage("Update");
-            EngineScheduler.RunInvokes();
             EngineScheduler.Run(EnginePhase.Update);
             EngineWorld.CallFrameMessage("LateUpdate");
             RaiseFrameUpdated();
@@ -195,7 +186,7 @@ namespace UnityEngine
             Input.SetMousePosition(new Vector3(x, y, 0f));
         }
 
-        // Wheel notches: mouseScrollDelta.y gets them, the "Mouse ScrollWheel" axis a tenth.
+        // Wheel notches: the "Mouse ScrollWheel" axis gets a tenth of each.
         public static void Scroll(float notches)
         {
             Input.AddScroll(notches);
@@ -247,16 +238,12 @@ namespace UnityEngine
         // Application.LoadLevel: the load happens at the end of the frame.
         internal static AsyncOperation RequestLoad(string name, int index)
         {
-            var operation = new AsyncOperation();
-            if (!CanLoad(name, index))
+            if (CanLoad(name, index))
             {
-                operation.isDone = true;
-                return operation;
+                _pendingScene = name;
+                _pendingIndex = index;
             }
-            _pendingScene = name;
-            _pendingIndex = index;
-            _pendingOperation = operation;
-            return operation;
+            return new AsyncOperation();
         }
 
         internal static void Write(LogType type, string message)
@@ -316,16 +303,13 @@ namespace UnityEngine
 
         static void RunPendingLoad()
         {
-            if (_pendingScene == null || !_pendingOperation.allowSceneActivation)
+            if (_pendingScene == null)
             {
                 return;
             }
             string name = _pendingScene;
-            AsyncOperation operation = _pendingOperation;
             _pendingScene = null;
-            _pendingOperation = null;
             EngineWorld.LoadScene(name, _pendingIndex, BuildScene);
-            operation.isDone = true;
         }
 
         static void RaiseFrameUpdated()

@@ -109,7 +109,6 @@ namespace UnityEngine
             clone.tag = source.tag;
             clone.layer = source.layer;
             clone.isStatic = source.isStatic;
-            clone.hideFlags = source.hideFlags;
             Transform cloneTransform = clone._transform;
             cloneTransform._localPosition = sourceTransform._localPosition;
             cloneTransform._localRotation = sourceTransform._localRotation;

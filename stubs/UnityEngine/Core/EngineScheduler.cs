@@ -1,13 +1,11 @@
-// Plain stand-in for Unity's coroutine and Invoke machinery. A coroutine runs at once up to its
-// first yield; then it resumes after Update (null, WaitForSeconds in game time,
-// WaitForSecondsRealtime, another Coroutine, an AsyncOperation), after a fixed step
-// (WaitForFixedUpdate) or at the end of the frame (WaitForEndOfFrame). A yielded IEnumerator
-// (also a CustomYieldInstruction) runs nested, at once. Coroutines stop when their object is
-// deactivated or destroyed; Invokes stop when it is destroyed or they are cancelled.
+// Plain stand-in for Unity's coroutine machinery. A coroutine runs at once up to its first yield;
+// then it resumes after Update (null, WaitForSeconds in game time, WaitForSecondsRealtime, another
+// Coroutine), after a fixed step (WaitForFixedUpdate) or at the end of the frame
+// (WaitForEndOfFrame). A yielded IEnumerator runs nested, at once. Coroutines stop when their
+// object is deactivated or destroyed.
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -20,21 +18,11 @@ namespace UnityEngine
 
     internal static class EngineScheduler
     {
-        sealed class Invocation
-        {
-            public MonoBehaviour Owner;
-            public string Name;
-            public double Due;
-            public double Rate;
-            public bool Cancelled;
-        }
-
         static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-        static readonly List<Invocation> _invocations = new List<Invocation>();
         static int _fixedSteps;
         static int _endsOfFrame;
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
             {
@@ -48,7 +36,7 @@ namespace UnityEngine
                                (go == null ? "" : go.name) + "' is inactive!");
                 return null;
             }
-            var coroutine = new Coroutine(owner, routine, methodName);
+            var coroutine = new Coroutine(owner, routine);
             _coroutines.Add(coroutine);
             Step(coroutine);
             return coroutine;
@@ -101,81 +89,9 @@ namespace UnityEngine
             _coroutines.RemoveAll(c => c.Done);
         }
 
-        internal static void Invoke(MonoBehaviour owner, string name, float delay, float rate)
-        {
-            var invocation = new Invocation();
-            invocation.Owner = owner;
-            invocation.Name = name;
-            invocation.Due = Time.TimeExact + Math.Max(0f, delay);
-            invocation.Rate = rate;
-            _invocations.Add(invocation);
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string name)
-        {
-            foreach (Invocation invocation in _invocations)
-            {
-                if (invocation.Owner == (object)owner && (name == null || invocation.Name == name))
-                {
-                    invocation.Cancelled = true;
-                }
-            }
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            foreach (Invocation invocation in _invocations)
-            {
-                if (!invocation.Cancelled && invocation.Owner == (object)owner && (name == null || invocation.Name == name))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        // Calls the Invokes that are due (game time); a repeating one comes back every rate seconds.
-        internal static void RunInvokes()
-        {
-            foreach (Invocation invocation in _invocations.ToArray())
-            {
-                for (int guard = 0; guard < 100 && !invocation.Cancelled; guard++)
-                {
-                    if (invocation.Owner._destroyed)
-                    {
-                        invocation.Cancelled = true;
-                        break;
-                    }
-                    if (Time.TimeExact + Time.Epsilon < invocation.Due)
-                    {
-                        break;
-                    }
-                    if (invocation.Rate > 0)
-                    {
-                        invocation.Due += invocation.Rate;
-                    }
-                    else
-                    {
-                        invocation.Cancelled = true;
-                    }
-                    MethodInfo method = EngineMessages.Pick(invocation.Owner.GetType(), invocation.Name, null, false);
-                    if (method == null)
-                    {
-                        Debug.LogError("Trying to Invoke method: " + invocation.Owner.GetType().Name + "." +
-                                       invocation.Name + " couldn't be called.");
-                        invocation.Cancelled = true;
-                        break;
-                    }
-                    EngineMessages.Call(method, invocation.Owner, null);
-                }
-            }
-            _invocations.RemoveAll(i => i.Cancelled);
-        }
-
         internal static void EngineReset()
         {
             _coroutines.Clear();
-            _invocations.Clear();
             _fixedSteps = 0;
             _endsOfFrame = 0;
         }
@@ -280,11 +196,6 @@ namespace UnityEngine
             if (inner != null)
             {
                 return inner.Done;
-            }
-            var operation = waiting as AsyncOperation;
-            if (operation != null)
-            {
-                return operation.isDone;
             }
             if (Time.frameCount <= coroutine.YieldFrame)
             {

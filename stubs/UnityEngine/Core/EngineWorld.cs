@@ -55,8 +55,6 @@ namespace UnityEngine
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 AddRequired(go, require.m_Type0);
-                AddRequired(go, require.m_Type1);
-                AddRequired(go, require.m_Type2);
             }
             var component = (Component)Activator.CreateInstance(type, true);
             Attach(go, component);
@@ -242,11 +240,6 @@ namespace UnityEngine
                     }
                 }
             }
-        }
-
-        internal static bool Building
-        {
-            get { return _loading != null; }
         }
 
         // Start for every enabled script that has not started, before its first Update.
@@ -448,7 +441,6 @@ namespace UnityEngine
             if (script != null)
             {
                 EngineScheduler.StopAll(script);
-                EngineScheduler.CancelInvoke(script, null);
             }
         }
 
@@ -495,7 +487,6 @@ namespace UnityEngine
             Compact();
             Application.EngineLoadedLevel = index;
             Application.EngineLoadedLevelName = name;
-            Time.LevelLoaded();
             bool built = false;
             Build(() => built = build(name));
             if (!built)

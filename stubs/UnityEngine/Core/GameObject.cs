@@ -123,18 +123,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component component in _components)
-            {
-                if (component.GetType().Name == type)
-                {
-                    return component;
-                }
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             var found = new List<T>();
@@ -154,11 +142,6 @@ namespace UnityEngine
             }
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            return Collect(type, false, false).ToArray();
-        }
-
         public T GetComponentInChildren<T>()
         {
             return GetComponentInChildren<T>(false);
@@ -167,11 +150,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
         }
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -192,11 +170,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public void GetComponentsInChildren<T>(List<T> results)
-        {
-            GetComponentsInChildren(false, results);
-        }
-
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
             results.Clear();
@@ -204,16 +177,6 @@ namespace UnityEngine
             {
                 results.Add((T)(object)component);
             }
-        }
-
-        public Component[] GetComponentsInChildren(Type type)
-        {
-            return GetComponentsInChildren(type, false);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            return Collect(type, true, includeInactive).ToArray();
         }
 
         public T GetComponentInParent<T>()
@@ -225,27 +188,6 @@ namespace UnityEngine
         {
             List<Component> found = CollectUp(type, false);
             return found.Count > 0 ? found[0] : null;
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            return GetComponentsInParent<T>(false);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<Component> found = CollectUp(typeof(T), includeInactive);
-            var result = new T[found.Count];
-            for (int i = 0; i < result.Length; i++)
-            {
-                result[i] = (T)(object)found[i];
-            }
-            return result;
-        }
-
-        public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
-        {
-            return CollectUp(type, includeInactive).ToArray();
         }
 
         public void SendMessage(string methodName)
@@ -266,42 +208,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             Message(methodName, value, true, options);
-        }
-
-        // The first active object of that name; a name with '/' is a path from a root object.
-        public static GameObject Find(string name)
-        {
-            if (string.IsNullOrEmpty(name))
-            {
-                return null;
-            }
-            if (name.Contains("/"))
-            {
-                string path = name.TrimStart('/');
-                int slash = path.IndexOf('/');
-                string rootName = slash < 0 ? path : path.Substring(0, slash);
-                foreach (GameObject root in EngineWorld.Roots())
-                {
-                    if (root.name != rootName)
-                    {
-                        continue;
-                    }
-                    Transform found = slash < 0 ? root._transform : root._transform.Find(path.Substring(slash + 1));
-                    if (found != null && found._gameObject.activeInHierarchy)
-                    {
-                        return found._gameObject;
-                    }
-                }
-                return null;
-            }
-            foreach (GameObject go in EngineWorld.GameObjects)
-            {
-                if (go.name == name && !go._isAsset && go.activeInHierarchy)
-                {
-                    return go;
-                }
-            }
-            return null;
         }
 
         public static GameObject FindGameObjectWithTag(string tag)
@@ -381,7 +287,7 @@ namespace UnityEngine
             return found;
         }
 
-        // direction 0: this object; 1: it and its active children; -1: it and its parents.
+        // Sends the message to this object's scripts.
         void Message(string methodName, object value, bool hasValue, SendMessageOptions options)
         {
             bool received = false;

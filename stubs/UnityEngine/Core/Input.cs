@@ -45,39 +45,15 @@ namespace UnityEngine
         static Vector3 _lastFrameMouse;
         static float _scroll;
 
-        // Unity's names for the string overloads of GetKey ("left shift", "up", "[1]", "mouse 0"...).
-        static readonly Dictionary<string, KeyCode> _names = CreateNames();
-
         public static bool multiTouchEnabled { get; set; } = true;
 
         public static bool simulateMouseWithTouches { get; set; } = true;
 
         public static bool touchSupported { get; internal set; }
 
-        public static bool mousePresent
-        {
-            get { return true; }
-        }
-
         public static Vector3 mousePosition
         {
             get { return _mousePosition; }
-        }
-
-        // One wheel notch is 1 here and 0.1 on the "Mouse ScrollWheel" axis, as in Unity.
-        public static Vector2 mouseScrollDelta
-        {
-            get { return new Vector2(0f, _scroll); }
-        }
-
-        public static bool anyKey
-        {
-            get { return _held.Count > 0; }
-        }
-
-        public static bool anyKeyDown
-        {
-            get { return _down.Count > 0; }
         }
 
         public static int touchCount
@@ -108,21 +84,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key)
         {
             return _up.Contains(key);
-        }
-
-        public static bool GetKey(string name)
-        {
-            return GetKey(KeyFromName(name));
-        }
-
-        public static bool GetKeyDown(string name)
-        {
-            return GetKeyDown(KeyFromName(name));
-        }
-
-        public static bool GetKeyUp(string name)
-        {
-            return GetKeyUp(KeyFromName(name));
         }
 
         public static bool GetMouseButton(int button)
@@ -271,21 +232,6 @@ namespace UnityEngine
             touchSupported = false;
         }
 
-        // A key by Unity's name ("a", "left shift", "[1]") or by its KeyCode name ("LeftShift").
-        internal static KeyCode KeyFromName(string name)
-        {
-            KeyCode key;
-            if (name != null && _names.TryGetValue(name.ToLowerInvariant(), out key))
-            {
-                return key;
-            }
-            if (name != null && Enum.TryParse(name, true, out key))
-            {
-                return key;
-            }
-            throw new ArgumentException("Input Key named: " + name + " is unknown");
-        }
-
         static KeyCode MouseKey(int button)
         {
             return KeyCode.Mouse0 + button;
@@ -294,64 +240,6 @@ namespace UnityEngine
         static float Pair(KeyCode a, KeyCode b)
         {
             return GetKey(a) || GetKey(b) ? 1f : 0f;
-        }
-
-        static Dictionary<string, KeyCode> CreateNames()
-        {
-            var names = new Dictionary<string, KeyCode>();
-            for (int i = 0; i < 26; i++)
-            {
-                names[((char)('a' + i)).ToString()] = KeyCode.A + i;
-            }
-            for (int i = 0; i < 10; i++)
-            {
-                names[i.ToString()] = KeyCode.Alpha0 + i;
-                names["[" + i + "]"] = KeyCode.Keypad0 + i;
-            }
-            for (int i = 1; i <= 15; i++)
-            {
-                names["f" + i] = KeyCode.F1 + (i - 1);
-            }
-            for (int i = 0; i < 7; i++)
-            {
-                names["mouse " + i] = KeyCode.Mouse0 + i;
-            }
-            names["up"] = KeyCode.UpArrow;
-            names["down"] = KeyCode.DownArrow;
-            names["left"] = KeyCode.LeftArrow;
-            names["right"] = KeyCode.RightArrow;
-            names["left shift"] = KeyCode.LeftShift;
-            names["right shift"] = KeyCode.RightShift;
-            names["left ctrl"] = KeyCode.LeftControl;
-            names["right ctrl"] = KeyCode.RightControl;
-            names["left alt"] = KeyCode.LeftAlt;
-            names["right alt"] = KeyCode.RightAlt;
-            names["left cmd"] = KeyCode.LeftCommand;
-            names["right cmd"] = KeyCode.RightCommand;
-            names["backspace"] = KeyCode.Backspace;
-            names["tab"] = KeyCode.Tab;
-            names["return"] = KeyCode.Return;
-            names["enter"] = KeyCode.KeypadEnter;
-            names["escape"] = KeyCode.Escape;
-            names["space"] = KeyCode.Space;
-            names["delete"] = KeyCode.Delete;
-            names["insert"] = KeyCode.Insert;
-            names["home"] = KeyCode.Home;
-            names["end"] = KeyCode.End;
-            names["page up"] = KeyCode.PageUp;
-            names["page down"] = KeyCode.PageDown;
-            names["[+]"] = KeyCode.KeypadPlus;
-            names["[-]"] = KeyCode.KeypadMinus;
-            names["[*]"] = KeyCode.KeypadMultiply;
-            names["[/]"] = KeyCode.KeypadDivide;
-            names["[.]"] = KeyCode.KeypadPeriod;
-            names["+"] = KeyCode.Plus;
-            names["-"] = KeyCode.Minus;
-            names["="] = KeyCode.Equals;
-            names[","] = KeyCode.Comma;
-            names["."] = KeyCode.Period;
-            names["/"] = KeyCode.Slash;
-            return names;
         }
     }
 }

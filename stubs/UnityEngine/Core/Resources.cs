@@ -1,8 +1,8 @@
 // Plain stand-in for Unity's Resources. Load and LoadAll find, in order, the prefabs and assets
 // the start registered (Engine.RegisterResource) and then the files under the resources folder
-// (src/Resources): JSON into a ScriptableObject's serialized fields, text into a TextAsset, and any
-// other file into a blank asset of the requested type (or of the type its extension suggests when
-// none is asked), named after the file. A file gives the same asset every time it is loaded.
+// (src/Resources): JSON into a ScriptableObject's serialized fields, and any other file into a
+// blank asset of the requested type (an AudioClip for a sound file when none is asked), named
+// after the file. A file gives the same asset every time it is loaded.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -52,17 +52,6 @@ namespace UnityEngine
         public static Object[] LoadAll(string path)
         {
             return LoadAll(path, typeof(Object));
-        }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            Object[] all = LoadAll(path, typeof(T));
-            var result = new T[all.Length];
-            for (int i = 0; i < all.Length; i++)
-            {
-                result[i] = (T)all[i];
-            }
-            return result;
         }
 
         // Everything in the folder at path and its subfolders (or the file at path).
@@ -179,12 +168,6 @@ namespace UnityEngine
                 ScriptableObject.Wake(data);
                 return data;
             }
-            if (type == typeof(TextAsset))
-            {
-                var text = new TextAsset(File.ReadAllBytes(file));
-                text.name = name;
-                return text;
-            }
             if (type == typeof(GameObject))
             {
                 return Engine.CreatePrefab(name);
@@ -198,7 +181,7 @@ namespace UnityEngine
             return blank;
         }
 
-        // The type asked for when it can be made, else the type the file's extension suggests.
+        // The type asked for when it can be made, else AudioClip for a sound file.
         static Type ConcreteType(string file, Type type)
         {
             if (!type.IsAbstract && !type.IsInterface && type != typeof(Object))
@@ -211,52 +194,7 @@ namespace UnityEngine
 
         static Type GuessType(string extension)
         {
-            switch (extension)
-            {
-                case ".txt":
-                case ".json":
-                case ".xml":
-                case ".bytes":
-                case ".csv":
-                case ".html":
-                case ".htm":
-                case ".yaml":
-                case ".md":
-                    return typeof(TextAsset);
-                case ".wav":
-                case ".mp3":
-                case ".ogg":
-                case ".aif":
-                case ".aiff":
-                    return EngineType("AudioClip");
-                case ".png":
-                case ".jpg":
-                case ".jpeg":
-                case ".psd":
-                case ".tga":
-                case ".gif":
-                case ".bmp":
-                case ".tif":
-                case ".tiff":
-                case ".exr":
-                    return EngineType("Texture2D");
-                case ".mat":
-                    return EngineType("Material");
-                case ".shader":
-                    return EngineType("Shader");
-                case ".ttf":
-                case ".otf":
-                    return EngineType("Font");
-                case ".prefab":
-                    return typeof(GameObject);
-                default:
-                    return null;
-            }
-        }
-
-        static Type EngineType(string name)
-        {
-            return typeof(Object).Assembly.GetType("UnityEngine." + name);
+            return extension == ".wav" || extension == ".ogg" ? typeof(AudioClip) : null;
         }
 
         static IEnumerable<string> FilesNamed(string key)

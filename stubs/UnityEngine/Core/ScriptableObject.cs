@@ -1,28 +1,11 @@
 // Plain stand-in for Unity's ScriptableObject: a data asset. CreateInstance makes one and sends it
 // Awake and OnEnable, as Unity does; Resources fills one from a JSON file.
 using System;
-using System.Reflection;
 
 namespace UnityEngine
 {
     public class ScriptableObject : Object
     {
-        public static ScriptableObject CreateInstance(string className)
-        {
-            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                foreach (Type type in SafeTypes(assembly))
-                {
-                    if (type.Name == className && typeof(ScriptableObject).IsAssignableFrom(type))
-                    {
-                        return CreateInstance(type);
-                    }
-                }
-            }
-            Debug.LogError("Instance of " + className + " couldn't be created because there is no script with that name.");
-            return null;
-        }
-
         public static ScriptableObject CreateInstance(Type type)
         {
             ScriptableObject instance = CreateBlank(type);
@@ -45,18 +28,6 @@ namespace UnityEngine
         {
             EngineMessages.Send(instance, "Awake");
             EngineMessages.Send(instance, "OnEnable");
-        }
-
-        static Type[] SafeTypes(Assembly assembly)
-        {
-            try
-            {
-                return assembly.GetTypes();
-            }
-            catch (ReflectionTypeLoadException e)
-            {
-                return Array.FindAll(e.Types, t => t != null);
-            }
         }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
         static double _unscaledTime;
         static double _fixedTime;
         static double _fixedAccumulator;
-        static double _levelLoadTime;
         static float _deltaTime = FrameSeconds;
         static float _timeScale = 1f;
         static float _fixedDeltaTime = FrameSeconds;
@@ -31,11 +30,6 @@ namespace UnityEngine
             get { return FrameSeconds; }
         }
 
-        public static float smoothDeltaTime
-        {
-            get { return deltaTime; }
-        }
-
         public static float time
         {
             get { return (float)(InFixedStep ? _fixedTime : _time); }
@@ -51,23 +45,11 @@ namespace UnityEngine
             get { return (float)_unscaledTime; }
         }
 
-        public static float timeSinceLevelLoad
-        {
-            get { return (float)(_time - _levelLoadTime); }
-        }
-
-        public static float fixedTime
-        {
-            get { return (float)_fixedTime; }
-        }
-
         public static float fixedDeltaTime
         {
             get { return _fixedDeltaTime; }
             set { _fixedDeltaTime = value > 0.0001f ? value : 0.0001f; }
         }
-
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
 
         public static float timeScale
         {
@@ -104,12 +86,10 @@ namespace UnityEngine
             _unscaledTime = 0;
             _fixedTime = 0;
             _fixedAccumulator = 0;
-            _levelLoadTime = 0;
             _timeScale = 1f;
             _deltaTime = FrameSeconds;
             _fixedDeltaTime = FrameSeconds;
             _frameCount = 0;
-            maximumDeltaTime = 0.3333333f;
             InFixedStep = false;
         }
 
@@ -133,11 +113,6 @@ namespace UnityEngine
             _fixedAccumulator -= _fixedDeltaTime;
             _fixedTime += _fixedDeltaTime;
             return true;
-        }
-
-        internal static void LevelLoaded()
-        {
-            _levelLoadTime = _time;
         }
     }
 }

@@ -19,36 +19,22 @@ namespace UnityEngine
         {
         }
 
-        public bool hasChanged { get; set; } = true;
-
         public Vector3 localPosition
         {
             get { return _localPosition; }
-            set
-            {
-                _localPosition = value;
-                hasChanged = true;
-            }
+            set { _localPosition = value; }
         }
 
         public Quaternion localRotation
         {
             get { return _localRotation; }
-            set
-            {
-                _localRotation = value;
-                hasChanged = true;
-            }
+            set { _localRotation = value; }
         }
 
         public Vector3 localScale
         {
             get { return _localScale; }
-            set
-            {
-                _localScale = value;
-                hasChanged = true;
-            }
+            set { _localScale = value; }
         }
 
         public Vector3 position
@@ -80,33 +66,16 @@ namespace UnityEngine
             get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-            set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
-        }
-
         public Vector3 up
         {
             get { return rotation * Vector3.up; }
             set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
         }
 
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-            set { rotation = Quaternion.LookRotation(value); }
-        }
-
         public Transform parent
         {
             get { return _parent; }
             set { SetParent(value, true); }
-        }
-
-        public Transform root
-        {
-            get { return _parent == null ? this : _parent.root; }
         }
 
         public int childCount
@@ -121,11 +90,6 @@ namespace UnityEngine
                 throw new UnityException("Transform child out of bounds");
             }
             return _children[index];
-        }
-
-        public void SetParent(Transform p)
-        {
-            SetParent(p, true);
         }
 
         // Moves the transform under another one (null: to the root); worldPositionStays keeps its
@@ -165,7 +129,6 @@ namespace UnityEngine
                 rotation = worldRotation;
                 localScale = p == null ? worldScale : Divide(worldScale, p.lossyScale);
             }
-            hasChanged = true;
             EngineWorld.ParentChanged(_gameObject, wasActive);
         }
 
@@ -175,20 +138,10 @@ namespace UnityEngine
             return _parent == null ? p : _parent.TransformPoint(p);
         }
 
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(new Vector3(x, y, z));
-        }
-
         public Vector3 InverseTransformPoint(Vector3 position)
         {
             Vector3 p = _parent == null ? position : _parent.InverseTransformPoint(position);
             return Divide(Quaternion.Inverse(_localRotation) * (p - _localPosition), _localScale);
-        }
-
-        public Vector3 InverseTransformPoint(float x, float y, float z)
-        {
-            return InverseTransformPoint(new Vector3(x, y, z));
         }
 
         public Vector3 TransformDirection(Vector3 direction)
@@ -196,52 +149,9 @@ namespace UnityEngine
             return rotation * direction;
         }
 
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
-
         public void Translate(Vector3 translation, Space relativeTo)
         {
             position = position + (relativeTo == Space.World ? translation : TransformDirection(translation));
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z), Space.Self);
-        }
-
-        public void Translate(float x, float y, float z, Space relativeTo)
-        {
-            Translate(new Vector3(x, y, z), relativeTo);
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            Rotate(eulers, Space.Self);
-        }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion turn = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self)
-            {
-                localRotation = _localRotation * turn;
-            }
-            else
-            {
-                rotation = turn * rotation;
-            }
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
         }
 
         public void Rotate(Vector3 axis, float angle)
@@ -258,20 +168,6 @@ namespace UnityEngine
             else
             {
                 rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-            }
-        }
-
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position);
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            Vector3 direction = worldPosition - position;
-            if (direction != Vector3.zero)
-            {
-                rotation = Quaternion.LookRotation(direction, Vector3.up);
             }
         }
 

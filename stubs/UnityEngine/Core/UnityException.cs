@@ -6,10 +6,6 @@ namespace UnityEngine
 {
     public class UnityException : Exception
     {
-        public UnityException()
-        {
-        }
-
         public UnityException(string message) : base(message)
         {
         }

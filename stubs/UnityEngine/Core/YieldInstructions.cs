@@ -1,7 +1,6 @@
 // Plain stand-in for Unity's yield instructions: YieldInstruction, WaitForSeconds (game time),
-// WaitForSecondsRealtime, WaitForEndOfFrame, WaitForFixedUpdate, CustomYieldInstruction,
-// WaitUntil, WaitWhile, AsyncOperation and Coroutine. EngineScheduler does the waiting.
-using System;
+// WaitForSecondsRealtime, WaitForEndOfFrame, WaitForFixedUpdate, AsyncOperation and Coroutine.
+// EngineScheduler does the waiting.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -40,78 +39,15 @@ namespace UnityEngine
     {
     }
 
-    // A coroutine waits on it while keepWaiting is true, checked once a frame.
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current
-        {
-            get { return null; }
-        }
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public virtual void Reset()
-        {
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !_predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return _predicate(); }
-        }
-    }
-
-    // A scene load: done at the end of the frame it was asked for (or when allowSceneActivation
-    // turns true again).
+    // A scene load, done at the end of the frame it was asked for; nothing waits on one here.
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get; internal set; }
-
-        public float progress
-        {
-            get { return isDone ? 1f : 0.9f; }
-        }
-
-        public bool allowSceneActivation { get; set; } = true;
-
-        public int priority { get; set; }
     }
 
     // A running coroutine: its stack of enumerators (nested ones on top) and what it waits for.
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour Owner;
-        internal readonly IEnumerator Routine;
-        internal readonly string MethodName;
         internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
         internal object Waiting;
         internal int YieldFrame;
@@ -119,11 +55,9 @@ namespace UnityEngine
         internal int PhaseMark;
         internal bool Done;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             Owner = owner;
-            Routine = routine;
-            MethodName = methodName;
             Stack.Push(routine);
         }
     }

@@ -58,54 +58,6 @@ namespace UnityEngine
             }
         }
 
-        [JsonIgnore]
-        public int length
-        {
-            get { return _keys.Count; }
-        }
-
-        [JsonIgnore]
-        public Keyframe this[int index]
-        {
-            get { return _keys[index]; }
-        }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float tangent = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(
-                new Keyframe(timeStart, valueStart, 0f, tangent),
-                new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(
-                new Keyframe(timeStart, valueStart, 0f, 0f),
-                new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        // Returns the index of the new key, or -1 if a key already sits at that time.
-        public int AddKey(float time, float value)
-        {
-            return AddKey(new Keyframe(time, value));
-        }
-
-        public int AddKey(Keyframe key)
-        {
-            int index = 0;
-            while (index < _keys.Count && _keys[index].time < key.time)
-            {
-                index++;
-            }
-            if (index < _keys.Count && _keys[index].time == key.time)
-            {
-                return -1;
-            }
-            _keys.Insert(index, key);
-            return index;
-        }
-
         public float Evaluate(float time)
         {
             if (_keys.Count == 0)

@@ -1,5 +1,5 @@
 // Plain stand-in for Unity's Gradient, GradientColorKey and GradientAlphaKey: colour keys and
-// alpha keys blended linearly by time; a new Gradient is opaque white.
+// alpha keys kept sorted by time; a new Gradient is opaque white.
 using System;
 using Newtonsoft.Json;
 
@@ -73,60 +73,6 @@ namespace UnityEngine
         {
             this.colorKeys = colorKeys;
             this.alphaKeys = alphaKeys;
-        }
-
-        public Color Evaluate(float time)
-        {
-            Color color = Color.white;
-            if (_colorKeys.Length > 0)
-            {
-                int i = 0;
-                while (i < _colorKeys.Length && _colorKeys[i].time < time)
-                {
-                    i++;
-                }
-                if (i == 0)
-                {
-                    color = _colorKeys[0].color;
-                }
-                else if (i == _colorKeys.Length)
-                {
-                    color = _colorKeys[i - 1].color;
-                }
-                else
-                {
-                    GradientColorKey k0 = _colorKeys[i - 1];
-                    GradientColorKey k1 = _colorKeys[i];
-                    color = Color.Lerp(k0.color, k1.color, Mathf.InverseLerp(k0.time, k1.time, time));
-                }
-            }
-
-            float alpha = 1f;
-            if (_alphaKeys.Length > 0)
-            {
-                int i = 0;
-                while (i < _alphaKeys.Length && _alphaKeys[i].time < time)
-                {
-                    i++;
-                }
-                if (i == 0)
-                {
-                    alpha = _alphaKeys[0].alpha;
-                }
-                else if (i == _alphaKeys.Length)
-                {
-                    alpha = _alphaKeys[i - 1].alpha;
-                }
-                else
-                {
-                    GradientAlphaKey k0 = _alphaKeys[i - 1];
-                    GradientAlphaKey k1 = _alphaKeys[i];
-                    alpha = Mathf.Lerp(k0.alpha, k1.alpha, Mathf.InverseLerp(k0.time, k1.time, time));
-                }
-            }
-
-            color.a = alpha;
-            return color;
         }
     }
 }

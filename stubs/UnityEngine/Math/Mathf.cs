@@ -1,5 +1,5 @@
 // Plain stand-in for Unity's Mathf: float helpers with Unity's documented behaviour
-// (Sign(0) is 1, Round rounds half to even, Repeat/PingPong/LerpAngle wrap as Unity's do).
+// (Sign(0) is 1, Repeat wraps as Unity's does).
 using System;
 
 namespace UnityEngine
@@ -7,8 +7,6 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float PI = (float)Math.PI;
-        public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
         public static readonly float Epsilon = float.Epsilon;
@@ -21,26 +19,6 @@ namespace UnityEngine
         public static float Cos(float f)
         {
             return (float)Math.Cos(f);
-        }
-
-        public static float Tan(float f)
-        {
-            return (float)Math.Tan(f);
-        }
-
-        public static float Asin(float f)
-        {
-            return (float)Math.Asin(f);
-        }
-
-        public static float Acos(float f)
-        {
-            return (float)Math.Acos(f);
-        }
-
-        public static float Atan(float f)
-        {
-            return (float)Math.Atan(f);
         }
 
         public static float Atan2(float y, float x)
@@ -58,53 +36,14 @@ namespace UnityEngine
             return Math.Abs(f);
         }
 
-        public static int Abs(int value)
-        {
-            return Math.Abs(value);
-        }
-
         public static float Min(float a, float b)
         {
             return a < b ? a : b;
         }
 
-        public static float Min(params float[] values)
-        {
-            if (values.Length == 0)
-            {
-                return 0f;
-            }
-            float result = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                if (values[i] < result)
-                {
-                    result = values[i];
-                }
-            }
-            return result;
-        }
-
         public static int Min(int a, int b)
         {
             return a < b ? a : b;
-        }
-
-        public static int Min(params int[] values)
-        {
-            if (values.Length == 0)
-            {
-                return 0;
-            }
-            int result = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                if (values[i] < result)
-                {
-                    result = values[i];
-                }
-            }
-            return result;
         }
 
         public static float Max(float a, float b)
@@ -156,35 +95,9 @@ namespace UnityEngine
             return (float)Math.Pow(f, p);
         }
 
-        public static float Exp(float power)
-        {
-            return (float)Math.Exp(power);
-        }
-
-        public static float Log(float f)
-        {
-            return (float)Math.Log(f);
-        }
-
-        public static float Log(float f, float p)
-        {
-            return (float)Math.Log(f, p);
-        }
-
-        public static float Log10(float f)
-        {
-            return (float)Math.Log10(f);
-        }
-
         public static float Floor(float f)
         {
             return (float)Math.Floor(f);
-        }
-
-        // Half-way values go to the even number, as in Unity.
-        public static float Round(float f)
-        {
-            return (float)Math.Round(f);
         }
 
         public static int CeilToInt(float f)
@@ -244,26 +157,6 @@ namespace UnityEngine
             return a + (b - a) * Clamp01(t);
         }
 
-        public static float LerpUnclamped(float a, float b, float t)
-        {
-            return a + (b - a) * t;
-        }
-
-        public static float InverseLerp(float a, float b, float value)
-        {
-            if (a == b)
-            {
-                return 0f;
-            }
-            return Clamp01((value - a) / (b - a));
-        }
-
-        // Interpolates along the shorter way round the circle.
-        public static float LerpAngle(float a, float b, float t)
-        {
-            return a + DeltaAngle(a, b) * Clamp01(t);
-        }
-
         public static float MoveTowards(float current, float target, float maxDelta)
         {
             if (Abs(target - current) <= maxDelta)
@@ -284,24 +177,6 @@ namespace UnityEngine
         public static float Repeat(float t, float length)
         {
             return Clamp(t - Floor(t / length) * length, 0f, length);
-        }
-
-        // Goes 0 -> length -> 0 as t grows.
-        public static float PingPong(float t, float length)
-        {
-            t = Repeat(t, length * 2f);
-            return length - Abs(t - length);
-        }
-
-        // Shortest signed difference between two angles in degrees, in (-180, 180].
-        public static float DeltaAngle(float current, float target)
-        {
-            float delta = Repeat(target - current, 360f);
-            if (delta > 180f)
-            {
-                delta -= 360f;
-            }
-            return delta;
         }
 
     }

@@ -1,5 +1,5 @@
 // Plain stand-in for Unity's Rect: public x, y, width, height fields with the derived
-// xMin/xMax/yMin/yMax, min/max, center, size and Contains (min edges in, max edges out).
+// xMin/xMax/yMin/yMax.
 using System;
 using System.Globalization;
 using Newtonsoft.Json;
@@ -22,62 +22,9 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public Rect(Vector2 position, Vector2 size)
-        {
-            x = position.x;
-            y = position.y;
-            width = size.x;
-            height = size.y;
-        }
-
-        public Rect(Rect source)
-        {
-            x = source.x;
-            y = source.y;
-            width = source.width;
-            height = source.height;
-        }
-
-        public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
-
         public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax)
         {
             return new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-        }
-
-        [JsonIgnore]
-        public Vector2 position
-        {
-            get { return new Vector2(x, y); }
-            set { x = value.x; y = value.y; }
-        }
-
-        [JsonIgnore]
-        public Vector2 size
-        {
-            get { return new Vector2(width, height); }
-            set { width = value.x; height = value.y; }
-        }
-
-        [JsonIgnore]
-        public Vector2 center
-        {
-            get { return new Vector2(x + width / 2f, y + height / 2f); }
-            set { x = value.x - width / 2f; y = value.y - height / 2f; }
-        }
-
-        [JsonIgnore]
-        public Vector2 min
-        {
-            get { return new Vector2(xMin, yMin); }
-            set { xMin = value.x; yMin = value.y; }
-        }
-
-        [JsonIgnore]
-        public Vector2 max
-        {
-            get { return new Vector2(xMax, yMax); }
-            set { xMax = value.x; yMax = value.y; }
         }
 
         // Setting a min edge moves that edge and keeps the opposite one in place.
@@ -107,34 +54,6 @@ namespace UnityEngine
         {
             get { return Math.Max(y, y + height); }
             set { height = value - y; }
-        }
-
-        public void Set(float newX, float newY, float newWidth, float newHeight)
-        {
-            x = newX;
-            y = newY;
-            width = newWidth;
-            height = newHeight;
-        }
-
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            return Contains(new Vector2(point.x, point.y));
-        }
-
-        public static bool operator ==(Rect lhs, Rect rhs)
-        {
-            return lhs.x == rhs.x && lhs.y == rhs.y && lhs.width == rhs.width && lhs.height == rhs.height;
-        }
-
-        public static bool operator !=(Rect lhs, Rect rhs)
-        {
-            return !(lhs == rhs);
         }
 
         public bool Equals(Rect other)

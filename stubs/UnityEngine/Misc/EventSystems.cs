@@ -44,9 +44,7 @@ namespace UnityEngine.EventSystems
     {
         public enum InputButton
         {
-            Left = 0,
-            Right = 1,
-            Middle = 2
+            Left = 0
         }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
@@ -98,12 +96,6 @@ namespace UnityEngine.EventSystems
 
         [SerializeField]
         List<Entry> _triggers = new List<Entry>();
-
-        public List<Entry> triggers
-        {
-            get { return _triggers; }
-            set { _triggers = value ?? new List<Entry>(); }
-        }
 
         void Execute(EventTriggerType id, BaseEventData eventData)
         {

@@ -1,5 +1,5 @@
-// Plain stand-in for Unity's FormerlySerializedAsAttribute (UnityEngine.Serialization): the old name
-// of a serialized field; nothing reads it here.
+// Plain stand-in for Unity's FormerlySerializedAsAttribute (UnityEngine.Serialization): nothing uses
+// it; it keeps the namespace that a game script's using directive names.
 using System;
 
 namespace UnityEngine.Serialization
@@ -7,11 +7,5 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class FormerlySerializedAsAttribute : Attribute
     {
-        public FormerlySerializedAsAttribute(string oldName)
-        {
-            this.oldName = oldName;
-        }
-
-        public string oldName { get; }
     }
 }

@@ -22,11 +22,6 @@ namespace UnityEngine.Events
             _listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            _listeners.Remove(call);
-        }
-
         public void Invoke()
         {
             foreach (UnityAction call in _listeners.ToArray())
@@ -41,16 +36,6 @@ namespace UnityEngine.Events
     {
         [SerializeField]
         List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call)
-        {
-            _listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            _listeners.Remove(call);
-        }
 
         public void Invoke(T0 arg0)
         {

@@ -24,12 +24,6 @@ namespace UnityEngine
         static List<Contact> _contacts = new List<Contact>();
         static int[] _ignoredLayers = new int[32];
 
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = AllLayers)
-        {
-            Collider2D[] found = OverlapPointAll(point, layerMask);
-            return found.Length > 0 ? found[0] : null;
-        }
-
         // The colliders holding the point, by increasing z.
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = AllLayers)
         {
@@ -271,10 +265,8 @@ namespace UnityEngine
             }
             else
             {
-                Vector2 va = VelocityOf(contact.A);
-                Vector2 vb = VelocityOf(contact.B);
-                SendToSide(contact.A, "OnCollision" + phase, new Collision2D(contact.B, contact.A, vb - va));
-                SendToSide(contact.B, "OnCollision" + phase, new Collision2D(contact.A, contact.B, va - vb));
+                SendToSide(contact.A, "OnCollision" + phase, new Collision2D(contact.B));
+                SendToSide(contact.B, "OnCollision" + phase, new Collision2D(contact.A));
             }
         }
 
@@ -295,12 +287,6 @@ namespace UnityEngine
             {
                 body.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
             }
-        }
-
-        static Vector2 VelocityOf(Collider2D collider)
-        {
-            Rigidbody2D body = collider != null ? collider.attachedRigidbody : null;
-            return body != null ? body.velocity : Vector2.zero;
         }
 
         static bool InMask(Collider2D collider, int layerMask)

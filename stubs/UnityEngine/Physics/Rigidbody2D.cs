@@ -20,9 +20,7 @@ namespace UnityEngine
 
     public enum RigidbodyInterpolation2D
     {
-        None = 0,
-        Interpolate = 1,
-        Extrapolate = 2
+        None = 0
     }
 
     public sealed class Rigidbody2D : Component

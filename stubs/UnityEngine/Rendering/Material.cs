@@ -43,12 +43,6 @@ namespace UnityEngine
             _floats[name] = value;
         }
 
-        public float GetFloat(string name)
-        {
-            float value;
-            return _floats.TryGetValue(name, out value) ? value : 0f;
-        }
-
         public void SetColor(string name, Color value)
         {
             _colors[name] = value;

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public sealed class Sprite : Object
     {
-        Texture2D _texture;
         Rect _rect = new Rect(0f, 0f, 100f, 100f);
         Vector2 _pivot = new Vector2(50f, 50f);
         float _pixelsPerUnit = 100f;
@@ -18,32 +17,10 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
             var sprite = new Sprite();
-            sprite._texture = texture;
             sprite._rect = rect;
             sprite._pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
             sprite._pixelsPerUnit = pixelsPerUnit;
             return sprite;
-        }
-
-        public Texture2D texture
-        {
-            get { return _texture; }
-        }
-
-        public Rect rect
-        {
-            get { return _rect; }
-        }
-
-        // In pixels from the rectangle's lower left corner.
-        public Vector2 pivot
-        {
-            get { return _pivot; }
-        }
-
-        public float pixelsPerUnit
-        {
-            get { return _pixelsPerUnit; }
         }
 
         // In the sprite's own space, where the pivot is the origin.
