@@ -5,11 +5,6 @@ namespace AnimationOrTween
     public enum Trigger
     {
         OnClick,
-        OnHover,
-        OnPress,
-        OnHoverTrue,
-        OnHoverFalse,
-        OnPressTrue,
-        OnPressFalse,
+        OnHover
     }
 }

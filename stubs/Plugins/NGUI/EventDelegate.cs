@@ -23,11 +23,6 @@ public class EventDelegate
         public Parameter()
         {
         }
-
-        public Parameter(UnityEngine.Object obj)
-        {
-            this.obj = obj;
-        }
     }
 
     public MonoBehaviour target;
@@ -36,10 +31,6 @@ public class EventDelegate
 
     [NonSerialized]
     private Callback _callback;
-
-    public EventDelegate()
-    {
-    }
 
     public EventDelegate(Callback call)
     {
@@ -204,26 +195,6 @@ public class EventDelegate
         EventDelegate entry = new EventDelegate(callback);
         list.Add(entry);
         return entry;
-    }
-
-    /// <summary>
-    /// Adds the entry (a callback or a target method, as a prefab wires it) unless an equal one is
-    /// already there.
-    /// </summary>
-    public static void Add(List<EventDelegate> list, EventDelegate entry)
-    {
-        if (list == null || entry == null)
-        {
-            return;
-        }
-        foreach (EventDelegate existing in list)
-        {
-            if (entry.Equals(existing))
-            {
-                return;
-            }
-        }
-        list.Add(entry);
     }
 
     /// <summary>

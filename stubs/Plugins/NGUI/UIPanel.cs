@@ -1,13 +1,11 @@
-// Plain stand-in for NGUI's UIPanel: a rect that groups widgets; it holds its alpha and depth
-// (nothing is drawn).
+// Plain stand-in for NGUI's UIPanel: a rect that groups widgets; it holds its alpha (nothing is
+// drawn).
 using UnityEngine;
 
 public class UIPanel : UIRect
 {
     [SerializeField]
     protected float _alpha = 1f;
-
-    public int depth;
 
     public override float alpha
     {

@@ -1,5 +1,5 @@
 // Plain stand-in for NGUI's UIWidget: a rect that holds its colour (alpha is the colour's alpha),
-// size, depth and pivot. Nothing is drawn; MakePixelPerfect keeps the size, as the placeholder art
+// size and pivot. Nothing is drawn; MakePixelPerfect keeps the size, as the placeholder art
 // has no pixel size.
 using UnityEngine;
 
@@ -26,9 +26,6 @@ public class UIWidget : UIRect
 
     [SerializeField]
     protected int _height = 100;
-
-    [SerializeField]
-    protected int _depth;
 
     [SerializeField]
     protected Pivot _pivot = Pivot.Center;
@@ -58,12 +55,6 @@ public class UIWidget : UIRect
     {
         get { return _height; }
         set { _height = Mathf.Max(value, 2); }
-    }
-
-    public int depth
-    {
-        get { return _depth; }
-        set { _depth = value; }
     }
 
     public Pivot pivot

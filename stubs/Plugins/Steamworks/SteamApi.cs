@@ -65,19 +65,9 @@ namespace Steamworks
             return SteamClientStandIn.GetStat(pchName, out pData);
         }
 
-        public static bool GetStat(string pchName, out float pData)
-        {
-            return SteamClientStandIn.GetStat(pchName, out pData);
-        }
-
         public static bool SetStat(string pchName, int nData)
         {
             return SteamClientStandIn.SetStat(pchName, nData);
-        }
-
-        public static bool SetStat(string pchName, float fData)
-        {
-            return SteamClientStandIn.SetStat(pchName, fData);
         }
     }
 

@@ -18,7 +18,6 @@ namespace Steamworks
         private static readonly List<ISteamCallback> Callbacks = new List<ISteamCallback>();
         private static readonly List<object> PendingResults = new List<object>();
         private static readonly Dictionary<string, int> IntStats = new Dictionary<string, int>();
-        private static readonly Dictionary<string, float> FloatStats = new Dictionary<string, float>();
         private static readonly HashSet<string> Achieved = new HashSet<string>();
         private static readonly List<string> UnlockedSinceStore = new List<string>();
         private static readonly HashSet<uint> OwnedDlcs = new HashSet<uint>();
@@ -60,7 +59,6 @@ namespace Steamworks
         {
             PendingResults.Clear();
             IntStats.Clear();
-            FloatStats.Clear();
             Achieved.Clear();
             UnlockedSinceStore.Clear();
             OwnedDlcs.Clear();
@@ -186,7 +184,6 @@ namespace Steamworks
                 return false;
             }
             IntStats.Clear();
-            FloatStats.Clear();
             if (achievementsToo)
             {
                 Achieved.Clear();
@@ -225,17 +222,6 @@ namespace Steamworks
             return true;
         }
 
-        internal static bool GetStat(string name, out float value)
-        {
-            value = 0f;
-            if (!IsRunning || string.IsNullOrEmpty(name))
-            {
-                return false;
-            }
-            FloatStats.TryGetValue(name, out value);
-            return true;
-        }
-
         internal static bool SetStat(string name, int value)
         {
             if (!IsRunning || string.IsNullOrEmpty(name))
@@ -243,16 +229,6 @@ namespace Steamworks
                 return false;
             }
             IntStats[name] = value;
-            return true;
-        }
-
-        internal static bool SetStat(string name, float value)
-        {
-            if (!IsRunning || string.IsNullOrEmpty(name))
-            {
-                return false;
-            }
-            FloatStats[name] = value;
             return true;
         }
 

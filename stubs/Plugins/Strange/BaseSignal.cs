@@ -3,11 +3,10 @@
 // runs them from Dispatch(object[]), which each typed Dispatch forwards to.
 using System;
 using System.Collections.Generic;
-using strange.extensions.signal.api;
 
 namespace strange.extensions.signal.impl
 {
-    public class BaseSignal : IBaseSignal
+    public class BaseSignal
     {
         public event Action<object[]> BaseListener = delegate { };
         public event Action<object[]> OnceBaseListener = delegate { };
@@ -26,21 +25,6 @@ namespace strange.extensions.signal.impl
         public virtual List<Type> GetTypes()
         {
             return new List<Type>();
-        }
-
-        public void AddListener(Action<object[]> callback)
-        {
-            BaseListener += callback;
-        }
-
-        public void AddOnce(Action<object[]> callback)
-        {
-            OnceBaseListener += callback;
-        }
-
-        public void RemoveListener(Action<object[]> callback)
-        {
-            BaseListener -= callback;
         }
     }
 }
