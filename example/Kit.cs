@@ -51,21 +51,19 @@ namespace Example
         public static T Set<T>(T target, params object[] fields)
         {
             for (int i = 0; i < fields.Length; i += 2)
-                Field(target.GetType(), (string)fields[i]).SetValue(target, fields[i + 1]);
+                (Field(target.GetType(), (string)fields[i]) ?? throw new ArgumentException("no field " + fields[i])).SetValue(target, fields[i + 1]);
             return target;
         }
 
-        /// <summary>A field's value by name, as Set finds it.</summary>
+        /// <summary>A field's value by name, as Set finds it; null when the object has no such field.</summary>
         public static object Get(object target, string name)
         {
-            return Field(target.GetType(), name).GetValue(target);
+            return Field(target.GetType(), name)?.GetValue(target);
         }
 
         static FieldInfo Field(Type type, string name)
         {
-            if (type == null)
-                throw new ArgumentException("no field " + name);
-            return type.GetField(name, Fields) ?? Field(type.BaseType, name);
+            return type == null ? null : type.GetField(name, Fields) ?? Field(type.BaseType, name);
         }
 
         public static UILabel Label(GameObject parent, string name, string text = "")

@@ -107,8 +107,8 @@ namespace Example
 
         static PauseDialog BuildPauseDialog()
         {
-            var go = LevelKit.Dialog("PauseDialog");
-            var dialog = Kit.Add<PauseDialog>(go);
+            var go = Kit.Go("PauseDialog");
+            var dialog = MenuKit.Dialog<PauseDialog>(go, 0.25f);
             var b = LevelKit.Buttons(Kit.Go("Buttons", go), dialog, "Resume", "Resume", "Restart", "Restart", "Options", "OnOptionsClick",
                 "Tutorial", "OnTutorialRequested", "Exit", "OnExitClick");
             Kit.Set(dialog, "RestartBtn", b[1]);
@@ -137,8 +137,8 @@ namespace Example
 
         static GameObject BuildLevelEndPanel()
         {
-            var go = LevelKit.Dialog(GUIElements.LevelEndPanel.ToString());
-            var dialog = Kit.Add<EndLevelDialog>(go);
+            var go = Kit.Go(GUIElements.LevelEndPanel.ToString());
+            var dialog = MenuKit.Dialog<EndLevelDialog>(go, 0.25f);
             Kit.Set(dialog, "ResultTexture", Kit.Add<UITexture>(Kit.Go("Result", go)));
             Kit.Set(dialog, "DefeatSpriteColor", new Color(1f, 0.3f, 0.3f, 1f));
             BuildRuneReward(dialog);
@@ -158,8 +158,8 @@ namespace Example
 
         static GameObject BuildGameEndPanel()
         {
-            var go = LevelKit.Dialog(GUIElements.GameEndPanel.ToString());
-            var dialog = Kit.Add<GameEndDialog>(go);
+            var go = Kit.Go(GUIElements.GameEndPanel.ToString());
+            var dialog = MenuKit.Dialog<GameEndDialog>(go, 0.25f);
             Kit.Set(dialog, "Label", Kit.Label(go, "Label"));
             Kit.Set(dialog, "CapSprite", Kit.Add<UITexture>(Kit.Go("Cap", go)));
             BuildRuneReward(dialog);
@@ -178,16 +178,6 @@ namespace Example
             Kit.Add<ParticleSystem>(go);
             if (delay > 0)
                 Kit.Add<DestroyOnTime>(go).Delay = delay;
-            return go;
-        }
-
-        /// <summary>A dialog root with the position and alpha tweens BaseAnimatedDialog plays.</summary>
-        public static GameObject Dialog(string name)
-        {
-            var go = Kit.Go(name);
-            Kit.Add<UIPanel>(go);
-            Kit.Add<TweenPosition>(go).duration = 0.25f;
-            Kit.Add<TweenAlpha>(go).duration = 0.25f;
             return go;
         }
 

@@ -253,13 +253,13 @@ namespace Example
         }
 
         /// <summary>The dialog script on its object with the position and alpha tweens BaseAnimatedDialog plays.</summary>
-        public static T Dialog<T>(GameObject go) where T : BaseAnimatedDialog
+        public static T Dialog<T>(GameObject go, float duration = 0.3f) where T : BaseAnimatedDialog
         {
             Kit.Add<UIWidget>(go);
             var move = Kit.Add<TweenPosition>(go);
-            move.duration = 0.3f;
+            move.duration = duration;
             move.enabled = false;
-            Fade(go, 0, 1, 0.3f).enabled = false;
+            Fade(go, 0, 1, duration).enabled = false;
             return Kit.Add<T>(go);
         }
 

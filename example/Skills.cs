@@ -254,7 +254,7 @@ namespace Example
                 var sphere = parent.GetComponent<Sphere>();
                 if (sphere != null && !sphere.IsPlayerSphere())
                     continue;
-                var state = Busy(skill) ? (skill is BaseConstructionSkill ? "building" : skill.IsReady() ? "aiming (click, Escape cancels)" : "at work")
+                var state = Kit.Get(skill, "_isActive") is true ? (skill is BaseConstructionSkill ? "building" : skill.IsReady() ? "aiming (click, Escape cancels)" : "at work")
                     : skill.IsReady() ? "ready" : "cooling down";
                 string old;
                 if (_states.TryGetValue(skill, out old) && old == state)
@@ -262,17 +262,6 @@ namespace Example
                 _states[skill] = state;
                 Debug.Log((sphere != null ? sphere.name : parent.GetComponent<SkillsController>() != null ? "skill" : "owner " + skill.OwnerID) + " " + skill.Type + ": " + state);
             }
-        }
-
-        static bool Busy(SkillBase skill)
-        {
-            for (var t = skill.GetType(); t != typeof(SkillBase); t = t.BaseType)
-            {
-                var field = t.GetField("_isActive", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field != null)
-                    return (bool)field.GetValue(skill);
-            }
-            return false;
         }
     }
 }
