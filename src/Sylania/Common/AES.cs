@@ -17,7 +17,11 @@ namespace Sylania.Common
 
         public static string Encrypt(string plainText, string password)
         {
-            byte[] salt = RandomNumberGenerator.GetBytes(SaltSize);
+            byte[] salt = new byte[SaltSize];
+            using (var random = RandomNumberGenerator.Create())
+            {
+                random.GetBytes(salt);
+            }
 
             using (Aes aes = Aes.Create())
             {
@@ -66,7 +70,10 @@ namespace Sylania.Common
 
         private static byte[] DeriveKey(string password, byte[] salt)
         {
-            return Rfc2898DeriveBytes.Pbkdf2(password, salt, Iterations, HashAlgorithmName.SHA256, KeySize);
+            using (var derive = new Rfc2898DeriveBytes(password, salt, Iterations, HashAlgorithmName.SHA256))
+            {
+                return derive.GetBytes(KeySize);
+            }
         }
     }
 }
