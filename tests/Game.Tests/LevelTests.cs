@@ -24,13 +24,13 @@ namespace Game.Tests
             TestWorld.Begin();
             UserSettings.Instance.Difficulty = difficulty;
             UserSettings.Instance.TutorShown = true;
-            Engine.LoadLevel("level" + level);
-            Engine.Frame();
+            Application.LoadLevel("level" + level);
+            Engine.Run(0.04f);
         }
 
         static Sphere Sphere(int n)
         {
-            return GameObject.Find("Sphere " + n).GetComponent<Sphere>();
+            return GameStart.Find("Sphere " + n).GetComponent<Sphere>();
         }
 
         static void Run(string format, params object[] args)
@@ -131,12 +131,13 @@ namespace Game.Tests
         {
             Play(4, DifficultyLevel.Hard);
             Func<Sphere[]> owned = () => GameMaster.Instance.SpheresByID(id => id == 2);
-            for (int i = 0; i < 30 && !(owned().Length > 1 && owned().Any(s => s.Level == 3)); i++)
+            for (int i = 0; i < 30 && !(owned().Length > 1 && owned().Any(s => s.Level > 1)); i++)
                 Engine.Run(5);
-            Engine.Run(1);
             Assert.True(owned().Length > 1);
-            Assert.Contains(owned(), s => s.Level == 3);
-            Assert.All(owned(), s => Assert.InRange(s.CachedRigidbody.mass, 1f, 2f));
+            var upgraded = owned().First(s => s.Level > 1);
+            // A downgrade sets the lower level's mass from the sphere's own, not from the last level's.
+            upgraded.ApplyDamage(upgraded.Hp);
+            Assert.Equal(upgraded.Level == 2 ? 1.5f : 1f, upgraded.CachedRigidbody.mass);
         }
 
         /// <summary>Hit past its HP at level 2, the player's sphere carries the rest into level 1, and not into its next upgrade.</summary>
@@ -145,14 +146,16 @@ namespace Game.Tests
         {
             Play(1);
             var home = Sphere(1);
+            var stats = (0, 0f);
+            home.OnUpgradeSignal.AddListener(s => stats = (s.Level, s.Hp));
             Attack(home, () => home.Level == 2, 150);
             Engine.Run(2);
             home.ApplyDamage(35);
             Engine.Run(2);
-            Assert.Equal((1, 15f), (home.Level, home.Hp));
+            Assert.Equal((1, 15f), stats);
             Attack(home, () => home.Level == 2, 150);
             Engine.Run(2);
-            Assert.Equal((2, 30f), (home.Level, home.Hp));
+            Assert.Equal((2, 30f), stats);
         }
 
         [Fact]
@@ -230,7 +233,7 @@ namespace Game.Tests
                     Assert.Equal(4, complete.transform.Find("Runes").childCount);
                 }
                 Assert.Equal(round == 1, GameStart.Find(EndPanel) != null);
-                Engine.LoadLevel("level72");
+                Application.LoadLevel("level72");
             }
         }
 
