@@ -8,7 +8,7 @@
 //   LoadLevel(index)                loads a scene now (Application.LoadLevel waits for the end of the frame)
 //   Build(action)                   runs building code, then wakes what it made (Awake, OnEnable) as a scene load does
 //   Frame(), Run(seconds)           one frame of 0.02 s; as many frames as the seconds hold
-//   PressKey/ReleaseKey, PressMouse/ReleaseMouse, SetMousePosition, Scroll, TouchDown/TouchMove/TouchUp, ClearInput
+//   PressKey/ReleaseKey, PressMouse/ReleaseMouse, SetMousePosition, Scroll, TouchDown/TouchMove/TouchUp
 //                                   input for the next frame (a Down or Up is seen by that frame only)
 //   FrameUpdated                    raised every frame after LateUpdate (plug-ins that advance tweens)
 //   Logged, TakeLog(), EchoLog, Exceptions, QuitRequested   what Debug logged, what OpenURL and Quit printed
@@ -206,11 +206,6 @@ namespace UnityEngine
         public static void TouchUp(int fingerId)
         {
             Input.TouchUp(fingerId);
-        }
-
-        public static void ClearInput()
-        {
-            Input.EngineReset();
         }
 
         // The log since the last call, emptied.

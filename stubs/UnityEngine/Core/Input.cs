@@ -45,11 +45,7 @@ namespace UnityEngine
         static Vector3 _lastFrameMouse;
         static float _scroll;
 
-        public static bool multiTouchEnabled { get; set; } = true;
-
         public static bool simulateMouseWithTouches { get; set; } = true;
-
-        public static bool touchSupported { get; internal set; }
 
         public static Vector3 mousePosition
         {
@@ -227,9 +223,7 @@ namespace UnityEngine
             _mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
             _lastFrameMouse = _mousePosition;
             _scroll = 0f;
-            multiTouchEnabled = true;
             simulateMouseWithTouches = true;
-            touchSupported = false;
         }
 
         static KeyCode MouseKey(int button)

@@ -37,22 +37,10 @@ namespace UnityEngine
             Write();
         }
 
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
         public static float GetFloat(string key, float defaultValue)
         {
             float value;
             return Current.Floats.TryGetValue(key, out value) ? value : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Remove(key);
-            Current.Floats[key] = value;
-            Write();
         }
 
         public static string GetString(string key)

@@ -46,14 +46,6 @@ namespace UnityEngine
 
         public static bool fullScreen { get; set; } = true;
 
-        public static int sleepTimeout { get; set; }
-
-        // The desktop's own resolution.
-        public static Resolution currentResolution
-        {
-            get { return Make(1920, 1080); }
-        }
-
         public static Resolution[] resolutions
         {
             get
@@ -77,18 +69,12 @@ namespace UnityEngine
             PlayerPrefs.SetInt(FullScreenKey, fullscreen ? 1 : 0);
         }
 
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
-        {
-            SetResolution(width, height, fullscreen);
-        }
-
         internal static void EngineReset()
         {
             _width = PlayerPrefs.GetInt(WidthKey, 1920);
             _height = PlayerPrefs.GetInt(HeightKey, 1080);
             dpi = 0f;
             fullScreen = PlayerPrefs.GetInt(FullScreenKey, 1) == 1;
-            sleepTimeout = 0;
         }
 
         static Resolution Make(int width, int height)
