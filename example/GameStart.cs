@@ -209,7 +209,7 @@ namespace Example
         }
 
         /// <summary>Two fingers down x0 and x1 pixels right of the screen's centre, moved by (dx0, dy) and (dx1, dy) over ten frames.</summary>
-        static void TwoFingers(float x0, float x1, float dx0, float dx1, float dy)
+        public static void TwoFingers(float x0, float x1, float dx0, float dx1, float dy)
         {
             float cx = Screen.width / 2f, cy = Screen.height / 2f;
             Engine.TouchDown(0, cx + x0, cy);

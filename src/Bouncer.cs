@@ -50,13 +50,13 @@ public class Bouncer : SceneElementBase
     }
 
     /// <summary>
-    /// Sets IsBouncing after moving, so the bounce move itself isn't blocked while later plain
-    /// SendMove calls are.
+    /// The bounce move ignores the bounce guard, so a bounce still running is replaced; IsBouncing is
+    /// set after moving, so later plain SendMove calls are blocked.
     /// </summary>
     public virtual void BounceDirected(Vector3 normal, float distance = 1)
     {
         Vector3 bouncePosition = CachedTransform.position + normal * distance;
-        SendMove(bouncePosition);
+        SendMove(bouncePosition, true);
         IsBouncing = true;
     }
 

@@ -26,6 +26,7 @@ public class BreathScript : MonoBehaviour
 	}
 	public void Stop()
 	{
+		Expander.enabled = false;
 		transform.localScale  = new Vector3(realSize, realSize, realSize);
 		enabled = false;
 	}

@@ -43,6 +43,10 @@ public class Expander : MonoBehaviour
 		if (_currentEndSize < MinScale)
 			_currentEndSize = MinScale;
 
+		// A shrinking object that is not a sphere stops at MinSize, where Update clamps it.
+		if (!_isSphere && _currentSpeed < 0 && _currentEndSize < MinSize)
+			_currentEndSize = MinSize;
+
 		_isInitialized = true;
 	}
 

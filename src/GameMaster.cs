@@ -138,9 +138,8 @@ public class GameMaster : MonoBehaviour
 
     public Point[] PointsByOwner(PointSelector selector)
     {
-        // Scans the full buffer with no null check, so the selector may receive null for unused
-        // slots.
-        return Points == null || Points.buffer == null ? new Point[0] : Points.buffer.Where(point => selector(point)).ToArray();
+        // Scans the full buffer; null slots past size are skipped before the selector sees them.
+        return Points == null || Points.buffer == null ? new Point[0] : Points.buffer.Where(point => point != null && selector(point)).ToArray();
     }
 
     #endregion

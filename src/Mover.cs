@@ -40,7 +40,7 @@ public class Mover : MonoBehaviour
 		if (!onMove) return;
 		Vector3 targetPos = tDestination == null ? destination : tDestination.position;
 		// Reaching the target also cancels slow mode for the next move.
-		if (Vector3.Distance(_cachedTransform.position, targetPos) < MinDistance)
+		if (Vector2.Distance(_cachedTransform.position, targetPos) < MinDistance)
 		{
 			slow = false;
 			onMove = false;

@@ -21,7 +21,7 @@ public class MySmoothFollow : MonoBehaviour
 		// Beyond MaxSpeed in squared distance the step is damped. Example: with a squared distance
 		// of 9 and MaxSpeed 5, delta is divided by 4.
 		if (delta.sqrMagnitude > MaxSpeed)
-			delta /= delta.sqrMagnitude - MaxSpeed;
+			delta /= Mathf.Max(1f, delta.sqrMagnitude - MaxSpeed);
 		transform.position += delta/Coeff;
 	}
 }

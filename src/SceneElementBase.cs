@@ -261,6 +261,11 @@ public class SceneElementBase : AIPath
 
     public virtual void SetSpeedModifier(float mod)
     {
+        foreach (var m in _absoluteSpeedModifications)
+        {
+            m.Dispose();
+        }
+
         this._absoluteSpeedModifications.Clear();
         this._absoluteSpeedModifications.Add(new SpeedModification(mod, SpeedModification.ModificationType.Absolute, SpeedModification.ManageMode.Managed));
         this.ModifySpeed();

@@ -244,6 +244,6 @@ public class SoundPlayer : MonoBehaviour
         {
             return name;
         }
-        return coll[(int) (UnityEngine.Random.value*coll.Count)];
+        return coll[UnityEngine.Random.Range(0, coll.Count)];
     }
 }

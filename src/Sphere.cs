@@ -80,6 +80,7 @@ public class Sphere : Bouncer, IAttackable
 	private Vector3 _defaultScale;
 	private float _authoredMass;
 	private bool _speedRunesInitialized;
+	private float _speedRunesBonus;
 	private OrganismSkillsContainer _organismSkillsContainer;
     
     public bool UpgradeDbg;
@@ -335,7 +336,7 @@ public class Sphere : Bouncer, IAttackable
 		}
 		else
 		{
-			Hp++;
+			Hp = Mathf.Min(Hp + 1, MaxHP);
 			
 			UpdateHpProgress();
 			
@@ -604,15 +605,17 @@ public class Sphere : Bouncer, IAttackable
         Hp += armor;
         PointsToUpgrade -= upgrade;
         
-        // The speed rune modifier is added only once, because SetStats runs on every level or
-        // owner change and would otherwise stack it.
-        if (!_speedRunesInitialized)
+        // The last speed rune modifier is taken off before the current owner's is added, because
+        // SetStats runs on every level or owner change and would otherwise stack it.
+        if (_speedRunesInitialized)
         {
-            AddSpeedModifier(new SpeedModification(1.0f + speedPerLevel, SpeedModification.ModificationType.Relative,
-                SpeedModification.ManageMode.Managed));
-
-            _speedRunesInitialized = true;
+            RemoveSpeedModifier(_speedRunesBonus, SpeedModification.ModificationType.Relative);
         }
+
+        _speedRunesBonus = 1.0f + speedPerLevel;
+        AddSpeedModifier(new SpeedModification(_speedRunesBonus, SpeedModification.ModificationType.Relative,
+            SpeedModification.ManageMode.Managed));
+        _speedRunesInitialized = true;
         
         spawner.PointsSpeedModification = 1.0f + pointsSpeed;
         
@@ -1003,10 +1006,11 @@ public class Sphere : Bouncer, IAttackable
 	
 	private void StartSizeDown()
 	{
-		sizeMode = SizeMode.SizeDown;
 		// The Expander speed is multiplied here and divided by the same factor in StartSizeUp, so
-		// one full cycle leaves it unchanged.
-		Expander.Speed *= UpgradeSpeedUp;
+		// one full cycle leaves it unchanged; a shrink restarted before its grow keeps the factor once.
+		if (sizeMode != SizeMode.SizeDown)
+			Expander.Speed *= UpgradeSpeedUp;
+		sizeMode = SizeMode.SizeDown;
 		Expander.EndSize = .5f;
 		Expander.enabled = true;
 		Expander.Init();

@@ -48,7 +48,7 @@ public class SteamWrapper : MonoBehaviour
 		// захватить 1000 сфер
 		Dominator,
 
-		Сonqueror
+		Conqueror
 	}
 
 	public static readonly Signal OnDlcInstalledSignal = new Signal();
@@ -333,7 +333,7 @@ public class SteamWrapper : MonoBehaviour
 				statKey = "1000SpheresProgress";
 				value = _spheresProgress1000;
 				break;
-			case Achievement.Сonqueror:
+			case Achievement.Conqueror:
 				statKey = "3000SpheresProgress";
 				value = _spheresProgress3000;
 				break;
@@ -446,6 +446,7 @@ public class SteamWrapper : MonoBehaviour
 
 			var type = typeof(Achievement);
 			var achievementIds = Enum.GetNames(type);
+			Achievements.Clear();
 
 			foreach (var achId in achievementIds)
 			{
@@ -498,7 +499,7 @@ public class SteamWrapper : MonoBehaviour
 		SetStats(Achievement.Aggressor, _spheresProgress100, 100);
 		SetStats(Achievement.Invader, _spheresProgress500, 500);
 		SetStats(Achievement.Dominator, _spheresProgress1000, 1000);
-		SetStats(Achievement.Сonqueror, _spheresProgress3000, 1500);
+		SetStats(Achievement.Conqueror, _spheresProgress3000, 3000);
 		_requireStore = true;
 	}
 

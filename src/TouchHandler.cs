@@ -93,7 +93,7 @@ public class TouchHandler : MonoBehaviour
                 if (mode == TMode.Zoom)
                 {
                     //zoom in
-                    ZoomIn(Time.deltaTime * Z);
+                    ZoomIn(Z);
                 }
                 else
                 {
@@ -116,7 +116,7 @@ public class TouchHandler : MonoBehaviour
                 if (mode == TMode.Zoom)
                 {
                     //zoom out
-                    ZoomOut(Time.deltaTime * Z);
+                    ZoomOut(Z);
                 }
                 else
                 {

@@ -153,7 +153,7 @@ public class TouchInterface : MonoBehaviour
         Touch touch1 = Input.touches[0];
         Touch touch2 = Input.touches[1];
         // Zoom is tested first, so it wins when both thresholds pass.
-        if(Vector2.Distance(touch1.position, touch2.position) > MinZoomDistance)
+        if(Mathf.Abs(Vector2.Distance(touch1.position, touch2.position) - StartDistance) > MinZoomDistance)
         {
             //Start zoom
             Mode = TouchMode.Recognized_Zoom;

@@ -15,9 +15,9 @@ using UnityEngine;
 public class UniDictionary<TKey, TValue> {
     // Lists that reflect the state of Dictionary - Unity is able to serialize these fields.
     [SerializeField]
-    readonly List<TKey> _keys = new List<TKey>();
+    List<TKey> _keys = new List<TKey>();
     [SerializeField]
-    readonly List<TValue> _values = new List<TValue>();
+    List<TValue> _values = new List<TValue>();
 
     /// <summary>
     /// Keys and values are parallel lists matched by index. A duplicate key is ignored and keeps

@@ -115,8 +115,8 @@ namespace Sylania
 		}
 
 		/// <summary>
-		/// Cooldown is not started here for the player; it starts in OnMouseClick via
-		/// base.OnActivate, so cancelling aim with escape costs nothing.
+		/// Cooldown is not started here for the player aiming with the mouse; it starts in
+		/// OnMouseClick via base.OnActivate, so cancelling aim with escape costs nothing.
 		/// </summary>
 		protected override void OnActivate()
 		{
@@ -136,7 +136,9 @@ namespace Sylania
 				}
 				else
 				{
+					base.OnActivate();
 					OnMouseClickAction();
+					IsActive = false;
 				}
 			}
 			else

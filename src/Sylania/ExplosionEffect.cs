@@ -49,7 +49,7 @@ public class ExplosionEffect : MonoBehaviour
 		}
 		// The speed check stops an object that starts below MinSize from being destroyed before it
 		// has grown.
-		if (_currentScale <= MinSize && Mathf.Approximately(Mathf.Abs(CurrentSpeed), SpeedOut))
+		if (_currentScale <= MinSize && Mathf.Approximately(CurrentSpeed, -SpeedOut))
 		{
 			this.enabled = false;
 			Destroy(gameObject);

@@ -25,6 +25,7 @@ namespace Sylania
         public void ShoSingle(string[] slideNames)
         {
             // Keeps SingleSlides order, not the order of slideNames.
+            CurrentIdx = 0;
             Slides = SingleSlides.Where(slide => slideNames.Contains(slide.name)).ToArray();
         }
 

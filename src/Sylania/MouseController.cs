@@ -235,7 +235,7 @@ namespace Sylania
                     GameMaster.ShowEndDialog(LevelResult.Victory);
                     gameObject.SetActive(true);
                 }
-                if (Input.GetKey(KeyCode.B))
+                if (Input.GetKeyDown(KeyCode.B))
                 {
                     UserSettings.Instance.MarkLevelPassed(Application.loadedLevelName);
                     UserSettings.Instance.Save();
@@ -286,12 +286,12 @@ namespace Sylania
             // button uses its own drag threshold.
             if (Input.GetMouseButtonDown(2))
             {
-                _mouseDragThreshold = _cameraControlsData.MouseDragThresholdMB;
+                _mouseDragThreshold = _cameraControlsData != null ? _cameraControlsData.MouseDragThresholdMB : _mouseDragThreshold;
                 OnStartDrag();
             }
             else if(Input.GetMouseButtonDown(1))
             {
-                _mouseDragThreshold = _cameraControlsData.MouseDragThresholdRB;
+                _mouseDragThreshold = _cameraControlsData != null ? _cameraControlsData.MouseDragThresholdRB : _mouseDragThreshold;
                 OnStartDrag();
             }
 

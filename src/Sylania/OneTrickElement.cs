@@ -115,10 +115,9 @@ namespace Sylania
 
         protected virtual void ChangeHealth(int newHealth)
         {
-            // Health is clamped at 0. Explode can run again on later hits once health is 0,
-            // because nothing here blocks a second call.
+            // Health is clamped at 0. Explode runs once: later hits find its shrink tween made.
             Health = Mathf.Max(newHealth, 0);
-            if (Health <= 0f)
+            if (Health <= 0f && ScaleTween == null)
             {
                 Explode();
             }

@@ -222,8 +222,8 @@ namespace Sylania
 
         /// <summary>
         /// Returns a random point whose element stays inside the area, or null after 11 rejected
-        /// tries. A point is rejected when its distance to a recorded area is below either that
-        /// area's radius or the element's radius.
+        /// tries. A point is rejected when its distance to a recorded area is below the sum of that
+        /// area's radius and the element's radius.
         /// </summary>
         private Vector2? GetFreePosition(float areaRange, float elementRange)
         {
@@ -243,7 +243,7 @@ namespace Sylania
                 foreach (ObstacleArea area in _spawnedObstacles)
                 {
                     float distance = (position - area.Position).magnitude;
-                    if (!(distance < elementRange) && !(distance < area.Radius))
+                    if (!(distance < elementRange + area.Radius))
                     {
                         continue;
                     }

@@ -144,10 +144,11 @@ namespace Sylania
             try
             {
                 var file = new FileStream(FilePath, FileMode.Open);
-                var reader = new StreamReader(file);
-                var data = AES.Decrypt(reader.ReadToEnd(), "Encrypt");
-                result = JsonDotNetConverter.To<UserSettings>(data);
-                reader.Close();
+                using (var reader = new StreamReader(file))
+                {
+                    var data = AES.Decrypt(reader.ReadToEnd(), "Encrypt");
+                    result = JsonDotNetConverter.To<UserSettings>(data);
+                }
             }
             catch (FileNotFoundException)
             {
@@ -220,7 +221,7 @@ namespace Sylania
                 for (int i = 0; i < buildsCount; i++)
                 {
                     string runeString = PlayerPrefs.GetString(Utils.ToBuildKey(key, i));
-                    // Empty slots are skipped, so later indices shift down.
+                    // Empty slots are skipped; SetBuildRune fills the gap before a later rune.
                     if (runeString != "")
                     {
                         SetBuildRune(key, i, runeString);
@@ -317,6 +318,7 @@ namespace Sylania
                 ActiveRunes.Add(preset, new List<string>());
             }
 
+            while (ActiveRunes[preset].Count < i) ActiveRunes[preset].Add(null);
             ActiveRunes[preset].Insert(i,runeStr);
         }
 

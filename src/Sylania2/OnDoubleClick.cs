@@ -35,6 +35,7 @@ namespace Sylania2
             {
                 _action.Invoke();
                 StopAllCoroutines();
+                _firstClick = false;
             }
         }
 

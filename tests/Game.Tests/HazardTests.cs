@@ -27,11 +27,22 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        /// <summary>The AI spheres of the owners given brought down to neutral.</summary>
+        /// <summary>The AI spheres of the owners given brought down to neutral; they roam no more.</summary>
         static void Calm(Func<int, bool> owners)
         {
             foreach (var sphere in GameMaster.Instance.SpheresByID(id => id > 1 && owners(id)))
+            {
                 sphere.ApplyDamage(100);
+                Still(sphere);
+            }
+        }
+
+        static void Still(Sphere sphere)
+        {
+            var roamer = sphere.GetComponent<RandomMover>();
+            if (roamer != null)
+                roamer.enabled = false;
+            sphere.Stop();
         }
 
         static T Get<T>(string name) where T : Component
@@ -102,6 +113,9 @@ namespace Game.Tests
             Func<int> spawned = () => Object.FindObjectsOfType<Alien>().Count(a => a.SpawnedBy != 0);
             Assert.True(Until(() => spawned() == 3, 20));
             Assert.False(Until(() => spawned() > 3, 6));
+            Object.FindObjectsOfType<Alien>().First(a => a.SpawnedBy != 0).ApplyDamage(100);
+            Assert.True(Until(() => spawned() == 2, 1));
+            Assert.True(Until(() => spawned() == 3, 6));
             Assert.True(Attack(stalker, 30));
             Assert.Contains("stalker flees after 6 hits", seen);
             Assert.DoesNotContain("stalker flees sooner", seen);
@@ -126,6 +140,9 @@ namespace Game.Tests
         {
             TestWorld.Play(NewLife, "NewLife", 73, 73);
             Calm(id => id != 3);
+            // The AI left holds its sphere, so the level goes on, and stands still.
+            GameMaster.Instance.GetAI(3).enabled = false;
+            Still(Get<Sphere>("Sphere 3"));
             Run("key Space");
             var sent = Selector.Instance.selectedPoints.ToArray();
             var thorn = Get<Transform>("Thorn");

@@ -73,9 +73,12 @@ namespace Game.Tests
             Assert.InRange(selector.selectedPoints.Count, 5, Points(1));
             Run("key Space");
             Assert.Equal(Points(1), selector.selectedPoints.Count);
+            UserSettings.Instance.SetPlayerRuneBonus(Runes.RuneType.SphereSpeed, 0.5f);
             Attack(neutral, () => neutral.Owner == 1, 60);
             Assert.Equal(1, neutral.Owner);
             Assert.Empty(selector.selectedPoints);
+            // The captured sphere moves with its new owner's speed rune.
+            Assert.Equal(4.5f, neutral.speed);
 
             Run("click -11 0");
             Run("hold LeftShift");
@@ -106,6 +109,8 @@ namespace Game.Tests
         public void FeedingPointsUpgradesAnOwnSphereToLevelThree()
         {
             Play(1);
+            // The AI stands still, so no attack thins the points counted.
+            GameMaster.Instance.GetAI(2).enabled = false;
             var home = Sphere(1);
             Engine.Run(1);
             Assert.Equal((1, 20f, 1f), (home.Level, home.MaxHP, home.spawner.SpawnTime));
@@ -140,12 +145,27 @@ namespace Game.Tests
             Assert.Equal(upgraded.Level == 2 ? 1.5f : 1f, upgraded.CachedRigidbody.mass);
         }
 
-        /// <summary>Hit past its HP at level 2, the player's sphere carries the rest into level 1, and not into its next upgrade.</summary>
+        /// <summary>
+        /// A sphere downgraded twice in a row stops breathing and its animation keeps its pace; a
+        /// fractional hit regenerates back to full HP. Hit past its HP at level 2, the player's sphere
+        /// carries the rest into level 1, and not into its next upgrade.
+        /// </summary>
         [Fact]
         public void DamageCarriedIntoALowerLevelIsNotTakenAgainAtTheNextUpgrade()
         {
             Play(1);
             var home = Sphere(1);
+            var neutral = Sphere(5);
+            float pace = neutral.Expander.Speed;
+            Engine.Run(1);
+            neutral.ApplyDamage(30);
+            Assert.False(neutral.SphereRenderer.GetComponent<BreathScript>().Expander.enabled);
+            neutral.ApplyDamage(20);
+            home.ApplyDamage(0.5f);
+            Engine.Run(8);
+            Assert.Equal(pace, neutral.Expander.Speed, 4);
+            Assert.Equal(home.MaxHP, home.Hp);
+
             var stats = (0, 0f);
             home.OnUpgradeSignal.AddListener(s => stats = (s.Level, s.Hp));
             Attack(home, () => home.Level == 2, 150);
@@ -178,6 +198,8 @@ namespace Game.Tests
             Assert.Equal(Enumerable.Range(1, levels[0]).Reverse(), levels);
             Assert.NotEqual(2, ai.Owner);
             Engine.Run(3);
+            // The end animation's shrink of the points finishes, though they stop at the least size.
+            Assert.All(GameObject.FindGameObjectsWithTag("Point"), p => Assert.DoesNotContain(p.GetComponents<Expander>(), e => e.enabled));
             TestWorld.ForgetSettings();
             Assert.True(UserSettings.Instance.IsLevelPassed("level1"));
             Assert.Equal(GameStart.Find(EndPanel + "/Runes").transform.childCount, UserSettings.Instance.RunesTotal);

@@ -168,6 +168,8 @@ namespace Game.Tests
             Ui("UI Root/UIDialogs/FoldedTutorialPanel(Clone)/Container/Slides/Slide3/Btn");
             Engine.Run(0.5f);
             Assert.Equal("TutorialMajor3_PC", tutorial.transform.Find("Container/Major").GetComponent<UILabel>().text);
+            Ui("UI Root/UIDialogs/FoldedTutorialPanel(Clone)/Container/Slides/Slide3/Btn");
+            Assert.Equal(Color.white, tutorial.transform.Find("Container/Slides/Slide3/Btn").GetComponent<UIButton>().defaultColor);
             Ui("UI Root/SettingsDialog/Exit");
             Assert.False(Engine.QuitRequested);
             Ui("UI Root/UIDialogs/YesNoPanel(Clone)/Container/Yes");
@@ -213,6 +215,8 @@ namespace Game.Tests
             Engine.Frame();
             UserSettings.Instance.SetSkillAvailable(PlayerSkill.Slime);
             UserSettings.Instance.SetSkillAvailable(PlayerSkill.Frozen);
+            // A saved choice of no skill: the marker shows once one is picked.
+            UserSettings.Instance.ActiveSkill = PlayerSkill.Undefined;
             Engine.Run(4);
             Ui("UI Root/MainPanel/ColorSelector/Sphere");
             Engine.Run(1);
@@ -221,8 +225,10 @@ namespace Game.Tests
             Assert.Equal("player_sphere_3_3", GameStart.Find("UI Root/MainPanel/ColorSelector/Colour").GetComponent<UISprite>().spriteName);
             var skills = GameStart.Find("UI Root/MainPanel/Skills").GetComponentsInChildren<SkillBtn>();
             Assert.False(skills.First(b => b.Type == PlayerSkill.Blob).GetComponent<UIButton>().isEnabled);
+            Assert.False(GameStart.Find("UI Root/MainPanel/Skills/Selected").activeSelf);
             skills.First(b => b.Type == PlayerSkill.Frozen).SendMessage("OnClick");
             Assert.Equal(PlayerSkill.Frozen, UserSettings.Instance.ActiveSkill);
+            Assert.True(GameStart.Find("UI Root/MainPanel/Skills/Selected").activeSelf);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -240,8 +246,11 @@ namespace Game.Tests
         {
             var dataPath = TestWorld.Begin();
             PlayerPrefs.SetInt("level1", 1);
+            // A build preset saved with its first slot empty.
+            PlayerPrefs.SetString("Preset__Alpha3_1", "Armor_1");
             Engine.Run(4);
             Assert.True(Level(1).Passed && Level(2).Active);
+            Assert.Equal("Armor_1", UserSettings.Instance.GetBuildRune("Preset__Alpha3", 1));
             PlayerPrefs.SetInt("level2", 1);
             PlayerPrefs.Save();
             ToMenu(dataPath);

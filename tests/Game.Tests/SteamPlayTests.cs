@@ -47,5 +47,21 @@ namespace Game.Tests
             Assert.False(SteamTests.Achieved(SteamWrapper.Achievement.Continuation));
             Assert.Empty(Engine.Exceptions);
         }
+
+        /// <summary>Stats that Steam kept from earlier runs: the 3000th sphere captured unlocks the achievement Steam knows as "Conqueror".</summary>
+        [Fact]
+        public void TheLastSphereAchievementCountsToThreeThousand()
+        {
+            TestWorld.Begin();
+            for (int i = 0; i < 300 && !SteamClientStandIn.IsRunning; i++)
+                Engine.Frame();
+            Assert.True(SteamUserStats.SetStat("3000SpheresProgress", 2999));
+            Engine.Run(4);
+            SteamWrapper.OnSphereConquered();
+            Assert.Equal(3000, Stat("3000SpheresProgress"));
+            bool achieved;
+            SteamUserStats.GetAchievement("Conqueror", out achieved);
+            Assert.True(achieved);
+        }
     }
 }

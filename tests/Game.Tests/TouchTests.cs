@@ -32,6 +32,11 @@ namespace Game.Tests
             GameStart.Execute("touch 0 -8");
             Assert.Empty(Selector.Instance.selectedSpheres);
             var cam = Camera.main;
+            // Two fingers far apart that move together pan the camera; they don't zoom.
+            GameStart.TwoFingers(-200, 200, 100, 100, 50);
+            Assert.True(cam.transform.position.x > 0 && cam.transform.position.y < 0);
+            Assert.Equal(9f, cam.orthographicSize);
+            Engine.Run(2);
             GameStart.Execute("pan 100 50");
             Assert.True(cam.transform.position.x < 0 && cam.transform.position.y < 0);
             GameStart.Execute("pinch 1500");

@@ -47,14 +47,14 @@ namespace Sylania.UI
         {
             base.OnShow();
 
+            // Set before InitSlides and SwitchFrame run, so the buttons and the first slide use
+            // the same "_PC" keys as later switches.
+            _pr = "_PC";
+
             _transitionTweens = Frame.GetComponents<UITweener>();
             InitSlides();
             SelectButton(Slides[0].Button);
             SwitchFrame();
-
-            // Set only after InitSlides and SwitchFrame have run, so this first pass uses keys
-            // without the "_PC" suffix.
-            _pr = "_PC";
         }
 
         void InitSlides()
@@ -105,9 +105,10 @@ namespace Sylania.UI
 
         void SelectButton(UIButton btn)
         {
-            btn.defaultColor = Color.white;
             if (_lastClicked)
                 _lastClicked.defaultColor = _deselectedColor;
+            btn.defaultColor = Color.white;
+            btn.normalSprite = HighlightSpriteName;
             _lastClicked = btn;
         }
 

@@ -599,7 +599,10 @@ namespace Sylania.UI
 			var current = LevelPages[idx];
 
 			current.Page.SetActive(true);
-			current.Btn.defaultColor = _activeBtnColor;
+			if (current.Btn != null)
+			{
+				current.Btn.defaultColor = _activeBtnColor;
+			}
 		}
 
 		void DisablePages()

@@ -131,6 +131,7 @@ namespace Sylania.UI
                 return;
             }
 
+            SelectIcon.SetActive(true);
             TweenPosition tweenPosition = SelectIcon.GetComponent<TweenPosition>();
             // Tweens from wherever the marker is now, so a click midway through a move continues
             // smoothly.
