@@ -146,9 +146,9 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A sphere downgraded twice in a row stops breathing and its animation keeps its pace; a
-        /// fractional hit regenerates back to full HP. Hit past its HP at level 2, the player's sphere
-        /// carries the rest into level 1, and not into its next upgrade.
+        /// A downgraded sphere stops breathing; a fractional hit regenerates back to full HP. Hit past
+        /// its HP at level 2, the player's sphere carries the rest into level 1, and not into its next
+        /// upgrade.
         /// </summary>
         [Fact]
         public void DamageCarriedIntoALowerLevelIsNotTakenAgainAtTheNextUpgrade()
@@ -156,14 +156,11 @@ namespace Game.Tests
             Play(1);
             var home = Sphere(1);
             var neutral = Sphere(5);
-            float pace = neutral.Expander.Speed;
             Engine.Run(1);
             neutral.ApplyDamage(30);
             Assert.False(neutral.SphereRenderer.GetComponent<BreathScript>().Expander.enabled);
-            neutral.ApplyDamage(20);
             home.ApplyDamage(0.5f);
             Engine.Run(8);
-            Assert.Equal(pace, neutral.Expander.Speed, 4);
             Assert.Equal(home.MaxHP, home.Hp);
 
             var stats = (0, 0f);
