@@ -48,7 +48,7 @@ namespace Sylania.UI
             if (GlobalSkillsContainer.Instance != null)
             {
                 // Until this succeeds _skill stays null and clicks do nothing.
-                _skill = GlobalSkillsContainer.Instance.GetSkill(1, SkillType);
+                _skill = GlobalSkillsContainer.Instance.GetSkill(Sphere.PlayerIdx, SkillType);
             }
         }
 
