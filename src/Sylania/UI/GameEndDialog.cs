@@ -27,7 +27,7 @@ namespace Sylania.UI
         public void Show()
         {
             // Levels without a matching entry keep the texture already set in the scene.
-            var selected = Caps.FirstOrDefault(setups => setups.LevelName == Application.loadedLevelName);
+            var selected = Caps.FirstOrDefault(cap => cap.LevelName == Application.loadedLevelName);
 
             if (selected != null)
             {
@@ -46,19 +46,19 @@ namespace Sylania.UI
 
             switch (Application.loadedLevelName)
             {
-                case "level173":
+                case GameSettings.MutationEndLevel:
                     setName("MutationsLevels");
                     UserSettings.Instance.MutationsDlcCompleted = true;
                     break;
-                case "level123":
+                case GameSettings.NewLifeEndLevel:
                     setName("NewBeginningLevels");
                     UserSettings.Instance.NewLifeDlcCompleted = true;
                     break;
-                case "level223":
+                case GameSettings.AliensEndLevel:
                     setName("AliensLevels");
                     UserSettings.Instance.AliensDlcCompleted = true;
                     break;
-                case "level323":
+                case GameSettings.StaticEndLevel:
                     setName("StaticLevels");
                     UserSettings.Instance.StaticDlcCompleted = true;
                     break;
