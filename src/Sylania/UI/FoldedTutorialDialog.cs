@@ -36,7 +36,7 @@ namespace Sylania.UI
         protected string HighlightSpriteName;
 
         #endregion
-        string _pr = string.Empty;
+        string _keySuffix = string.Empty;
 
         UIButton _lastClicked;
         UITweener[] _transitionTweens;
@@ -49,7 +49,7 @@ namespace Sylania.UI
 
             // Set before InitSlides and SwitchFrame run, so the buttons and the first slide use
             // the same "_PC" keys as later switches.
-            _pr = "_PC";
+            _keySuffix = "_PC";
 
             _transitionTweens = Frame.GetComponents<UITweener>();
             InitSlides();
@@ -66,18 +66,18 @@ namespace Sylania.UI
                 child.SetActive(true);
                 child.name = "Slide" + i;
 
-                var l = child.GetComponent<UILocalize>();
+                var localize = child.GetComponent<UILocalize>();
                 // The slide number is read from the texture's name, which must therefore be
                 // numeric; names start at 1 and keys at 0.
                 var idx = int.Parse(Slides[i].Texture.name) - 1;
-                l.key = "TutorialMajor" + idx + _pr;
-                l.SendMessage("OnLocalize");
+                localize.key = "TutorialMajor" + idx + _keySuffix;
+                localize.SendMessage("OnLocalize");
 
                 // Slides from index 11 onward show a fixed label with an appended number instead
                 // of a localized key; for example, i = 12 appends "4".
                 if (idx >= pcTag)
                 {
-                    l.enabled = false;
+                    localize.enabled = false;
                     child.GetComponent<UILabel>().text += (i + 3 - pcTag).ToString();
                 }
 
@@ -114,20 +114,20 @@ namespace Sylania.UI
 
         public void SwitchFrame()
         {
-            // Expects _lastClicked to belong to one of the slides; otherwise s has no texture and
+            // Expects _lastClicked to belong to one of the slides; otherwise slide has no texture and
             // Texture.name fails.
-            var s = Slides.FirstOrDefault(d => d.Button == _lastClicked);
-            Frame.mainTexture = s.Texture;
-            Localize(int.Parse(s.Texture.name) - 1);
+            var slide = Slides.FirstOrDefault(d => d.Button == _lastClicked);
+            Frame.mainTexture = slide.Texture;
+            Localize(int.Parse(slide.Texture.name) - 1);
         }
 
         void Localize(int idx)
         {
-            var key = "TutorialMajor" + idx + _pr;
+            var key = "TutorialMajor" + idx + _keySuffix;
             MajorLabel.key = key;
             MajorLabel.SendMessage("OnLocalize");
 
-            key = "TutorialMinor" + idx + _pr;
+            key = "TutorialMinor" + idx + _keySuffix;
             MinorLabel.key = key;
             MinorLabel.SendMessage("OnLocalize");
         }
