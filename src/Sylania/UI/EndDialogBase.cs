@@ -47,9 +47,9 @@ namespace Sylania.UI
 		{
 			// The current total is used as the new rune's id, and the total is then incremented
 			// and stored. Level 1 runes are initialized with false as the third argument.
-			var runes = UserSettings.Instance.RunesTotal;
-			UserSettings.Instance.SaveInventoryRune(rType, level, runes++);
-			UserSettings.Instance.RunesTotal = runes;
+			var runesTotal = UserSettings.Instance.RunesTotal;
+			UserSettings.Instance.SaveInventoryRune(rType, level, runesTotal++);
+			UserSettings.Instance.RunesTotal = runesTotal;
 			view.Initialize(rType, level, level != 1);
 		}
 

@@ -136,13 +136,13 @@ namespace Sylania.UI
             // one rune.
             int index = Random.Range(0, GameSettings.RuneRewardCombinations.Length);
 
-            foreach (int val in GameSettings.RuneRewardCombinations[index])
+            foreach (int maxLevel in GameSettings.RuneRewardCombinations[index])
             {
                 var runeChance = GetGroup();
                 // GetLevel returns a zero-based index, so +1 gives a rune level; for example, a
                 // drawn index of 2 with a cap of 2 yields a level 2 rune.
-                var runeVal = Mathf.Min(GetLevel(runeChance.Values) + 1, val);
-                CreateRune(runeVal, runeChance.Type);
+                var level = Mathf.Min(GetLevel(runeChance.Values) + 1, maxLevel);
+                CreateRune(level, runeChance.Type);
             }
             UserSettings.Instance.Save();
         }
