@@ -128,10 +128,10 @@ namespace Sylania.UI
 
 			// A rune being dragged at close time is in no table, so it is saved separately to keep
 			// it.
-			DragAndDropRune lostRune = DragAndDropRune.CurrentDragRune;
-			if (lostRune)
+			DragAndDropRune draggedRune = DragAndDropRune.CurrentDragRune;
+			if (draggedRune)
 			{
-				SaveInventoryRune(lostRune.View, count++);
+				SaveInventoryRune(draggedRune.View, count++);
 			}
 
 			UserSettings.Instance.RunesTotal = count;
@@ -223,12 +223,12 @@ namespace Sylania.UI
 			return 1;
 		}
 
-		public RuneView CreateInventoryRuneView(Runes.RuneType rune, int level, GameObject parent)
+		public RuneView CreateInventoryRuneView(Runes.RuneType type, int level, GameObject parent)
 		{
 			GameObject obj = NGUITools.AddChild(parent, RuneViewSample.gameObject);
 			RuneView view = obj.GetComponent<RuneView>();
 
-			view.Initialize(level, rune, ShowTooltipSignal, HideTooltipSignal, ScrollView, SortInventorySignal);
+			view.Initialize(level, type, ShowTooltipSignal, HideTooltipSignal, ScrollView, SortInventorySignal);
 			view.ResetScrollView();
 
 			obj.GetComponent<DragAndDropRune>().Initialize(RuneTransitionParent, RuneInventoryParent);
@@ -239,12 +239,12 @@ namespace Sylania.UI
 			return view;
 		}
 
-		public RuneView CreateBuildRuneView(Runes.RuneType rune, int level, GameObject parent)
+		public RuneView CreateBuildRuneView(Runes.RuneType type, int level, GameObject parent)
 		{
 			GameObject obj = NGUITools.AddChild(parent, RuneViewSample.gameObject);
 			RuneView view = obj.GetComponent<RuneView>();
 
-			view.Initialize(level, rune, ShowTooltipSignal, HideTooltipSignal, ScrollView, SortInventorySignal);
+			view.Initialize(level, type, ShowTooltipSignal, HideTooltipSignal, ScrollView, SortInventorySignal);
 			view.ResetScrollView();
 
 			obj.GetComponent<DragAndDropRune>().Initialize(RuneTransitionParent, RuneInventoryParent);
