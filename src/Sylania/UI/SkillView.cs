@@ -154,10 +154,10 @@ namespace Sylania.UI
             // previous value; with one that lacks this skill it becomes null. Only a match enables
             // the button.
             SetCooldownProgress(0f);
-            OrganismSkillsContainer controller = sphere.GetComponent<OrganismSkillsContainer>();
-	        if (controller != null)
+            OrganismSkillsContainer container = sphere.GetComponent<OrganismSkillsContainer>();
+	        if (container != null)
 	        {
-	            _skill = controller.Skills.FirstOrDefault(p => p.Type == SkillType);
+	            _skill = container.Skills.FirstOrDefault(p => p.Type == SkillType);
 	            if (_skill != null)
 	            {
 	                SetActive(true);

@@ -39,9 +39,9 @@ namespace Sylania.UI
             Array values = Enum.GetValues(typeof (PlayerSkill));
             // One slot fewer than the enum holds, because Undefined gets no button.
             Btns = new SkillBtn[values.Length - 1];
-            SkillBtn[] temp = BtnSample.transform.parent.GetComponentsInChildren<SkillBtn>();
+            SkillBtn[] sceneBtns = BtnSample.transform.parent.GetComponentsInChildren<SkillBtn>();
             int i = 0;
-            foreach (SkillBtn skillBtn in temp)
+            foreach (SkillBtn skillBtn in sceneBtns)
             {
                 skillBtn.Initialize(skillBtn.Type);
                 skillBtn.OnClickSignal.AddListener(RefreshBtns);
@@ -65,9 +65,9 @@ namespace Sylania.UI
                 }
                 // Each button is cloned from the sample and put last, so the table lays them out
                 // in enum order.
-                GameObject sample = NGUITools.AddChild(parent, BtnSample);
-                sample.transform.SetAsLastSibling();
-                SkillBtn btn = sample.GetComponent<SkillBtn>();
+                GameObject clone = NGUITools.AddChild(parent, BtnSample);
+                clone.transform.SetAsLastSibling();
+                SkillBtn btn = clone.GetComponent<SkillBtn>();
                 btn.Initialize(skill);
                 btn.OnClickSignal.AddListener(RefreshBtns);
                 btn.OnHoverSignal.AddListener(OnHover);
