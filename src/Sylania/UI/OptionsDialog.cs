@@ -224,10 +224,10 @@ namespace Sylania.UI
                 return;
             }
 
-            foreach (KeyCode o in vals)
-                if (Input.GetKeyDown(o) && o != KeyCode.Mouse0 && o != KeyCode.Mouse1)
+            foreach (KeyCode key in vals)
+                if (Input.GetKeyDown(key) && key != KeyCode.Mouse0 && key != KeyCode.Mouse1)
                 {
-                    _keyFunc.Invoke(o);
+                    _keyFunc.Invoke(key);
                     _keyFunc = null;
 
                     Initialize();
@@ -355,9 +355,9 @@ namespace Sylania.UI
             ResolutionLabel.text = string.Format("{0}x{1}", res.width, res.height);
         }
 
-        void CursorChanged(CursorShape circle)
+        void CursorChanged(CursorShape shape)
         {
-            UserSettings.Instance.Cursor = circle;
+            UserSettings.Instance.Cursor = shape;
             // Notifies listeners so that the cursor graphic updates immediately.
             SignalProvider.CursorShapeChangedSignal.Dispatch();
             Initialize();
