@@ -348,9 +348,9 @@ namespace Sylania.UI
 			// Marked before showing, so the hint will not repeat even if the dialog is closed at
 			// once.
 			settings.SingleTutorShown[singleIdx] = true;
-			var tut = DialogsManager.Show<IngameTutorialController>(
+			var tutorial = DialogsManager.Show<IngameTutorialController>(
 				GUIElements.IngameTutorialPanel);
-			tut.ShowSingle(msgIdx);
+			tutorial.ShowSingle(msgIdx);
 		}
 
 		private void OnSphereSelected(MenuSphere sphere, string levelName)
@@ -965,13 +965,13 @@ namespace Sylania.UI
 			var linesCount = linesDict.Count;
 			var idx = 0f;
 
-			foreach (var d in linesDict)
+			foreach (var entry in linesDict)
 			{
 				// Steps by 0.9 per line, so the curve samples run up to 0.9·n/n rather than 1. For
 				// example, with 10 lines the last line samples 0.9 for the positive direction and
 				// 0.1 for the negative.
 				idx += 0.9f;
-				var line = d.Value;
+				var line = entry.Value;
 
 				line.PositiveDuration = ScrollDuration * ScrollCurve.Evaluate(idx / linesCount);
 				line.NegativeDuration = ScrollDuration * ScrollCurve.Evaluate((linesCount - idx) / linesCount);
