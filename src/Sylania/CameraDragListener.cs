@@ -9,7 +9,7 @@ namespace Sylania
     public class CameraDragListener: MonoBehaviour
     {
         public static CameraDragListener Instance;
-        public float DragSpedok { get { return DragSpeed; } }
+        public float Speed { get { return DragSpeed; } }
 
         [SerializeField] protected float DragSpeed = 7f;
         [SerializeField] protected UISprite RectSelection;

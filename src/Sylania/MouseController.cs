@@ -390,7 +390,7 @@ namespace Sylania
         {
             if (movedByCursor)
             {
-                var speed = CameraDragListener.Instance.DragSpedok;
+                var speed = CameraDragListener.Instance.Speed;
                 MoveCamera(Input.mousePosition, speed);
                 posToMove = Handler.MainCamera.transform.position;
             }
