@@ -22,7 +22,7 @@ namespace Sylania
             OnClick();
         }
 
-        public void ShoSingle(string[] slideNames)
+        public void ShowSingle(string[] slideNames)
         {
             // Keeps SingleSlides order, not the order of slideNames.
             CurrentIdx = 0;
