@@ -24,7 +24,7 @@ namespace Sylania
 		protected override void OnMouseClickAction()
 		{
 			base.OnMouseClickAction();
-			StartCoroutine(GravitatoRoutine());
+			StartCoroutine(GravitationRoutine());
 		}
 
 		private IEnumerator CaptureAIRoutine()
@@ -43,7 +43,7 @@ namespace Sylania
 
 			// The pull runs on its own coroutine, so the area is hidden right away while the pull
 			// continues.
-			StartCoroutine(GravitatoRoutine());
+			StartCoroutine(GravitationRoutine());
 
 			SetArea(false);
 			SpawnEffect();
@@ -51,7 +51,7 @@ namespace Sylania
 			IsActive = false;
 		}
 
-		private IEnumerator GravitatoRoutine()
+		private IEnumerator GravitationRoutine()
 		{
 			float t = 0;
 			while (t < Duration)
