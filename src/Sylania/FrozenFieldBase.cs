@@ -48,7 +48,7 @@ namespace Sylania
 
             SceneElementBase element = other.GetComponent<SceneElementBase>();
             
-            if (IsBoss(element) || element.IgnoreMoveCommands || IsAfffectedByOther(element)) return;
+            if (IsBoss(element) || element.IgnoreMoveCommands || IsAffectedByOther(element)) return;
             
             switch (Mode)
             {
@@ -122,7 +122,7 @@ namespace Sylania
                 SceneElementBase element = other.GetComponent<SceneElementBase>();
 
                 // If another field also tracks the element, this one leaves its effect in place.
-                if (IsAfffectedByOther(element)) return;
+                if (IsAffectedByOther(element)) return;
                 
                 if (_slowed.Contains(element))
                 {
@@ -146,7 +146,7 @@ namespace Sylania
             }
         }
 
-        private bool IsAfffectedByOther(SceneElementBase element)
+        private bool IsAffectedByOther(SceneElementBase element)
         {
             return ActiveFields.Where(field => field != this).Any(field => field.Contains(element));
         }
@@ -164,7 +164,7 @@ namespace Sylania
         {
             foreach (SceneElementBase element in _slowed)
             {
-                if (element != null && !IsAfffectedByOther(element))
+                if (element != null && !IsAffectedByOther(element))
                 {
                     float slowdown = element.gameObject.tag.Equals("Point") ? SlowdownPoints : Slowdown;
                     element.RemoveSpeedModifier(-slowdown, SpeedModification.ModificationType.Absolute);
@@ -175,7 +175,7 @@ namespace Sylania
             {
                 if (element == null) continue;
                 
-                if (!IsAfffectedByOther(element))
+                if (!IsAffectedByOther(element))
                 {
                     RemoveFrozenEffect(element);
                 }
