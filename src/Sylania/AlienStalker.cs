@@ -32,9 +32,7 @@ namespace Sylania
             while (true)
             {
                 // Created on each pass, so changes to StalkUpdateTime apply from the next wait.
-                var wait = new WaitForSeconds(StalkUpdateTime);
-
-                yield return wait;
+                yield return new WaitForSeconds(StalkUpdateTime);
 
                 if (IsEscaping)
                 {
@@ -70,7 +68,7 @@ namespace Sylania
             ShowAttackEffect(sphere.CachedTransform);
         }
 
-        protected void ShowAttackEffect(Transform othere)
+        protected void ShowAttackEffect(Transform other)
         {
             if (!AttackEffect)
             {
@@ -78,7 +76,7 @@ namespace Sylania
             }
 
             // The effect appears halfway between the two bodies, at this alien's depth.
-            Vector3 pos = CachedTransform.position + (othere.position - CachedTransform.position) / 2;
+            Vector3 pos = CachedTransform.position + (other.position - CachedTransform.position) / 2;
             pos.z = CachedTransform.position.z;
             Instantiate(AttackEffect, pos, Quaternion.identity);
         }
