@@ -228,11 +228,11 @@ namespace Sylania
 
 		private void SetAreaColor()
 		{
-			Color costomColor = GameSettings.OwnerColorsData.GetColor(OwnerID);
+			Color customColor = GameSettings.OwnerColorsData.GetColor(OwnerID);
 			// Black is treated as "no custom colour", leaving the sprite's own colour.
-			if(costomColor != Color.black)
+			if(customColor != Color.black)
 			{
-				_areaGO.GetComponent<SpriteRenderer>().color = costomColor;
+				_areaGO.GetComponent<SpriteRenderer>().color = customColor;
 			}
 		}
 
