@@ -36,7 +36,7 @@ namespace Sylania
             base.OnActivate();
             ConstructionTimer.Restart();
 
-            if (OwnSphere.Owner == 1)
+            if (OwnSphere.Owner == Sphere.PlayerIdx)
             {
                 _barGO.SetActive(true);
             }

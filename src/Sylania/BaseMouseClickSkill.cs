@@ -85,7 +85,7 @@ namespace Sylania
 		{
 			// Only owner 1 follows the mouse; other owners are positioned by
 			// SetAreaPositionOnEnemyPoint.
-			if (OwnerID != 1)
+			if (OwnerID != Sphere.PlayerIdx)
 			{
 				return;
 			}
@@ -127,7 +127,7 @@ namespace Sylania
 			}
 			IsActive = true;
 
-			if(OwnerID == 1)
+			if(OwnerID == Sphere.PlayerIdx)
 			{
 				if (_useMouse)
 				{

@@ -109,7 +109,7 @@ namespace Sylania
         void TrySpawn(Sphere sphere)
         {
             // Only owner 1 can link, and a sphere cannot link to itself.
-            if (_sphere.Owner != 1 ||
+            if (_sphere.Owner != Sphere.PlayerIdx ||
                 sphere == _sphere)
                 return;
             

@@ -28,7 +28,7 @@ namespace Sylania
 		/// </summary>
 		private void Start()
 		{
-			AddSkillsToOwner(1);
+			AddSkillsToOwner(Sphere.PlayerIdx);
 		}
 
 		/// <summary>
