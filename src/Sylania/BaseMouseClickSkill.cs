@@ -85,7 +85,7 @@ namespace Sylania
 		{
 			// Only owner 1 follows the mouse; other owners are positioned by
 			// SetAreaPositionOnEnemyPoint.
-			if (OwnerID != 1)
+			if (OwnerID != Sphere.PlayerIdx)
 			{
 				return;
 			}
@@ -127,7 +127,7 @@ namespace Sylania
 			}
 			IsActive = true;
 
-			if(OwnerID == 1)
+			if(OwnerID == Sphere.PlayerIdx)
 			{
 				if (_useMouse)
 				{
@@ -228,11 +228,11 @@ namespace Sylania
 
 		private void SetAreaColor()
 		{
-			Color costomColor = GameSettings.OwnerColorsData.GetColor(OwnerID);
+			Color customColor = GameSettings.OwnerColorsData.GetColor(OwnerID);
 			// Black is treated as "no custom colour", leaving the sprite's own colour.
-			if(costomColor != Color.black)
+			if(customColor != Color.black)
 			{
-				_areaGO.GetComponent<SpriteRenderer>().color = costomColor;
+				_areaGO.GetComponent<SpriteRenderer>().color = customColor;
 			}
 		}
 
