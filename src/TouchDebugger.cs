@@ -2,15 +2,15 @@ using UnityEngine;
 
 public class TouchDebugger : MonoBehaviour {
 
-    private Texture2D t;
+    private Texture2D markerTexture;
     private Rect[] rects;
 
     void Start()
     {
         // A 1x1 red texture that GUI.DrawTexture stretches to each 5x5 rect.
-        t = new Texture2D(1, 1);
-        t.SetPixel(0, 0, Color.red);
-        t.Apply();
+        markerTexture = new Texture2D(1, 1);
+        markerTexture.SetPixel(0, 0, Color.red);
+        markerTexture.Apply();
 
         rects = new Rect[]
          {
@@ -39,7 +39,7 @@ public class TouchDebugger : MonoBehaviour {
 
     void OnGUI()
     {
-        GUI.DrawTexture(rects[0], t);
-        GUI.DrawTexture(rects[1], t);
+        GUI.DrawTexture(rects[0], markerTexture);
+        GUI.DrawTexture(rects[1], markerTexture);
     }
 }

@@ -24,7 +24,7 @@ public class TouchHandler : MonoBehaviour
     private TMode mode;
     public Transform background;
 
-    private Texture2D t;
+    private Texture2D markerTexture;
     private Rect[] rects;
 
     /// <summary>
@@ -36,9 +36,9 @@ public class TouchHandler : MonoBehaviour
         MaxZoom = Camera.main.orthographicSize;
         background.localScale = Vector3.one * MinZoom / MaxZoom;
 
-        t = new Texture2D(1, 1);
-        t.SetPixel(0, 0, Color.red);
-        t.Apply();
+        markerTexture = new Texture2D(1, 1);
+        markerTexture.SetPixel(0, 0, Color.red);
+        markerTexture.Apply();
 
         rects = new Rect[2];
         rects[0] = new Rect(0, 0, 5, 5);
@@ -218,8 +218,8 @@ public class TouchHandler : MonoBehaviour
     {
         if (DebugMode)
         {
-            GUI.DrawTexture(rects[0], t);
-            GUI.DrawTexture(rects[1], t);
+            GUI.DrawTexture(rects[0], markerTexture);
+            GUI.DrawTexture(rects[1], markerTexture);
         }
 
     }
