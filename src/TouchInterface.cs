@@ -121,7 +121,7 @@ public class TouchInterface : MonoBehaviour
                 UpdateStart();
                 break;
             case TouchMode.Recognized_Zoom:
-                RecognizeZoom();
+                UpdateRecognized_Zoom();
                 break;
             case TouchMode.Recognized_Move:
                 UpdateRecognized_Move();
@@ -166,7 +166,7 @@ public class TouchInterface : MonoBehaviour
         }
     }
 
-    private void RecognizeZoom()
+    private void UpdateRecognized_Zoom()
     {
         if(Input.touchCount < 2)
         {
