@@ -50,9 +50,9 @@ public static class Utils {
         GridGraph grid = star.graphs[0] as GridGraph;
         // Instantiated prefabs carry "(Clone)"; stripping it lets the name match the cases.
         // Unknown names leave nodeSize as it was.
-        string otherName = Regex.Replace(obstacle.name, @"\(Clone\)", "");
+        string obstacleName = Regex.Replace(obstacle.name, @"\(Clone\)", "");
         if (nodeSize == 0) {
-            switch (otherName) {
+            switch (obstacleName) {
                 case "Wall 1 Little":
                     grid.nodeSize = 1;
                     break;
@@ -334,8 +334,7 @@ public static class Utils {
                 jsonString = AES.Decrypt(jsonString, "Encrypt");
             }
 
-            T result = JsonDotNetConverter.To<T>(jsonString);
-            return result;
+            return JsonDotNetConverter.To<T>(jsonString);
         }
         catch {
             return default(T);
