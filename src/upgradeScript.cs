@@ -40,7 +40,7 @@ public class upgradeScript : MonoBehaviour {
 		if (Count <= 0)
 			return;
 
-		var go = GameObject.Instantiate(UpgradeItem, transform.position, Quaternion.identity) as GameObject;
+		var go = GameObject.Instantiate(UpgradeItem, transform.position, Quaternion.identity);
 		Count--;
 		// Assigned right after Instantiate, before the copy's first Update reads it.
 		go.GetComponent<upgradeScript>().Count = Count;
