@@ -13,7 +13,7 @@ public class TiledBackgroundAdapter : MonoBehaviour
 		// The main menu fits tiling to the camera. Otherwise the fixed IngameScale is used.
 		if (Utils.IsMainMenu())
 		{
-			var cameraBounds = UnityEngine.Camera.main.OrthographicBounds();
+			var cameraBounds = Camera.main.OrthographicBounds();
 			Adapt(cameraBounds);
 		}
 		else
