@@ -25,7 +25,7 @@ public class TiledBackgroundAdapter : MonoBehaviour
 
 	void Adapt(Bounds cameraBounds)
 	{
-		var bounds = cameraBounds.size;
+		var cameraSize = cameraBounds.size;
 
 		var transform = this.transform;
 		var center = cameraBounds.center;
@@ -40,7 +40,7 @@ public class TiledBackgroundAdapter : MonoBehaviour
 
 		// Tiling scales with camera size over texture size. A 20-unit width with a 512-pixel
 		// texture and TextureScale 20 gives 0.78125. Aspect adds an extra factor on y.
-		var texScale = new Vector2(TextureScale*bounds.x / textureWidth, Aspect*TextureScale*bounds.y / textureHeight);
+		var texScale = new Vector2(TextureScale*cameraSize.x / textureWidth, Aspect*TextureScale*cameraSize.y / textureHeight);
 		material.mainTextureScale = texScale;
 	}
 }
