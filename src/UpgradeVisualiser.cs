@@ -5,7 +5,7 @@ using UnityEngine;
 [RequireComponent(typeof(SpriteRenderer))]
 public class UpgradeVisualiser : BaseIndicator
 {
-    [SerializeField] protected UpgradeVisualiser.LevelScale[] Scales;
+    [SerializeField] protected LevelScale[] Scales;
 
     public void OnOwnerChanged(OwnerData data)
     {
