@@ -121,7 +121,7 @@ public class TouchInterface : MonoBehaviour
                 UpdateStart();
                 break;
             case TouchMode.Recognized_Zoom:
-                UpdateRecognized_Zoom();
+                RecognizeZoom();
                 break;
             case TouchMode.Recognized_Move:
                 UpdateRecognized_Move();
@@ -166,7 +166,7 @@ public class TouchInterface : MonoBehaviour
         }
     }
 
-    private void UpdateRecognized_Zoom()
+    private void RecognizeZoom()
     {
         if(Input.touchCount < 2)
         {
