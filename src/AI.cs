@@ -161,7 +161,7 @@ public class AI : MonoBehaviour
 
 		// Ravenous only forces upgrading while some sphere is below level 3; after that it falls
 		// through to the current mode.
-		if (Strategy == AIStrategy.Ravenous && UpdatePosible())
+		if (Strategy == AIStrategy.Ravenous && UpgradePossible())
 		{
 			Mode = AIMode.KeepUpgrade;
 			Update_KeepUpgrade();
@@ -229,7 +229,7 @@ public class AI : MonoBehaviour
             }
             // Defence starts when attackers reach the set percent of the sphere's Hp; with 10
             // attackers against 200 Hp that is 5 percent, below the default 10.
-            if (_dangerousEnemyPoints.size == 0 || ((float)_dangerousEnemyPoints.size / (spheres[i].Hp) * 100 < _dangerousPercentDefenceSelf))
+            if (_dangerousEnemyPoints.size == 0 || (_dangerousEnemyPoints.size / spheres[i].Hp * 100 < _dangerousPercentDefenceSelf))
             {
                 continue;
             }
@@ -367,7 +367,7 @@ public class AI : MonoBehaviour
 		return colPoint.ToArray();
 	}
 
-	private bool UpdatePosible()
+	private bool UpgradePossible()
 	{
 		bool checkLeftUpgrades = false;
 		foreach (var sphere in GetSpheres())
@@ -494,7 +494,7 @@ public class AI : MonoBehaviour
 
 		if (Strategy == AIStrategy.Ravenous  || (Strategy == AIStrategy.Offensive && alliedSpheres.Length != 0 && !haveUpgradedSphere))
 		{
-			if (UpdatePosible())
+			if (UpgradePossible())
 			{
 				if (DebugStrategy)
 				{
@@ -511,26 +511,26 @@ public class AI : MonoBehaviour
 
 		float threshold = GameSettings.GetAiRageChance();
 
-		// Despite the name, this holds all player spheres, whatever their Hp.
-		var hp20Percent = GetEnemySpheres().Where((sphere, i) => sphere.IsPlayerSphere()).ToArray();
+		// This holds all player spheres, whatever their Hp.
+		var playerSpheres = GetEnemySpheres().Where((sphere, i) => sphere.IsPlayerSphere()).ToArray();
 
 		// A rage roll attacks the weakest player sphere; if the player has none, the whole tick is
 		// skipped.
 		if (chance < threshold && allowedToAttackPlayer)
 		{
-			if (hp20Percent.Length == 0)
+			if (playerSpheres.Length == 0)
 			{
 				return;
 			}
 
-			float min = hp20Percent.Min(sphere => sphere.Hp);
-			var hp20 = hp20Percent.FirstOrDefault(sphere => sphere.Hp == min);
+			float min = playerSpheres.Min(sphere => sphere.Hp);
+			var weakestPlayerSphere = playerSpheres.FirstOrDefault(sphere => sphere.Hp == min);
 
 			if (DebugStrategy)
 			{
-				Debug.LogFormat("AI {0} rage attack on {1}", UserID, hp20.name);
+				Debug.LogFormat("AI {0} rage attack on {1}", UserID, weakestPlayerSphere.name);
 			}
-			Attack(hp20);
+			Attack(weakestPlayerSphere);
 
 			return;
 		}
@@ -556,15 +556,15 @@ public class AI : MonoBehaviour
 		{
 			// A neutral sphere this owner is already conquering is finished before a new one is
 			// started.
-			var spheres = neutralSpheres.FirstOrDefault((sphere)=>sphere.Conqueror.Idx==UserID);
+			var neutralSphere = neutralSpheres.FirstOrDefault((sphere)=>sphere.Conqueror.Idx==UserID);
 
-			if (spheres)
+			if (neutralSphere)
 			{
 				if (DebugStrategy)
 				{
-					Debug.LogFormat("AI {0} continue attack neutral sphere {1}", UserID, spheres.name);
+					Debug.LogFormat("AI {0} continue attack neutral sphere {1}", UserID, neutralSphere.name);
 				}
-				Attack(spheres);
+				Attack(neutralSphere);
 				return;
 			}
 			else
@@ -575,14 +575,14 @@ public class AI : MonoBehaviour
 				{
 					return Vector3.Distance(sourcePos, a.CachedTransform.position);
 				}).ToArray();
-				spheres = neutralSpheres.FirstOrDefault((sphere) => !sphere.IsUnderAttack);
-				if (spheres)
+				neutralSphere = neutralSpheres.FirstOrDefault((sphere) => !sphere.IsUnderAttack);
+				if (neutralSphere)
 				{
 					if (DebugStrategy)
 					{
-						Debug.LogFormat("AI {0} start attack neutral sphere {1}", UserID, spheres.name);
+						Debug.LogFormat("AI {0} start attack neutral sphere {1}", UserID, neutralSphere.name);
 					}
-					Attack(spheres);
+					Attack(neutralSphere);
 					return;
 				}
 			}
@@ -593,7 +593,7 @@ public class AI : MonoBehaviour
 		{
 			float playerLevelsTotal = 0f;
 
-			foreach (var playerSphere in hp20Percent)
+			foreach (var playerSphere in playerSpheres)
 			{
 				playerLevelsTotal += playerSphere.Level*2f;
 			}
@@ -612,7 +612,7 @@ public class AI : MonoBehaviour
 			playerScore = Mathf.Max(PlayerPriority, boost);
 		}
 
-		var feds = new Dictionary<Sphere, float>();
+		var targetWeights = new Dictionary<Sphere, float>();
 		foreach (var sphere in enemySpheres)
 		{
 			var player = sphere.IsPlayerSphere();
@@ -620,13 +620,13 @@ public class AI : MonoBehaviour
 				continue;
 
 			// Target weights: player uses playerScore, neutral 1, other opponents 0.5.
-			float fed = player ? playerScore :
+			float weight = player ? playerScore :
 					sphere.IsNetrualSphere() ? 1f :
 					0.5f;
-			feds.Add(sphere, fed);
+			targetWeights.Add(sphere, weight);
 		}
 
-		var target = feds.RandomElementByWeight(pair => pair.Value).Key;
+		var target = targetWeights.RandomElementByWeight(pair => pair.Value).Key;
 
 		if (DebugStrategy && target)
 		{
@@ -682,7 +682,7 @@ public class AI : MonoBehaviour
             return;
 		}
         // One random skill from this owner is activated each skills tick.
-        skills[UnityEngine.Random.Range(0, skills.Count)].Activate();
+        skills[Random.Range(0, skills.Count)].Activate();
     }
 
 	static void MarkPlayerAttacked(int id)
@@ -710,9 +710,9 @@ public class AI : MonoBehaviour
 			if (sphere == null)
 				continue;
 
-			var ler = sphere.GetComponent<RandomMover>();
-			if (ler != null)
-				return ler;
+			var randomMover = sphere.GetComponent<RandomMover>();
+			if (randomMover != null)
+				return randomMover;
 		}
 		return null;
 	}
@@ -722,7 +722,6 @@ public class AI : MonoBehaviour
     private float _radiusDefenseSelf = 30;
     private float _dangerousPercentDefenceSelf = 10;
     private BetterList<Point> _dangerousEnemyPoints = new BetterList<Point>();
-    private BetterList<Point> _myPointsForDefence = new BetterList<Point>();
 
     private Point[] GetFreePoints()
 	{
