@@ -118,7 +118,7 @@ public class BossHpBarView : MonoBehaviour
     {
         return _spheres
             .Where(sphere => sphere.spawner.Owner == _bossId)
-            .Select(sphere => GetSheresTotalHealth(sphere))
+            .Select(sphere => GetSphereTotalHealth(sphere))
             .Sum();
     }
 
@@ -126,7 +126,7 @@ public class BossHpBarView : MonoBehaviour
     /// Adds the HP of levels 1 to Level-1, with the rune bonus, times the boost. Level 3 gives Hp +
     /// (SpheresHp[1] + SpheresHp[2] + 2 * bonus) * boost; level 1 or below gives Hp only.
     /// </summary>
-    private float GetSheresTotalHealth(Sphere sphere)
+    private float GetSphereTotalHealth(Sphere sphere)
     {
         float health = sphere.Hp;
         

@@ -113,7 +113,7 @@ public class Bouncer : SceneElementBase
     /// <summary>
     /// Bypasses both the bounce guard and the tail.
     /// </summary>
-    public void SendMoveMoveNow(Transform destination)
+    public void SendMoveNow(Transform destination)
     {
         base.SendMove(destination, false);
     }

@@ -106,9 +106,9 @@ public class GameMaster : MonoBehaviour
     }
 
     /// <summary>
-    /// Despite the name, this keeps only the spheres owned by id.
+    /// Keeps only the spheres owned by id.
     /// </summary>
-    public Sphere[] SpheresExceptID(int id)
+    public Sphere[] SpheresWithID(int id)
     {
         var temp = new List<Sphere>();
         foreach (var s in Spheres)
