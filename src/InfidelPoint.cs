@@ -73,10 +73,10 @@ public class InfidelPoint : Point
         {
             if (other.gameObject.CompareTag("Point"))
             {
-                Point other_p = other.GetComponent<Point>();
-                if (other_p != null)
+                Point otherPoint = other.GetComponent<Point>();
+                if (otherPoint != null)
                 {
-                    if (other_p.Owner == IgnoreOwner)
+                    if (otherPoint.Owner == IgnoreOwner)
                     {
                         return;
                     }

@@ -255,15 +255,15 @@ public class MenuManager : MonoBehaviour
             {
                 // A sphere with no BasicSphere gets the group sprite only when every menu sphere
                 // is passed.
-                var flag = true;
+                var allPassed = true;
                 foreach (var menuSphere in Spheres)
                     if (!menuSphere.Passed)
                     {
-                        flag = false;
+                        allPassed = false;
                         break;
                     }
 
-                if (flag)
+                if (allPassed)
                     sphere.PassedGroup = true;
             }
 
