@@ -29,7 +29,7 @@ public class BackgroundManager : MonoBehaviour {
 
 	void Spawn()
 	{
-		var go = GameObject.Instantiate(BackgroundElement, transform.position, Quaternion.identity) as GameObject;
+		var go = GameObject.Instantiate(BackgroundElement, transform.position, Quaternion.identity);
 		go.transform.parent = transform;
 		go.transform.localScale = Vector3.one;
 	}

@@ -5,9 +5,9 @@ using UnityEngine;
 [RequireComponent(typeof(SpriteRenderer))]
 public class HPBar : BaseIndicator
 {
-    [SerializeField] protected HPBar.PlayerColor[] Colors;
+    [SerializeField] protected PlayerColor[] Colors;
 
-    [SerializeField] protected HPBar.LevelScale[] Scales;
+    [SerializeField] protected LevelScale[] Scales;
 
     public override void SetLevel(int level)
     {

@@ -42,7 +42,7 @@ public static class Log {
 
     [Conditional("UNITY_EDITOR")]
     public static void Debug(string message = "") {
-        UnityEngine.Debug.Log(string.Format("(" + Time.realtimeSinceStartup + ") " + message, Array.Empty<object>()));
+        UnityEngine.Debug.Log(string.Format("(" + Time.realtimeSinceStartup + ") " + message));
     }
 
     [Conditional("UNITY_EDITOR")]
