@@ -76,13 +76,13 @@ public class GameMaster : MonoBehaviour
         if (!Utils.IsMainMenu())
             SoundPlayer.Instance.Play("startLevel");
 
-        StartCoroutine(CheckStatusRoutined());
+        StartCoroutine(CheckStatusRoutine());
     }
 
     /// <summary>
     /// The first check comes three seconds after Start, and polling stops once IsEnd is set.
     /// </summary>
-    private IEnumerator CheckStatusRoutined()
+    private IEnumerator CheckStatusRoutine()
     {
         var wait = new WaitForSeconds(3f);
         do
