@@ -7,7 +7,7 @@ public static class NGUIHelper {
     /// </summary>
     public static Vector2 ToRootSpace(Vector2 screenPoint) {
         screenPoint = UICamera.currentCamera.ScreenToWorldPoint(screenPoint);
-        screenPoint = (Vector2) UIRoot.list[0].transform.InverseTransformPoint(screenPoint);
+        screenPoint = UIRoot.list[0].transform.InverseTransformPoint(screenPoint);
         return screenPoint;
     }
 

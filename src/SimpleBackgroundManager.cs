@@ -96,7 +96,7 @@ public class SimpleBackgroundManager : MonoBehaviour
 	private void MakeInstance(Transform parent)
 	{
 		var index = UnityEngine.Random.Range(0, Samples.Length);
-		var instance = GameObject.Instantiate(Samples[index].gameObject) as GameObject;
+		var instance = GameObject.Instantiate(Samples[index].gameObject);
 
 		var cachedTransform = instance.transform;
 		cachedTransform.parent = parent;

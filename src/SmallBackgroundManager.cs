@@ -65,7 +65,7 @@ public class SmallBackgroundManager : MonoBehaviour {
 	{
 		// Shifts each point by up to one x step either way on both axes.
 		pos += new Vector3(Random.value*step*2 - step, Random.value*step*2 - step);
-		var go = GameObject.Instantiate(BackgroundElement, pos, Quaternion.identity) as GameObject;
+		var go = GameObject.Instantiate(BackgroundElement, pos, Quaternion.identity);
 		go.transform.parent = transform;
 	}
 }
