@@ -137,15 +137,15 @@ public class Point : Bouncer, IAttackable
 
         // The default vector means orbit the parent sphere. A requested orbit at exactly the
         // origin is treated the same way.
-        bool orbitDetermination = orbitPos == default(Vector3) && parentSphere;
-        float distance = orbitDetermination? parentSphere.OrbitDistance : MoveOrbitDistance;
+        bool orbitParent = orbitPos == default(Vector3) && parentSphere;
+        float distance = orbitParent? parentSphere.OrbitDistance : MoveOrbitDistance;
         // Uniform offset in a square of side 2*distance, not a circle.
         float deltaX = Random.value * (distance*2) - distance;
         float deltaY = Random.value * (distance*2) - distance;
-        Vector3 _orbitPos = orbitDetermination? parentSphere.transform.position : orbitPos;
-        Vector3 newPos = new Vector3(_orbitPos.x + deltaX,
-                                      _orbitPos.y + deltaY,
-                                      _orbitPos.z);
+        Vector3 center = orbitParent? parentSphere.transform.position : orbitPos;
+        Vector3 newPos = new Vector3(center.x + deltaX,
+                                      center.y + deltaY,
+                                      center.z);
         SendMove(newPos);
     }
 
@@ -251,8 +251,7 @@ public class Point : Bouncer, IAttackable
             imageNamePrefix = Owner.ToString();
         }
 
-        var sprite = SpritesManager.Instance.GetSprite(imageNamePrefix);
-        this.PointRenderer.sprite = sprite;
+        PointRenderer.sprite = SpritesManager.Instance.GetSprite(imageNamePrefix);
     }
 
     public override void Update()
