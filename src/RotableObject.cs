@@ -31,9 +31,9 @@ public class RotableObject : BaseObject
 		if (CenterPoint == null)
 			return;
 
-		var f = Speed * Time.deltaTime;
+		var angle = Speed * Time.deltaTime;
 		var euler = CachedTransform.eulerAngles;
-		euler.z += f;
+		euler.z += angle;
 		CachedTransform.eulerAngles = euler;
 	}
 	#endregion
