@@ -67,11 +67,11 @@ public class SceneElementBase : AIPath
     public bool InTrap { get; set; }
     private bool _speedModified = false;
 
-    protected float _speedOK;
+    protected float _allowedSpeed;
 
     protected Vector3 _force;
 
-    protected float distanceTrgt;
+    protected float distanceToTarget;
 
     protected float _acceleration;
 
@@ -165,20 +165,20 @@ public class SceneElementBase : AIPath
         Vector3 position = GetFeetPosition();
         CalculateVelocity(position);
 
-        _speedOK = this.IsSlow ? this.CurrentSpeed / 3f : this.CurrentSpeed;
-        distanceTrgt = (this.TargetPosition - CachedTransform.position).magnitude;
+        _allowedSpeed = this.IsSlow ? this.CurrentSpeed / 3f : this.CurrentSpeed;
+        distanceToTarget = (this.TargetPosition - CachedTransform.position).magnitude;
 
         // The force is taken before the near-target slowdown, so that slowdown only lowers the
         // velocity cap, not the push.
-        _force = this.targetDirection.normalized * _speedOK * _acceleration;
-        if (distanceTrgt <= Sylania.GameSettings.ConqueredSphereDistanceDeacceleration)
+        _force = this.targetDirection.normalized * _allowedSpeed * _acceleration;
+        if (distanceToTarget <= Sylania.GameSettings.ConqueredSphereDistanceDeacceleration)
         {
             // Speed cap falls off linearly near the target; it is a ratio against
             // _distanceDeacceleration, while the check uses the game setting, so both must agree.
-            _speedOK = _speedOK * distanceTrgt / _distanceDeacceleration;
+            _allowedSpeed = _allowedSpeed * distanceToTarget / _distanceDeacceleration;
         }
 
-        if (CachedRigidbody.velocity.magnitude < _speedOK)
+        if (CachedRigidbody.velocity.magnitude < _allowedSpeed)
         {
             this.CachedRigidbody.AddForce(_force, ForceMode2D.Force);
         }
