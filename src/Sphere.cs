@@ -63,8 +63,8 @@ public class Sphere : Bouncer, IAttackable
     [Header("Множители для коллайдера по уровням апгрейда")] 
     [SerializeField] private float[] _colliderMultipliers;
     
-    private BreathScript bs1;
-	private BreathScript bs2;
+    private BreathScript _sphereBreath;
+	private BreathScript _backBreath;
 	private GameObject _currentSelector;
     private float _defaultSpeed;
     private float _defaultMass;
@@ -188,8 +188,8 @@ public class Sphere : Bouncer, IAttackable
         _defaultScale = CachedTransform.localScale;
         CachedTransform.localScale = GetDefaultScale() * _defaultScale;
         
-        bs1 = SphereRenderer.GetComponent<BreathScript>();
-        bs2 = BackRenderer.GetComponent<BreathScript>();
+        _sphereBreath = SphereRenderer.GetComponent<BreathScript>();
+        _backBreath = BackRenderer.GetComponent<BreathScript>();
         
         ResizeCollider();
 		spawner.Sphere = this;
@@ -234,9 +234,7 @@ public class Sphere : Bouncer, IAttackable
 
     private void InitDefaultSelection(OwnerData data)
     {
-        bool forPlayer = IsPlayerSphere();
-        
-        if (forPlayer)
+        if (IsPlayerSphere())
         {
             SetGlowAlpha(NormalAlpha);
             return;
@@ -273,16 +271,16 @@ public class Sphere : Bouncer, IAttackable
         // SizeUp finishes, UpgradeComplete restores None.
         if(sizeMode == SizeMode.None)
         {
-            if (bs1 != null && !bs1.enabled)
+            if (_sphereBreath != null && !_sphereBreath.enabled)
             {
-                bs1.enabled = true;
-                bs1.StartItUp();
+                _sphereBreath.enabled = true;
+                _sphereBreath.StartItUp();
             }
 
-            if (bs2 != null && !bs2.enabled)
+            if (_backBreath != null && !_backBreath.enabled)
             {
-                bs2.enabled = true;
-                bs2.StartItUp();
+                _backBreath.enabled = true;
+                _backBreath.StartItUp();
             }
         }
         else if(sizeMode == SizeMode.SizeDown && !Expander.enabled)
@@ -480,7 +478,7 @@ public class Sphere : Bouncer, IAttackable
 
 		OnStatsChangedSignal.Dispatch(this);
 		
-        SetMassAndSpeedByLevel(Level);
+        SetMassByLevel(Level);
         StartCoroutine(SetJellyByLevel(Level));
 	}
 
@@ -503,7 +501,7 @@ public class Sphere : Bouncer, IAttackable
 		}
 	}
 
-	private void SetMassAndSpeedByLevel(int level)
+	private void SetMassByLevel(int level)
     {
         CachedRigidbody.mass = _defaultMass * _massMultipliers[level];
     }
@@ -567,8 +565,6 @@ public class Sphere : Bouncer, IAttackable
         float speedPerLevel = 0f;
         float pointsSpeed = 0f;
 
-        var gameMaster = GameMaster.Instance;
-        
         Speed = GameSettings.DefaultConqueredSphereSpeed;
         CachedRigidbody.mass = _authoredMass;
         _acceleration = GameSettings.ConqueredSphereAcceleration;
@@ -588,7 +584,7 @@ public class Sphere : Bouncer, IAttackable
         }
         else if (!IsNetrualSphere())
         {
-            var ai = gameMaster.GetAI(spawner.Owner);
+            var ai = GameMaster.Instance.GetAI(spawner.Owner);
             if (ai == null)
             {
                 Debug.LogErrorFormat("AI not found for UserID {0}", spawner.Owner);
@@ -620,7 +616,7 @@ public class Sphere : Bouncer, IAttackable
         spawner.PointsSpeedModification = 1.0f + pointsSpeed;
         
         // Base speed and mass are captured after the rune and owner changes.
-        // SetMassAndSpeedByLevel scales mass from this captured value.
+        // SetMassByLevel scales mass from this captured value.
         _defaultSpeed = Speed;
         _defaultMass = CachedRigidbody.mass;
     }
@@ -764,22 +760,22 @@ public class Sphere : Bouncer, IAttackable
 		if (_organismSkillsContainer.ConnectionSkill == null)
 			return 1.0f;
 		
-		List<Connection> Connections = _organismSkillsContainer.ConnectionSkill.Connections;
+		List<Connection> connections = _organismSkillsContainer.ConnectionSkill.Connections;
 		
-		if (Connections.Count > 0)
+		if (connections.Count > 0)
 		{
 			// Each connection takes an equal share of the reduced damage. Example: 10 damage, 30
 			// percent reduction and 2 connections gives (10 - 3) / 2 = 3.5 each.
-			float damage = (value - value * Connections[0].ReduceDamagePercent * 0.01f) / Connections.Count;
-			foreach (var con in Connections)
+			float damage = (value - value * connections[0].ReduceDamagePercent * 0.01f) / connections.Count;
+			foreach (var con in connections)
 				if (con != null)
 					con.ApplyDamage(damage);
 		}
 
 		// The value returned is a multiplier on the sphere's own damage. With a 30 percent
 		// reduction, ApplyDamage multiplies by 0.3.
-		if(Connections.Count > 0)
-			return Connections[0].ReduceDamagePercent * 0.01f;
+		if(connections.Count > 0)
+			return connections[0].ReduceDamagePercent * 0.01f;
 
 		return 1.0f;
 	}
@@ -789,7 +785,7 @@ public class Sphere : Bouncer, IAttackable
         float progress = 0;
         
         if (IsNetrualSphere())
-            progress = (float)Conqueror.PointsAmount / MaxHP;
+            progress = Conqueror.PointsAmount / MaxHP;
         else
             progress = Hp / MaxHP;
 
@@ -977,11 +973,11 @@ public class Sphere : Bouncer, IAttackable
         UpdateScale();
         ResizeCollider();
         
-        if (bs1 != null)
-            bs1.Stop();
+        if (_sphereBreath != null)
+            _sphereBreath.Stop();
 
-        if (bs2 != null)
-            bs2.Stop();
+        if (_backBreath != null)
+            _backBreath.Stop();
     }
     
     private void ContinueBreath()
@@ -989,11 +985,11 @@ public class Sphere : Bouncer, IAttackable
         UpdateScale();
         ResizeCollider();
         
-        if (bs1 != null)
-            bs1.StartItUp();
+        if (_sphereBreath != null)
+            _sphereBreath.StartItUp();
 
-        if (bs2 != null)
-            bs2.StartItUp();
+        if (_backBreath != null)
+            _backBreath.StartItUp();
     }
 
 	private void UpdateScale()
