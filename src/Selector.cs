@@ -137,26 +137,26 @@ public class Selector : MonoBehaviour
         UnselectSpheres();
     }
 
-    public void RightClickSphere(Sphere obj)
+    public void RightClickSphere(Sphere sphere)
     {
-        if (obj.IsPlayerSphere())
+        if (sphere.IsPlayerSphere())
         {
             // Returning here skips UnselectAllPoints, so points stay selected when the upgrade is
             // refused.
-            if (selectedPoints == null || selectedPoints.Count <= 0 || !obj.IsAbleToUpgrade())
+            if (selectedPoints == null || selectedPoints.Count <= 0 || !sphere.IsAbleToUpgrade())
             {
                 return;
             }
 
             SignalProvider.OnRigntMouseIngameClickSignal.Dispatch();
-            obj.StartUpgrade(selectedPoints.ToArray());
+            sphere.StartUpgrade(selectedPoints.ToArray());
             UnselectSpheres();
             SoundPlayer.Instance.Play2D(GameSettings.SelectorUpgradeClip);
         }
         else
         {
             SignalProvider.OnRigntMouseIngameClickSignal.Dispatch();
-            Attack(obj);
+            Attack(sphere);
         }
 
         UnselectAllPoints();
@@ -166,11 +166,11 @@ public class Selector : MonoBehaviour
     /// Only the player's own spheres can be selected. exclusive=false adds to the current
     /// selection.
     /// </summary>
-    public void LeftClickSphere(Sphere obj, bool exclusive = true)
+    public void LeftClickSphere(Sphere sphere, bool exclusive = true)
     {
-        if (obj.spawner.Owner == Player)
+        if (sphere.spawner.Owner == Player)
         {
-            SelectSphere(obj, exclusive);
+            SelectSphere(sphere, exclusive);
         }
     }
 
@@ -188,9 +188,9 @@ public class Selector : MonoBehaviour
         EventManager.Instance.PostNotification(EVENT_TYPE.NIPPER_SELECTED, this, nipper);
     }
 
-    public void ClickAttack(IAttackable obj)
+    public void ClickAttack(IAttackable target)
     {
-        Attack(obj);
+        Attack(target);
         UnselectAllPoints();
     }
 
@@ -210,7 +210,7 @@ public class Selector : MonoBehaviour
         EventManager.Instance.PostNotification(EVENT_TYPE.ALL_ORGANISM_DESELECTED, this, null);
     }
 
-    private void SelectSphere(Sphere obj, bool exclusive = true)
+    private void SelectSphere(Sphere sphere, bool exclusive = true)
     {
         if (exclusive)
         {
@@ -219,12 +219,12 @@ public class Selector : MonoBehaviour
 
         // The Contains check keeps duplicates out, but Select is still called on a sphere that is
         // already selected.
-        if (!selectedSpheres.Contains(obj))
+        if (!selectedSpheres.Contains(sphere))
         {
-            selectedSpheres.Add(obj);
+            selectedSpheres.Add(sphere);
         }
 
-        obj.Select();
+        sphere.Select();
     }
 
     public void SelectPoint(Point p)
@@ -341,13 +341,13 @@ public class Selector : MonoBehaviour
         }
 
         // ScreenToWorldPoint may flip the corners, so min and max are re-sorted per axis below.
-        var min1 = Camera.main.ScreenToWorldPoint(mouseDragger.Min);
-        var max1 = Camera.main.ScreenToWorldPoint(mouseDragger.Max);
+        var minCorner = Camera.main.ScreenToWorldPoint(mouseDragger.Min);
+        var maxCorner = Camera.main.ScreenToWorldPoint(mouseDragger.Max);
 
-        min.x = Mathf.Min(min1.x, max1.x);
-        min.y = Mathf.Min(min1.y, max1.y);
-        max.x = Mathf.Max(min1.x, max1.x);
-        max.y = Mathf.Max(min1.y, max1.y);
+        min.x = Mathf.Min(minCorner.x, maxCorner.x);
+        min.y = Mathf.Min(minCorner.y, maxCorner.y);
+        max.x = Mathf.Max(minCorner.x, maxCorner.x);
+        max.y = Mathf.Max(minCorner.y, maxCorner.y);
     }
 
     public void SelectAllByArea()
@@ -374,10 +374,10 @@ public class Selector : MonoBehaviour
                 continue;
             }
 
-            var data = point.CachedTransform.position;
+            var position = point.CachedTransform.position;
             // Bounds are strict, so a point exactly on an edge is not selected. Points outside are
             // unselected, so the area replaces the previous point selection.
-            if (data.x > min.x && data.x < max.x && data.y > min.y && data.y < max.y)
+            if (position.x > min.x && position.x < max.x && position.y > min.y && position.y < max.y)
             {
                 SelectPoint(point);
             }
