@@ -110,8 +110,7 @@ public class SoundPlayer : MonoBehaviour
 
     public void Play2D(AudioClip clip)
     {
-        var volume = UserSettings.Instance.SoundVolume;
-        _source2D.volume = volume;
+        _source2D.volume = UserSettings.Instance.SoundVolume;
         _source2D.PlayOneShot(clip);
     }
 
@@ -230,20 +229,20 @@ public class SoundPlayer : MonoBehaviour
 
     private static string GetRandomSound(string name)
     {
-        var coll = new List<string>();
+        var matches = new List<string>();
         foreach (var pair in _sounds)
         {
             if (pair.Key.Contains(name))
             {
-                coll.Add(pair.Key);
+                matches.Add(pair.Key);
             }
         }
         // With no match the name comes back unchanged, so the caller's second lookup fails and
         // nothing plays.
-        if (coll.Count == 0)
+        if (matches.Count == 0)
         {
             return name;
         }
-        return coll[UnityEngine.Random.Range(0, coll.Count)];
+        return matches[UnityEngine.Random.Range(0, matches.Count)];
     }
 }
