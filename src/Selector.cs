@@ -95,7 +95,7 @@ public class Selector : MonoBehaviour
 
     private void MovePoints(Vector3 pos)
     {
-        SignalProvider.OnRigntMouseIngameClickSignal.Dispatch();
+        SignalProvider.OnRightMouseIngameClickSignal.Dispatch();
         foreach (var point in selectedPoints)
         {
             // Each point gets its own offset in [-0.75, 0.75) on x and y so they don't stack on
@@ -115,7 +115,7 @@ public class Selector : MonoBehaviour
             return;
         }
 
-        SignalProvider.OnRigntMouseIngameClickSignal.Dispatch();
+        SignalProvider.OnRightMouseIngameClickSignal.Dispatch();
         // The scatter radius grows with the group. For example, radii 2 and 3 scatter the
         // followers within 5 units of the click.
         var totalRadius = selectedSpheres.Sum(sphere => sphere.CachedCollider.radius);
@@ -148,14 +148,14 @@ public class Selector : MonoBehaviour
                 return;
             }
 
-            SignalProvider.OnRigntMouseIngameClickSignal.Dispatch();
+            SignalProvider.OnRightMouseIngameClickSignal.Dispatch();
             obj.StartUpgrade(selectedPoints.ToArray());
             UnselectSpheres();
             SoundPlayer.Instance.Play2D(GameSettings.SelectorUpgradeClip);
         }
         else
         {
-            SignalProvider.OnRigntMouseIngameClickSignal.Dispatch();
+            SignalProvider.OnRightMouseIngameClickSignal.Dispatch();
             Attack(obj);
         }
 

@@ -216,7 +216,7 @@ namespace Sylania
                 // back.
                 _target = null;
                 SendMove((Vector3)Param, false);
-                SignalProvider.OnRigntMouseIngameClickSignal.Dispatch();
+                SignalProvider.OnRightMouseIngameClickSignal.Dispatch();
                 Deselect();
             }
 
@@ -224,7 +224,7 @@ namespace Sylania
             {
                 _target = (Transform)Param;
                 SendMove(_target, false);
-                SignalProvider.OnRigntMouseIngameClickSignal.Dispatch();
+                SignalProvider.OnRightMouseIngameClickSignal.Dispatch();
                 Deselect();
             }
         }

@@ -20,7 +20,7 @@ namespace Sylania
         /// <summary>
         /// Dispatched after a nipper order so that other right-click handling can react.
         /// </summary>
-        public static Signal OnRigntMouseIngameClickSignal = new Signal();
+        public static Signal OnRightMouseIngameClickSignal = new Signal();
 
         public static Signal<Vector2> SpawnSplashSignal = new Signal<Vector2>();
     }

@@ -20,14 +20,14 @@ namespace Sylania
 
 		private void Start () 
 		{
-			SignalProvider.OnRigntMouseIngameClickSignal.AddListener(OnRightClick);
+			SignalProvider.OnRightMouseIngameClickSignal.AddListener(OnRightClick);
 			SignalProvider.SpawnSplashSignal.AddListener(Spawn);
 			ExtendPool (10);
 		}
 
 		private void OnDestroy()
 		{
-			SignalProvider.OnRigntMouseIngameClickSignal.RemoveListener(OnRightClick);
+			SignalProvider.OnRightMouseIngameClickSignal.RemoveListener(OnRightClick);
 			SignalProvider.SpawnSplashSignal.RemoveListener(Spawn);
 		}
 
