@@ -42,7 +42,7 @@ namespace Sylania
             }
         }
 
-        protected override void OnSizeDonwComplete(AbstractGoTween obj)
+        protected override void OnSizeDownComplete(AbstractGoTween obj)
         {
             // Detonates when the shrink tween finishes; -2 is the owner the blast ignores.
             this.Explosion.Activate(CachedTransform.parent, -2);

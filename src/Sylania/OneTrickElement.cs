@@ -99,13 +99,13 @@ namespace Sylania
             DecHealth();
         }
 
-        protected virtual void OnSphereHit(Sphere othereSphere)
+        protected virtual void OnSphereHit(Sphere otherSphere)
         {
             // The slowdown is skipped when the other sphere is moving and either it is a player
             // sphere or this element is not moving.
-            if (othereSphere.IsPlayerSphere() || !OnMove)
+            if (otherSphere.IsPlayerSphere() || !OnMove)
             {
-                if (othereSphere.OnMove)
+                if (otherSphere.OnMove)
                     return;
             }
 
@@ -127,7 +127,7 @@ namespace Sylania
 
             HealthIndicator.Show();
             // Example: 9 of 15 health gives a bar at 0.6.
-            HealthIndicator.SetProgress((float)Health / (float) MaxHealth);
+            HealthIndicator.SetProgress((float)Health / MaxHealth);
         }
 
         protected virtual void DecHealth()
@@ -161,11 +161,11 @@ namespace Sylania
             ScaleProperty.resetWithNewEndValue(Vector3.one * 0.1f);
             
             ScaleTween.pause();
-            ScaleTween.setOnCompleteHandler(OnSizeDonwComplete);
+            ScaleTween.setOnCompleteHandler(OnSizeDownComplete);
             Go.addTween(ScaleTween);
         }
 
-        protected virtual void OnSizeDonwComplete(AbstractGoTween obj)
+        protected virtual void OnSizeDownComplete(AbstractGoTween obj)
         {
             if (DeathEffect)
             {
