@@ -12,7 +12,7 @@ namespace Sylania
     [RequireComponent(typeof(AudioSource))]
     public class MusicPlayer : MonoBehaviour
     {
-        [SerializeField] protected UnityEngine.GameObject TimeBoostEffectPrefab;
+        [SerializeField] protected GameObject TimeBoostEffectPrefab;
         [SerializeField] protected float FadeInDuration = 2;
 
         public static MusicPlayer Instance;
@@ -21,13 +21,13 @@ namespace Sylania
         private List<AudioClip> _menuMusic;
         private List<AudioClip> _gameMusic;
 
-        private UnityEngine.AudioSource _musicSource;
+        private AudioSource _musicSource;
         private bool _playedOnce;
 
         private FadeMode _mode;
 
-        private UnityEngine.AudioSource _timeBoostEffect;
-        private float _tragetVolume;
+        private AudioSource _timeBoostEffect;
+        private float _targetVolume;
 
         protected AudioSource MusicSource
         {
@@ -90,7 +90,7 @@ namespace Sylania
                 _timeBoostEffect = instance.GetComponent<AudioSource>();
             }
             
-            _tragetVolume = Mathf.Lerp(normalized, slow, t);
+            _targetVolume = Mathf.Lerp(normalized, slow, t);
             _timeBoostEffect.volume = Mathf.Lerp(0, slow, t);
         }
 
@@ -119,7 +119,7 @@ namespace Sylania
         /// </summary>
         private void FadeOutFromZero()
         {
-            _tragetVolume = 0;
+            _targetVolume = 0;
             Fade(FadeMode.Out);
         }
 
@@ -148,7 +148,7 @@ namespace Sylania
             {
                 progress += Time.deltaTime;
 
-                _tragetVolume = Mathf.Lerp(@from, 0f, progress / FadeInDuration);
+                _targetVolume = Mathf.Lerp(@from, 0f, progress / FadeInDuration);
 
                 yield return wait;
             }
@@ -171,7 +171,7 @@ namespace Sylania
             {
                 progress += Time.deltaTime;
 
-                _tragetVolume = Mathf.Lerp(@from, UserSettings.Instance.MusicVolume, progress / FadeInDuration);
+                _targetVolume = Mathf.Lerp(@from, UserSettings.Instance.MusicVolume, progress / FadeInDuration);
 
                 yield return wait;
             }
@@ -226,7 +226,7 @@ namespace Sylania
 
         public void SyncVolume()
         {
-            _tragetVolume = UserSettings.Instance.MusicVolume;
+            _targetVolume = UserSettings.Instance.MusicVolume;
         }
 
         /// <summary>
@@ -258,7 +258,7 @@ namespace Sylania
 
             // All fades and ducking only set the target; this line is the only place the source
             // volume is applied.
-            MusicSource.volume = _tragetVolume;
+            MusicSource.volume = _targetVolume;
         }
 
         /// <summary>
