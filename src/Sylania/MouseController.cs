@@ -31,21 +31,21 @@ namespace Sylania
 
         #region Signals
 
-        public Signal<int, UnityEngine.Vector3> OnMouseButtonDownSignal = new Signal<int, UnityEngine.Vector3>();
+        public Signal<int, Vector3> OnMouseButtonDownSignal = new Signal<int, Vector3>();
         public Signal OnEscapeDownSignal = new Signal();
         public Signal OnSkillHotkeyDownSignal = new Signal();
 
         #endregion
 
-        private Vector3 cameraMoveVector = UnityEngine.Vector3.zero;
+        private Vector3 cameraMoveVector = Vector3.zero;
         public static MouseController Instance { get; private set; }
         public static TouchInterface Handler;
 
-        private MouseController.InputState _state;
+        private InputState _state;
 
         void Awake()
         {
-            MouseController.Instance = this;
+            Instance = this;
             // Awake reads Camera.main, so a main camera must exist when this object wakes up.
             posToMove = Camera.main.transform.position;
         }
@@ -208,7 +208,7 @@ namespace Sylania
       
         protected void Update()
         {
-            if (UnityEngine.Debug.isDebugBuild)
+            if (Debug.isDebugBuild)
             {
                 if (Input.GetKeyDown(KeyCode.C))
                 {
