@@ -60,16 +60,16 @@ namespace Sylania
             // The array starts filled with zeros. The first candidate is therefore always
             // rejected, and the loop keeps drawing from 2 to 5 until it finds a value not yet
             // used.
-            int[] randomIndeces = new int[randomAiAmount];
-            for (int i = 0; i < randomIndeces.Length; i++)
+            int[] randomIndices = new int[randomAiAmount];
+            for (int i = 0; i < randomIndices.Length; i++)
             {
-                int rnd = randomIndeces[0];
-                while (randomIndeces.Contains(rnd))
+                int rnd = randomIndices[0];
+                while (randomIndices.Contains(rnd))
                 {
                     rnd = Random.Range(LowerAiIdx, 6);
                 }
 
-                randomIndeces[i] = rnd;
+                randomIndices[i] = rnd;
             }
 
             foreach (SpheresData spheresData in Spheres)
@@ -89,7 +89,7 @@ namespace Sylania
                         // them together share the wall's budget.
                         number = spheresData.GenerateSpheresNum(wall, randomAiAmount);
 
-                        foreach (int i in randomIndeces)
+                        foreach (int i in randomIndices)
                         {
                             // With maxLevel 3, CreateSphere draws a level of 1 or 2.
                             GenerateSpheres(i, number, areaRange, 3);
@@ -176,8 +176,8 @@ namespace Sylania
 
         private Wall CreateWall()
         {
-            int num = Random.Range(0, Walls.Length);
-            return Instantiate(Walls[num].gameObject).GetComponentInChildren<Wall>();
+            int wallIdx = Random.Range(0, Walls.Length);
+            return Instantiate(Walls[wallIdx].gameObject).GetComponentInChildren<Wall>();
         }
 
         void GenerateSpheres(int aiIdx, int spheresNum, float radius, int maxLevel = 1)
@@ -283,20 +283,20 @@ namespace Sylania
             /// Stores the computed bounds on the instance and returns a count between them, with
             /// the maximum excluded.
             /// </summary>
-            public int GenerateSpheresNum(Wall wall, int devider = 1)
+            public int GenerateSpheresNum(Wall wall, int divider = 1)
             {
-                this.MaxSpheres = this.GetRange(wall.MaxSpheres, devider);
-                this.MinSpheres = this.GetRange(wall.MinSpheres, devider);
+                this.MaxSpheres = this.GetRange(wall.MaxSpheres, divider);
+                this.MinSpheres = this.GetRange(wall.MinSpheres, divider);
                 this.Spheres = Random.Range(this.MinSpheres, this.MaxSpheres);
 
                 return this.Spheres;
             }
 
-            private int GetRange(int value, int devider)
+            private int GetRange(int value, int divider)
             {
-                // For example, value 10, Spread 0.5 and devider 2 give ceil(2.5) = 3. The result
+                // For example, value 10, Spread 0.5 and divider 2 give ceil(2.5) = 3. The result
                 // is never below 1.
-                return Mathf.Max(1, Mathf.CeilToInt(value * Spread / devider));
+                return Mathf.Max(1, Mathf.CeilToInt(value * Spread / divider));
             }
         }
 
