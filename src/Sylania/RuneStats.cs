@@ -72,8 +72,8 @@ namespace Sylania
             var runeType = slot.Rune.Type;
             var total = GetTotal(runeType, false);
             var maxValue = Runes.Stats[runeType].TotalMaxValue;
-            var level = Runes.Stats[runeType].ValueByLevel(slot.Rune.Level - 1);
-            if ((total - level) >= maxValue)
+            var runeValue = Runes.Stats[runeType].ValueByLevel(slot.Rune.Level - 1);
+            if ((total - runeValue) >= maxValue)
             {
                 slot.EjectRune();
                 var data = SliderByType(runeType);
@@ -169,8 +169,8 @@ namespace Sylania
                 i++;
                 if (string.IsNullOrEmpty(value)) continue;
                 var keyValuePair = Utils.RuneFromString(value);
-                var rType = panelView.CreateBuildRuneView(keyValuePair.Key, keyValuePair.Value, slot.gameObject);
-                slot.OnRunePlaced(rType, true);
+                var runeView = panelView.CreateBuildRuneView(keyValuePair.Key, keyValuePair.Value, slot.gameObject);
+                slot.OnRunePlaced(runeView, true);
             }
 
             Refresh();
