@@ -22,7 +22,7 @@ namespace Sylania
         {
             _selectStarted = false;
             Vector3 worldPoint = Camera.main.ScreenToWorldPoint(point);
-            Collider2D[] result = Physics2D.OverlapPointAll(worldPoint);
+            Collider2D[] hits = Physics2D.OverlapPointAll(worldPoint);
 
             if (btn == MouseButton.Left)
             {
@@ -37,9 +37,9 @@ namespace Sylania
                 }
 
                EventManager.Instance.PostNotification(EVENT_TYPE.NIPPER_SELECTED, null);
-                foreach (Collider2D result2 in result)
+                foreach (Collider2D hit in hits)
                 {
-                    var instance = result2.gameObject;
+                    var instance = hit.gameObject;
 
                     Nipper nipper = instance.GetComponent<Nipper>();
                     if (nipper != null)
@@ -63,9 +63,9 @@ namespace Sylania
                 GameObject target = null;
                 // Shields are skipped so a target underneath them can be clicked. When several
                 // objects overlap, the last one matched becomes the target.
-                foreach (Collider2D result2 in result)
+                foreach (Collider2D hit in hits)
                 {
-                    var instance = result2.gameObject;
+                    var instance = hit.gameObject;
                     if (instance.GetComponent<Shield>())
                     {
                         continue;
