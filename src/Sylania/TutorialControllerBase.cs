@@ -31,7 +31,7 @@ namespace Sylania
 
             if (ProcessSpecial)
             {
-                ProcessSpecialSides();
+                ProcessSpecialSlides();
             }
 
             if (IsFinished())
@@ -56,7 +56,7 @@ namespace Sylania
         /// <summary>
         /// Evolution slide indices are zero-based CurrentIdx values, compared before the increment.
         /// </summary>
-        private void ProcessSpecialSides()
+        private void ProcessSpecialSlides()
         {
             if (CurrentIdx == EvolutionSlideStart)
             {
