@@ -304,10 +304,10 @@ namespace Sylania
         {
             if (!ActiveRunes.ContainsKey(preset)) return;
 
-            var preset1 = ActiveRunes[preset];
-            if (preset1.Count > i)
+            var presetRunes = ActiveRunes[preset];
+            if (presetRunes.Count > i)
             {
-                preset1.RemoveAt(i);
+                presetRunes.RemoveAt(i);
             }
         }
 
