@@ -86,13 +86,13 @@ namespace Sylania
             attackable?.ApplyDamage(SphereDamage, true);
         }
 
-        void OnPointTimerFinished(IAttackable p)
+        void OnPointTimerFinished(IAttackable attackable)
         {
-            if (!Contacts.ContainsKey(p)) return;
+            if (!Contacts.ContainsKey(attackable)) return;
             
-            Contacts.Remove(p);
+            Contacts.Remove(attackable);
             // A point dies after one hit of 100 damage and is no longer tracked.
-            p.ApplyDamage(100, true);
+            attackable.ApplyDamage(100, true);
         }
 
         protected virtual void OnTriggerExit2D(Collider2D other)
