@@ -45,11 +45,11 @@ namespace Sylania
 
         protected virtual void Spawn()
         {
-            SlimeCloud sc = Instantiate(Target, CachedTransform.position, Quaternion.identity).GetComponent<SlimeCloud>();
+            SlimeCloud cloud = Instantiate(Target, CachedTransform.position, Quaternion.identity).GetComponent<SlimeCloud>();
             // Targets that are not clouds are created but never given an owner.
-            if (sc)
+            if (cloud)
             {
-                sc.Initialize(BossAiIdx);
+                cloud.Initialize(BossAiIdx);
             }
         }
     }
