@@ -30,8 +30,7 @@ namespace Sylania
             // The normal sprite of the button and the glow sprite get the same name, so hover and
             // reset states do not swap the glow away.
             Btn.normalSprite = GlowSprite.spriteName = string.Format("player_{0} {1} glow", ColorIndex, 1);
-            string textureNameByIndex = GameSettings.GetPlayerSphereTextureName(ColorIndex, 1);
-            SphereSprite.spriteName = textureNameByIndex;
+            SphereSprite.spriteName = GameSettings.GetPlayerSphereTextureName(ColorIndex, 1);
         }
 
         public void OnBtnClick()
