@@ -94,7 +94,7 @@ namespace Sylania
 		private void Spawn(Vector2 position)
 		{
 			ParticleSystem system = GetPooled();
-			if ((bool)system == false)
+			if (!system)
 			{
 				return;
 			}
@@ -123,7 +123,7 @@ namespace Sylania
 		/// </summary>
 		public static void Initialize()
 		{
-			if((bool)_instance)
+			if(_instance)
 			{
 				return;
 			}
