@@ -61,7 +61,7 @@ namespace Sylania
             GetComponent<SpriteRenderer>().sprite = Sprites[owner];
             Owner = owner;
 
-            if (owner == 1)
+            if (owner == Sphere.PlayerIdx)
             {
                 _canStalk = false;
                 Destroy(GetComponent<RandomMover>());                
