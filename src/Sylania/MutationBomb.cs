@@ -31,7 +31,7 @@ namespace Sylania
         /// </summary>
         private void OnOwnerChange(OwnerData data)
         {
-            if (data.OldOwnerIndex == 0)
+            if (data.OldOwnerIndex == Sphere.NeutralIdx)
             {
                 return;
             }
