@@ -164,9 +164,9 @@ namespace Sylania
 
         void Explode()
         {
-            foreach (Collider2D colliders in GetComponentsInChildren<Collider2D>())
+            foreach (Collider2D childCollider in GetComponentsInChildren<Collider2D>())
             {
-                colliders.enabled = false;
+                childCollider.enabled = false;
             }
 
             // The explosion is detached so it outlives this object.
