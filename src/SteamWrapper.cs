@@ -150,7 +150,7 @@ public class SteamWrapper : MonoBehaviour
 		if (!SteamManager.Initialized)
 		{
 			// SteamManager failed to start on its own, so keep retrying in the background.
-			StartCoroutine(RegisterRoutined());
+			StartCoroutine(RegisterRoutine());
 		}
 		else
 		{
@@ -167,7 +167,7 @@ public class SteamWrapper : MonoBehaviour
 	/// Init failures and exceptions are ignored; it tries again every 3 seconds until Init
 	/// succeeds.
 	/// </summary>
-	private IEnumerator RegisterRoutined()
+	private IEnumerator RegisterRoutine()
 	{
 		var wait = new WaitForSeconds(3);
 

@@ -21,7 +21,7 @@ namespace Sylania
             base.Start();
 
             // State is checked both every frame and every 0.3 seconds.
-            StartCoroutine(CheckStateRoutined());
+            StartCoroutine(CheckStateRoutine());
 
             foreach (ReaperPaw paw in Paws)
             {
@@ -50,7 +50,7 @@ namespace Sylania
         {
         }
 
-        private IEnumerator CheckStateRoutined()
+        private IEnumerator CheckStateRoutine()
         {
             var wait = new WaitForSeconds(0.3f);
             while (true)

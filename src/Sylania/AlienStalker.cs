@@ -24,10 +24,10 @@ namespace Sylania
         protected override void Start()
         {
             base.Start();
-            StartCoroutine(StalkRoutined());
+            StartCoroutine(StalkRoutine());
         }
 
-        protected virtual IEnumerator StalkRoutined()
+        protected virtual IEnumerator StalkRoutine()
         {
             while (true)
             {

@@ -23,7 +23,7 @@ namespace Sylania
             base.OnActivate();            
             // The coroutine in SkillBase calls Spawn AmountOfBodies times, one point per player
             // sphere each time.
-            StartCoroutine(SpawnRoutined(AmountOfBodies));
+            StartCoroutine(SpawnRoutine(AmountOfBodies));
         }
 
         protected override void Spawn()

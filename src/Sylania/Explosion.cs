@@ -72,11 +72,11 @@ public class Explosion : MonoBehaviour
 		// size to ExplosionScale.
 		ScaleProperty.resetWithNewEndValue(Vector3.one* ExplosionScale);
 		ScaleTween.pause();
-		ScaleTween.setOnCompleteHandler(OnSizeDonwComplete);
+		ScaleTween.setOnCompleteHandler(OnSizeDownComplete);
 		Go.addTween(ScaleTween);
 	}
 
-	private void OnSizeDonwComplete(AbstractGoTween obj)
+	private void OnSizeDownComplete(AbstractGoTween obj)
 	{
         // Once the grow tween finishes, the collider is turned off so nothing else can be hit.
         _collider.enabled = false;

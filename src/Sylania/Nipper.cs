@@ -104,13 +104,13 @@ namespace Sylania
             ShowAttackEffect(sphere.CachedTransform);
         }
 
-        protected override IEnumerator StalkRoutined()
+        protected override IEnumerator StalkRoutine()
         {
             // When stalking is disabled the routine ends at once, without running the base
             // routine.
             if (_canStalk)
             {
-                yield return base.StalkRoutined();
+                yield return base.StalkRoutine();
             }
         }
         

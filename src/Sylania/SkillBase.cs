@@ -34,7 +34,7 @@ namespace Sylania
 		/// Spawns once at once and again each Duration/density seconds; e.g. Duration 6, density 3
 		/// gives a spawn every 2 s, so four in total.
 		/// </summary>
-		protected IEnumerator SpawnRoutined(float density)
+		protected IEnumerator SpawnRoutine(float density)
 		{
 			// A zero density makes stepTimer infinite, leaving only the first spawn.
 			float stepTimer = Duration / density;

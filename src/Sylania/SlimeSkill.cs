@@ -16,7 +16,7 @@ namespace Sylania
 		protected override void OnActivate()
 		{
 			base.OnActivate();
-			StartCoroutine(SpawnRoutined(Density));
+			StartCoroutine(SpawnRoutine(Density));
 		}
 
 		protected override void Spawn()
